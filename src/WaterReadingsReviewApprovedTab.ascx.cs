@@ -1,0 +1,51 @@
+using System;
+using System.Web.UI.WebControls;
+using System.Web;
+using Welririx.UI.Web.Events;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.Billing;
+
+
+namespace Welririx.MeterManagement.Water
+{
+    /// <summary>
+    /// This class used for fetching different tabs of WaterReadingsReviewApplet.
+    /// </summary>
+    public partial class WaterReadingsReviewApprovedTab : System.Web.UI.UserControl
+    {
+        /// <summary>
+        /// The tab's grid and breakdowns are filled through its containers by
+        /// WaterReadingsReviewApplet, not here.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        #region "Web Forms Designer Generated Code"
+
+        private void InitializeComponent()
+        {
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+
+
+        #endregion
+
+        /// <summary>
+        /// One holds the approved-readings grid, the other its breakdown summary.
+        /// </summary>
+        protected Welririx.UI.Web.Controls.UserControlContainer UCCApprovedGrid;
+        protected Welririx.UI.Web.Controls.UserControlContainer UCCApprovedBreakUps;
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Web.UI.WebControls;
+using System.Web;
+using Welririx.UI.Web.Events;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.Billing;
+
+namespace Welririx.MeterManagement.Water
+{
+     /// <summary>
+    /// This class used for fetching different tabs of WaterReadingsReviewApplet.
+    /// </summary>
+   public partial class WaterReadingsReviewProblemCodeTab : System.Web.UI.UserControl
+    {
+        /// <summary>
+        /// This tab has no OnInit override, so nothing attaches this handler in the shown code.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+      
+        }
+       /// <summary>
+       /// Containers for the problem code breakdown and grid that the applet fills.
+       /// </summary>
+       protected Welririx.UI.Web.Controls.UserControlContainer UCCProblemCodeBreakUps;
+       protected Welririx.UI.Web.Controls.UserControlContainer UCCProblemCodeGrid;
+    }
+}
