@@ -6,8 +6,6 @@ namespace Welririx.MeterManagement.Water
 	using Welririx.Core; //Welririx.Core
 	using Welririx.Core.Data; //Welririx.Core
 	using Welririx.Core.Data.Paging; //Welririx.Core
-	using Welririx.Core.Security; //Welririx.Core
-	using Welririx.Meter; //Welririx.Meter	
 	using Welririx.UI.Web; //Welririx.UI.Web
 	using Welririx.UI.Web.Controls; //Welririx.UI.Web
 

@@ -5,16 +5,10 @@ using Welririx;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data.Paging;
-using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Windows;
 using Welririx.UI.Web.Events;
-using Welririx.UI.VB;
 using Welririx.CRM;
-using Welririx.Common;
-using Welririx.Billing;
-using Welririx.MMS.Water;
 
 namespace Welririx.MeterManagement.Water
 {
@@ -63,7 +57,8 @@ namespace Welririx.MeterManagement.Water
             AggregateLineWithUnapprove = 2, //This state will show the aggregate line with label to select all records in the grid					
             DetailLine = 3,				//The aggregate line will be hidden and each row display the number of billable, nonbillable & Estimated meter Readings. A checkbox will also be rendered on this row to indicate that this is a detail line to display the detail records.
             UnexpectedError = 4,		//Unexpected error occurred, will hide the check box on this row.
-            AggregateLineWithOutApprove = 5 //This state will show the aggregate line with label to select all records in the grid with actions buttons(estimate and re-read)					
+            AggregateLineWithOutApprove = 5, //This state will show the aggregate line with label to select all records in the grid with actions buttons(estimate and re-read)					
+            Header = 6
         }
 
         private enum LineCategoryForReaderCode
@@ -71,7 +66,8 @@ namespace Welririx.MeterManagement.Water
             ClearAll = 0,				//This state will show no labels in the UI
             DefaultLabelOnly = 1,		//This state will show the generic label for aggregate line to select all records in the grid, will hide the aggregate line
             AggregateLine = 2,			//This state will show the aggregate line with label to select all records in the grid					
-            DetailLine = 3				//The aggregate line will be hidden and each row display the number of billable, nonbillable & Estimated meter Readings. A checkbox will also be rendered on this row to indicate that this is a detail line to display the detail records.
+            DetailLine = 3,				//The aggregate line will be hidden and each row display the number of billable, nonbillable & Estimated meter Readings. A checkbox will also be rendered on this row to indicate that this is a detail line to display the detail records.
+            Indication = 4
         }
 
         private enum LineCategoryForProblemCode
@@ -175,7 +171,7 @@ namespace Welririx.MeterManagement.Water
                     int iCurrentReadingKey = oAnalysis.CurrentReadingKey;
                     int iAddressKey = oAnalysis.AddressKey;
                     int iPosition = oAnalysis.Position;
-                    int iRouteId = oAnalysis.RouteId;
+                    string sRouteId = oAnalysis.RouteId;
 
                     //Estimate Record
                     if (((int)p_enActionButton == (int)ActionButton.All && sDefaultAction.ToUpper().Equals("ESTIMATE")) || p_enActionButton == ActionButton.Estimate)

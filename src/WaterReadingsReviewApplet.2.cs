@@ -12,15 +12,9 @@ using Welririx.Core.Data;
 
 using System.Web;
 using Welririx.AssetManagement.Water;
-using Welririx.CPW;
 
 using Welririx;
 using Welririx.Core.Business;
-using Welririx.Meds;
-using Welririx.Personalize;
-using Welririx.SA;
-using Welririx.AM;
-using Welririx.PAYMENTS;
 
 
 

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
 using Welririx.Core.Business;
-using Welririx.Core.BusinessComponents.Management;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 

@@ -11,23 +11,15 @@ namespace Welririx.MeterManagement.Water
     using Welririx.Core.Data.Paging;
     using Welririx.Core.Prefs;
 
-    using Welririx.Core.AccessControl;
-    using Welririx.Core.Config;
     using Welririx.Core.BatchProcessing;
 
-    using Welririx.Common.Service.InternetService;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
     using Welririx.UI.Web.Events;
-    using Welririx.UI.Web.Internal;
 
     using Welririx.MeterManagement;
     using Welririx.AssetManagement.Water;
-    using Welririx.AssetManagement.Water.Helpers;
 
-    using Welririx.BatchProcessing;
-    using Welririx.MeterManagement.BatchProcessing;
-    using Welririx.BillingCommon;
     public partial class WaterReadingsReviewApplet : VisualApplet
     {
         #region "Events"
@@ -100,9 +92,10 @@ namespace Welririx.MeterManagement.Water
                 int iRouteKey = Converter.CastToInt(objRouteKey);
                 eComparisonOptions = (ReadingReviewComparisonOptions)Enum.Parse(typeof(ReadingReviewComparisonOptions), Converter.CastToString(objComparisonOptions));
                 // The batch is looked up again only when route, cycle or compare option differs
-                // from the values held in state. Otherwise the batch key stored by an earlier
+                // from the values held in state, or when no batch is stored yet. Otherwise the batch key stored by an earlier
                 // search is reused, so repeated searches avoid the query and the staleness prompt.
-                if ((iRouteKey != Converter.CastToInt(GetStateValue(m_RouteKey))) || (sCycle != Converter.CastToString(GetStateValue(m_Cycle))) || (eComparisonOptions != (ReadingReviewComparisonOptions)GetStateValue(m_CompareOption)))
+                if ((iRouteKey != Converter.CastToInt(GetStateValue(m_RouteKey))) || (sCycle != Converter.CastToString(GetStateValue(m_Cycle))) || (eComparisonOptions != (ReadingReviewComparisonOptions)GetStateValue(m_CompareOption))
+                    || Converter.CastToInt(GetStateValue(m_BatchKey)) <= 1)
                 {
                      // The batch key is reset to 1 before the lookup. If no batch is found, the ">
                      // 1" check below then treats this search as having no analysis and offers to

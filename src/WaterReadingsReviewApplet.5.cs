@@ -8,24 +8,15 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using Welririx.Common;
 using Welririx.CRM;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.AccessControl;
 using Welririx.Core.BatchProcessing;
-using Welririx.Core.ConfigurationNew.Derived.BatchProcessing;
-using Welririx.Core.ConfigurationNew.Derived.BatchProcessing.RouteOrderBatch;
-using Welririx.Core.ConfigurationNew.Derived.BatchProcessing.Batch;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Layout;
 using Welririx.Resources;
-using Welririx.Asset;
 using Welririx.AssetManagement.Water;
-using Welririx.Core.ThreeLayer;
-using Welririx.Billing;
 
 namespace Welririx.MeterManagement.Water
 {

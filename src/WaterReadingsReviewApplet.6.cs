@@ -4,14 +4,11 @@ using System.Linq;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.DataAccess;
-using Welririx.Core.DataAccess.Managed;
 using Welririx.CRM;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.AssetManagement;
 using Welririx.AssetManagement.Water;
-using Welririx.Security.Applications;
 using Welririx.MeterManagement;
 
 namespace Welririx.MeterManagement.Water

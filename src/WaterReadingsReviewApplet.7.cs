@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Filtering;
 using Welririx.Core.Data;
 
 //// Interface
@@ -12,9 +11,7 @@ using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.Core.Data.Provider;
 // Business
-using Welririx.Billing;
 using Welririx.AssetManagement.Water;
-using Welririx.Core.Framework;
 using Welririx.Core.Data.Provider.Dialect;
 
 namespace Welririx.MeterManagement.Water

@@ -5,21 +5,14 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
-using Welririx.Utilities;
 
-using Welririx.Logging;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Business.Paging;
 using Welririx.Core.Data.Paging;
-using Welririx.Core.Security;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
-using Welririx.Billing;
-using Welririx.Billing.DependencyFramework;
-using Welririx.Billing.Common.Batch;
 
 #endregion
 

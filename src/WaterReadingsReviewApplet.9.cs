@@ -4,22 +4,16 @@ using System.Text;
 using System.Drawing;
 using System.Web.UI.WebControls;
 using Welririx.Core;
-using Welririx.Core.DataModel;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
 using Welririx.Core.Business;
-using Welririx.Core.Collections;
 using Welririx.Core.Prefs;
 using Welririx.Resources;
 using Welririx.CRM;
-using Welririx.Billing;
 using Welririx.WorkManagement;
 using Welririx.AssetManagement.Water;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Artifacts;
-using Welririx.UI.Web.Serialization;
 
 namespace Welririx.MeterManagement.Water
 {

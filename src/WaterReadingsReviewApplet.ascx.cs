@@ -3,20 +3,9 @@ using System.Data;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Common;
-using Welririx.Common.Web;
 
-using NCP = Welririx.Common.Web.NamingConstants.Parameters;
 
-using Welririx.Formatters;
-using Welririx.Core.Preferences;
-using Welririx.Licensing;
 using Welririx.UI.Web;
-using Welririx.Billing;
-using Welririx.Security.Authentication;
-using Welririx.Security.Authorization;
-using HUIControls = Welririx.Billing.Controls;
-using Welririx.MeterManagement.Common;
 
 namespace Welririx.MeterManagement.Water
 {

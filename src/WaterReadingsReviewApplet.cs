@@ -9,10 +9,7 @@ namespace Welririx.MeterManagement.Water
     using Welririx.Core;
     using Welririx.Core.Data;
     using Welririx.Core.Business;
-    using Welririx.Core.Event;
-    using Welririx.Core.Collections;
     using Welririx.Core.Data.Paging;
-    using Welririx.Core.Data.Query;
     using Welririx.Core.Data.Provider;
     using Welririx.Core.Data.Provider.Dialect;
     using Welririx.AssetManagement.Water;
@@ -698,6 +695,10 @@ namespace Welririx.MeterManagement.Water
                         else
                         {
                             result = result + CurrentUser.GetProvider().Rollback("ApproveAllReadings");
+                        }
+                        if (sMessage != NullDefault.StringDefault)
+                        {
+                            base.OpenMessageBox(sMessage);
                         }
                         // Resets both counters whether the batch committed or rolled back, so the
                         // next Approve All starts counting from zero.

@@ -6,8 +6,6 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Windows;
-using Welririx.Billing;
 
 namespace Welririx.MeterManagement.Water
 {

@@ -6,7 +6,6 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.Billing;
 
 
 namespace Welririx.MeterManagement.Water

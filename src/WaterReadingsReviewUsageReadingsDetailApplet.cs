@@ -6,7 +6,6 @@ using System.Resources;
 using Welririx.AssetManagement.Water;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Metadata;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

@@ -1,0 +1,12 @@
+// Stand-in for the suite's platform: the common result codes.
+namespace Welririx.Core
+{
+    public static class CommonResultCodes
+    {
+        public const long Success = 0;
+        public const long NoDataFound = 1;
+        public const long Unknown = 2;
+        public const long System = 3;
+        public const long UIMethodFailure = 4;
+    }
+}

@@ -1,0 +1,174 @@
+// Stand-in for the suite's platform: a pager over one SQL query (LIMIT/OFFSET), the base of the pagers the grids show.
+namespace Welririx.Core.Data.Paging
+{
+    using System;
+    using System.Configuration;
+    using System.Data;
+    using Welririx.Core;
+    using Welririx.Core.Data.Provider;
+
+    /// <summary>
+    /// Pages a query: the page size comes from appSettings "GridPageSize" (10 when not set). The
+    /// first page is read when it is first asked for. After each page read the pager raises
+    /// AfterPage (unless auto paging is disabled).
+    /// </summary>
+    public class DataViewPager : IPager
+    {
+        private const string m_PAGESizeSetting = "GridPageSize";
+        private const int m_iDEFAULTPageSize = 10;
+
+        private readonly DBProvider m_oProvider;
+        private readonly string m_sSql;
+        private readonly DBParameterCollection m_oParameters;
+        private readonly PagerTable m_oTable;
+        private DataSet m_dsPage;
+        private int m_iPageIndex;
+        private bool m_bHasMoreRecords;
+        private bool m_bLoaded;
+
+        /// <summary>A pager over the query (without LIMIT/OFFSET), with its parameters.</summary>
+        protected DataViewPager(DBProvider p_oProvider, string p_sSql, DBParameterCollection p_oParameters)
+        {
+            m_oProvider = p_oProvider;
+            m_sSql = p_sSql;
+            m_oParameters = p_oParameters;
+            m_oTable = new PagerTable(this);
+            PageSize = ReadPageSize();
+            AutoPage = true;
+        }
+
+        /// <summary>Raised after a page has been read.</summary>
+        public event EventHandler<PagerEventArgs> AfterPage;
+
+        /// <summary>Rows a page.</summary>
+        public int PageSize { get; private set; }
+
+        /// <summary>The number of the current page, from 0.</summary>
+        public int PageIndex
+        {
+            get { return m_iPageIndex; }
+        }
+
+        /// <summary>The current page.</summary>
+        public PagerTable Table
+        {
+            get { return m_oTable; }
+        }
+
+        /// <summary>There are rows after the current page.</summary>
+        public bool HasMoreRecords
+        {
+            get
+            {
+                EnsurePage();
+                return m_bHasMoreRecords;
+            }
+        }
+
+        /// <summary>AfterPage is raised only while this is true.</summary>
+        protected bool AutoPage { get; set; }
+
+        /// <summary>The table of the current page, read when first needed.</summary>
+        internal DataTable CurrentTable
+        {
+            get
+            {
+                EnsurePage();
+                return m_dsPage.Tables[0];
+            }
+        }
+
+        /// <summary>Moves to the next page; after the last page the page is empty.</summary>
+        public Result PageNext()
+        {
+            m_iPageIndex++;
+            return ReadPage();
+        }
+
+        /// <summary>Moves to the previous page.</summary>
+        public Result PagePrevious()
+        {
+            if (m_iPageIndex > 0)
+            {
+                m_iPageIndex--;
+            }
+            return ReadPage();
+        }
+
+        /// <summary>
+        /// Reads the current page again. When rows have gone and the page is now past the end, the
+        /// pager steps back to the last page that has rows.
+        /// </summary>
+        public Result RefreshPage()
+        {
+            Result result = ReadPage();
+            while (result.IsSuccess && m_iPageIndex > 0 && m_dsPage.Tables[0].Rows.Count == 0)
+            {
+                m_iPageIndex--;
+                result += ReadPage();
+            }
+            return result;
+        }
+
+        /// <summary>Reads the first page if no page has been read yet.</summary>
+        private void EnsurePage()
+        {
+            if (!m_bLoaded)
+            {
+                Result result = ReadPage();
+                if (result.HasFailed)
+                {
+                    throw new ResultException(result);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the current page into the same DataTable (its rows are replaced, columns the caller
+        /// added stay). One row more than the page is asked for, to know whether more follow.
+        /// </summary>
+        private Result ReadPage()
+        {
+            Result result = Result.Success;
+            if (m_dsPage != null && m_dsPage.Tables.Count > 0)
+            {
+                m_dsPage.Tables[0].Clear();
+            }
+            result += FillPage(ref m_dsPage, m_iPageIndex * PageSize, PageSize + 1);
+            if (result.HasFailed)
+            {
+                return result;
+            }
+            DataTable dtPage = m_dsPage.Tables[0];
+            m_bHasMoreRecords = dtPage.Rows.Count > PageSize;
+            if (m_bHasMoreRecords)
+            {
+                dtPage.Rows.RemoveAt(dtPage.Rows.Count - 1);
+            }
+            dtPage.AcceptChanges();
+            m_bLoaded = true;
+
+            // An empty page is a page too: NoDataFound is not passed on.
+            result = Result.Success;
+            if (AutoPage && AfterPage != null)
+            {
+                AfterPage(this, new PagerEventArgs(this));
+            }
+            return result;
+        }
+
+        /// <summary>Fills the first table of the data set with p_iCount rows from row p_iOffset on.</summary>
+        protected virtual Result FillPage(ref DataSet p_dsPage, int p_iOffset, int p_iCount)
+        {
+            string sSql = m_sSql + " LIMIT " + p_iCount + " OFFSET " + p_iOffset;
+            return DataServices.ExecSQL(m_oProvider, sSql, m_oParameters, ref p_dsPage);
+        }
+
+        private static int ReadPageSize()
+        {
+            int iSize;
+            string sSize = ConfigurationManager.AppSettings[m_PAGESizeSetting];
+            return Int32.TryParse(sSize, out iSize) && iSize > 0 ? iSize : m_iDEFAULTPageSize;
+        }
+    }
+}

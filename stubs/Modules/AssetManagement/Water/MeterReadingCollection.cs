@@ -1,0 +1,101 @@
+// Stand-in for the water asset management module: meter readings loaded from assetmanagement_water.meterreading.
+namespace Welririx.AssetManagement.Water
+{
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Data;
+    using Welririx.Core;
+    using Welririx.Core.Business;
+    using Welririx.Core.Data;
+
+    /// <summary>A set of meter readings; approves or unapproves them together.</summary>
+    public class MeterReadingCollection : BusinessComponentCollection<MeterReading>, IMeterReadingCollection
+    {
+        /// <summary>What names this component.</summary>
+        public static class Metadata
+        {
+            public const string Moniker = "Welririx.AssetManagement.Water.MeterReadingCollection";
+        }
+
+        public int ReadingKey { get; set; }
+
+        /// <summary>
+        /// The readings of the last LoadMeterReadingsInUsage, one row each with the meter id
+        /// (meterid, readingdatetime, reading, usage, billableusage, readercode, iscycle, isestimate,
+        /// readingkey, isinitial), for a grid.
+        /// </summary>
+        public DataTable Table { get; private set; }
+
+        IMeterReading IMeterReadingCollection.this[int p_iIndex] { get { return this[p_iIndex]; } }
+
+        /// <summary>Loads the reading of ReadingKey.</summary>
+        public Result LoadByKey()
+        {
+            DBParameterCollection l_colParameters = new DBParameterCollection();
+            return LoadWhere("readingkey = " + l_colParameters.AddValue(ReadingKey), l_colParameters, null);
+        }
+
+        Result IMeterReadingCollection.Add(IMeterReading p_objReading)
+        {
+            return Add((MeterReading)p_objReading);
+        }
+
+        public Result ApproveOrUnapproveMeterReadings(bool p_bApprove)
+        {
+            Result result = Result.Success;
+            foreach (MeterReading l_oReading in this)
+            {
+                result += l_oReading.ApproveOrUnapproveMeterReading(l_oReading.ReadingKey, l_oReading.AddressKey, l_oReading.Position, p_bApprove);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Approves or unapproves the latest reading of each meter position; an entry is an int[]
+        /// { address key, position }.
+        /// </summary>
+        public Result ApproveOrUnapproveMeterReadings(ArrayList p_arlAddressPositions, bool p_bApprove)
+        {
+            Result result = Result.Success;
+            foreach (int[] l_aiAddressPosition in p_arlAddressPositions)
+            {
+                DBParameterCollection l_colParameters = new DBParameterCollection();
+                result += LoadWhere("readingkey = (SELECT readingkey FROM assetmanagement_water.meterreading WHERE addresskey = "
+                    + l_colParameters.AddValue(l_aiAddressPosition[0]) + " AND position = " + l_colParameters.AddValue(l_aiAddressPosition[1])
+                    + " ORDER BY readingdatetime DESC, readingkey DESC LIMIT 1)", l_colParameters, null);
+                result += ApproveOrUnapproveMeterReadings(p_bApprove);
+            }
+            return result;
+        }
+
+        /// <summary>Loads the readings of the keys (texts), latest or earliest first, and fills Table.</summary>
+        public Result LoadMeterReadingsInUsage(ArrayList p_arlReadingKeys, bool p_bLatestFirst)
+        {
+            DBParameterCollection l_colParameters = new DBParameterCollection();
+            List<string> l_lstKeys = new List<string>();
+            foreach (object l_objKey in p_arlReadingKeys)
+            {
+                l_lstKeys.Add(l_colParameters.AddValue(Converter.CastToInt(Converter.CastToString(l_objKey).Trim())));
+            }
+            DataSet l_dsReadings = null;
+            Result result = DataServices.ExecSQL(GetProvider(),
+                "SELECT r.*, w.meterid FROM assetmanagement_water.meterreading r "
+                + "LEFT JOIN assetmanagement_water.watermeter w ON w.assetkey = r.assetkey "
+                + "WHERE r.readingkey IN (" + string.Join(", ", l_lstKeys) + ") ORDER BY r.readingdatetime" + (p_bLatestFirst ? " DESC" : ""),
+                l_colParameters, ref l_dsReadings);
+            Clear();
+            if (result.IsSuccess)
+            {
+                Table = l_dsReadings.Tables[0];
+                foreach (DataRow l_drReading in Table.Rows)
+                {
+                    MeterReading l_oReading = new MeterReading();
+                    l_oReading.Fill(l_drReading);
+                    Add(l_oReading);
+                }
+                IsLoaded = Count > 0;
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for the suite's platform: one tab of a TabPane; the applet fills it with a user control (FillTab).
+namespace Welririx.UI.Web.Controls
+{
+    using System.Web.UI;
+
+    /// <summary>
+    /// Markup: Title (the tab's caption), Handler (applet method called with the tab's id when
+    /// the tab is chosen). A plain container for its content.
+    /// </summary>
+    public class TabPage : Control
+    {
+        /// <summary>The caption of the tab.</summary>
+        public string Title
+        {
+            get { return (string)ViewState["Title"] ?? ID; }
+            set { ViewState["Title"] = value; }
+        }
+
+        /// <summary>The applet method called when the tab is chosen.</summary>
+        public string Handler
+        {
+            get { return (string)ViewState["Handler"]; }
+            set { ViewState["Handler"] = value; }
+        }
+
+        protected override void Render(HtmlTextWriter writer)
+        {
+            writer.Write("<div id=\"" + ControlSupport.Attr(ClientID) + "\">");
+            RenderChildren(writer);
+            writer.Write("</div>");
+        }
+    }
+}
