@@ -10,6 +10,10 @@ ROOT="$(cd "$(dirname "$0")" && pwd)"
 PORT="${PORT:-8080}"
 MONO_PORT="${MONO_PORT:-9000}"
 RUNDIR="$ROOT/.run"
+DBNAME="${WELRIRIX_DBNAME:-welririx}"
+if [ "$DBNAME" != welririx ]; then
+    export WELRIRIX_DB="Host=127.0.0.1;Port=5432;Database=$DBNAME;Username=welririx;Password=welririx"
+fi
 
 as_postgres() {
     (cd /tmp && su postgres -c "psql -qtA -c \"$1\"")
@@ -23,10 +27,10 @@ db() {
     # The role and the database are made by the postgres superuser; the schema and data by the role.
     as_postgres "SELECT 1 FROM pg_roles WHERE rolname='welririx'" | grep -q 1 \
         || as_postgres "CREATE ROLE welririx LOGIN PASSWORD 'welririx'"
-    as_postgres "DROP DATABASE IF EXISTS welririx WITH (FORCE)"
-    as_postgres "CREATE DATABASE welririx OWNER welririx"
+    as_postgres "DROP DATABASE IF EXISTS $DBNAME WITH (FORCE)" 2> /dev/null
+    as_postgres "CREATE DATABASE $DBNAME OWNER welririx"
     for f in stubs/sql/platform.sql src/sql/module.sql stubs/sql/sample.sql; do
-        PGPASSWORD=welririx psql -h 127.0.0.1 -U welririx -d welririx -q -v ON_ERROR_STOP=1 -f "$ROOT/$f" > /dev/null
+        PGPASSWORD=welririx psql -h 127.0.0.1 -U welririx -d "$DBNAME" -q -v ON_ERROR_STOP=1 -f "$ROOT/$f" > /dev/null
     done
 }
 
@@ -34,10 +38,11 @@ case "$1" in
     build) build ;;
     db) db ;;
     test)
+        shift
         build
         db
         cd "$ROOT/tests/bin"
-        MONO_IOMAP=all mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" Tests.dll -noappdomain
+        MONO_IOMAP=all mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" Tests.dll -noappdomain "$@"
         ;;
     start)
         [ -f /usr/lib/apache2/modules/mod_mono.so ] && [ -f /usr/lib/mono/4.5/mod-mono-server4.exe ] \

@@ -12,18 +12,23 @@ namespace Welririx.Tests
     /// </summary>
     public class AspNetHost : MarshalByRefObject
     {
+        private static readonly object s_lock = new object();
         private static AspNetHost s_host;
 
         public static AspNetHost Instance
         {
             get
             {
-                if (s_host == null)
+                // Tests of several classes run at once: they must all share the one host (and its sessions).
+                lock (s_lock)
                 {
-                    string webRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location), "..", "..", "src"));
-                    s_host = (AspNetHost)ApplicationHost.CreateApplicationHost(typeof(AspNetHost), "/", webRoot);
+                    if (s_host == null)
+                    {
+                        string webRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location), "..", "..", "src"));
+                        s_host = (AspNetHost)ApplicationHost.CreateApplicationHost(typeof(AspNetHost), "/", webRoot);
+                    }
+                    return s_host;
                 }
-                return s_host;
             }
         }
 

@@ -30,6 +30,18 @@ namespace Welririx.Tests
             return Send("GET", url, null);
         }
 
+        /// <summary>Opens the url in a new window of the same session (a popup); this window keeps its page.</summary>
+        public Browser OpenWindow(string url)
+        {
+            return new Browser { m_cookie = m_cookie }.Get(url);
+        }
+
+        /// <summary>Posts the form back as it is (what a closing popup makes its opener do).</summary>
+        public Browser Submit()
+        {
+            return Post(new Dictionary<string, string>(m_fields));
+        }
+
         /// <summary>Sets the field whose name contains the text.</summary>
         public Browser Set(string nameContains, string value)
         {

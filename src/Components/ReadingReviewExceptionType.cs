@@ -10,8 +10,10 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public enum ReadingReviewExceptionType
     {
-        /// <summary>Category: a reading with an exception.</summary>
+        /// <summary>Category: a reading with an exception. Also no current reading, the exception that "exclude meters" leaves out.</summary>
         Exception = 1,
+        NoCurrentReading = Exception,
+        NOREADING = Exception,
 
         /// <summary>Category: an acceptable reading; also "no exception" and "no filter".</summary>
         noException = 2,
@@ -29,8 +31,6 @@ namespace Welririx.MeterManagement.Water
         /// <summary>Category: a reading with a reader code flagged as exception.</summary>
         readerCode = 5,
 
-        NOREADING = 6,
-        NoCurrentReading = NOREADING,
 
         ZEROUSAGE = 7,
         ZeroCurrentUsage = ZEROUSAGE,

@@ -47,8 +47,8 @@ namespace Welririx.UI.Web.Controls
         /// <summary>The caption of the grid.</summary>
         public string Title
         {
-            get { return State.Title; }
-            set { State.Title = value; }
+            get { return (string)ViewState["Title"]; }
+            set { ViewState["Title"] = value; }
         }
 
         /// <summary>The grid's state, kept in the applet state.</summary>
@@ -174,6 +174,11 @@ namespace Welririx.UI.Web.Controls
                 DataRow drRow = oColumn == null ? null : oState.FindRow(aParts[1]);
                 if (drRow != null)
                 {
+                    if (oColumn.SelectsRow)
+                    {
+                        oState.ClearSelections();
+                        oState.SetRowSelected(drRow, true);
+                    }
                     ControlSupport.Raise(this, oColumn.Handler, LinkArguments(oColumn, drRow));
                 }
             }
@@ -224,9 +229,9 @@ namespace Welririx.UI.Web.Controls
             bool bCheckBoxes = !string.IsNullOrEmpty(KeyColumn);
             StringBuilder sbHtml = new StringBuilder();
             sbHtml.Append("<div id=\"" + ControlSupport.Attr(ClientID) + "\">");
-            if (!string.IsNullOrEmpty(oState.Title))
+            if (!string.IsNullOrEmpty(Title))
             {
-                sbHtml.Append("<div><b>" + ControlSupport.Html(oState.Title) + "</b></div>");
+                sbHtml.Append("<div><b>" + ControlSupport.Html(Title) + "</b></div>");
             }
             sbHtml.Append("<table border=\"1\" cellspacing=\"0\" cellpadding=\"2\"><tr>");
             if (bCheckBoxes)
@@ -290,6 +295,10 @@ namespace Welririx.UI.Web.Controls
                                 + (aColors[1] != null ? "color:" + aColors[1] + ";" : "") + "\"");
             }
             p_sbHtml.Append(">");
+            if (!string.IsNullOrEmpty(p_oColumn.Handler) && !string.IsNullOrEmpty(p_oColumn.LinkText))
+            {
+                sText = p_oColumn.LinkText;
+            }
             if (!string.IsNullOrEmpty(p_oColumn.Handler) && sText.Length > 0)
             {
                 string sArgument = m_LINKPrefix + p_oColumn.ID + ":" + p_sKey;

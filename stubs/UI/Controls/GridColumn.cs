@@ -7,7 +7,9 @@ namespace Welririx.UI.Web.Controls
     /// Markup (inside a Grid): DataField (the data column shown; the ID when not set),
     /// HeaderText (the DataField when not set), Handler (applet method: the cell is then a link
     /// calling it with the row's ArgumentFields values), ArgumentFields (data columns, comma
-    /// separated; the grid's KeyColumn when not set), HideAlways (the column is not shown).
+    /// separated; the grid's KeyColumn when not set), LinkText (fixed text of the link, shown on
+    /// every row; else the cell's value, and an empty cell has no link), SelectsRow (a click first
+    /// makes its row the grid's only selected row), HideAlways (the column is not shown).
     /// </summary>
     public class GridColumn : Control
     {
@@ -33,6 +35,12 @@ namespace Welririx.UI.Web.Controls
 
         /// <summary>The data columns whose values a click passes, comma separated.</summary>
         public string ArgumentFields { get; set; }
+
+        /// <summary>The text of the link on every row (else the cell's value is the link).</summary>
+        public string LinkText { get; set; }
+
+        /// <summary>A click on the link makes its row the only selected row before the handler runs.</summary>
+        public bool SelectsRow { get; set; }
 
         /// <summary>The column is never shown.</summary>
         public bool HideAlways { get; set; }

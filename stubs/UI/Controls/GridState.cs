@@ -68,9 +68,6 @@ namespace Welririx.UI.Web.Controls
             }
         }
 
-        /// <summary>The caption of the grid.</summary>
-        internal string Title { get; set; }
-
         #endregion
 
         #region Data

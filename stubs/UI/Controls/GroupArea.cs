@@ -26,7 +26,11 @@ namespace Welririx.UI.Web.Controls
         protected override void OnLoad(System.EventArgs e)
         {
             base.OnLoad(e);
-            EnsureDynamicContent();
+            // A page whose screen is closed has no applet, and so no run-time content.
+            if (ControlSupport.GetApplet(this) != null)
+            {
+                EnsureDynamicContent();
+            }
         }
 
         /// <summary>Removes the content added at run time.</summary>

@@ -35,6 +35,16 @@ namespace Welririx.UI.Web.Controls
             set { ViewState["Bold"] = value; }
         }
 
+        /// <summary>Children from markup fill the places; the white space between them does not.</summary>
+        protected override void AddParsedSubObject(object obj)
+        {
+            LiteralControl oLiteral = obj as LiteralControl;
+            if (oLiteral == null || oLiteral.Text.Trim().Length > 0)
+            {
+                base.AddParsedSubObject(obj);
+            }
+        }
+
         protected override void Render(HtmlTextWriter writer)
         {
             string[] aChildren = new string[Controls.Count];

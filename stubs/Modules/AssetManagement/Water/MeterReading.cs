@@ -80,7 +80,6 @@ namespace Welririx.AssetManagement.Water
         /// </summary>
         public Result Add(bool p_bCalculateUsage, bool p_bUpdateAnalysisRecords)
         {
-            Result result = Result.Success;
             if (IsCycle && CycleKey == 0)
             {
                 DBParameterCollection l_colParameters = new DBParameterCollection();
@@ -88,22 +87,16 @@ namespace Welririx.AssetManagement.Water
                     + " AND position = " + l_colParameters.AddValue(Position) + " AND cyclekey IS NOT NULL ORDER BY readingdatetime DESC, readingkey DESC LIMIT 1";
                 CycleKey = Converter.CastToInt(DataServices.ExecScalar(GetProvider(), l_sSql, l_colParameters));
             }
-            if (p_bCalculateUsage)
-            {
-                result += CalculateUsage();
-            }
-            if (result.IsSuccess)
-            {
-                result += Add();
-            }
-            if (result.IsSuccess && p_bUpdateAnalysisRecords)
-            {
-                result += UpdateAnalysisRecords();
-            }
-            return result;
+            return Save(p_bCalculateUsage, p_bUpdateAnalysisRecords, Add);
         }
 
         public Result Update(bool p_bCalculateUsage, bool p_bUpdateAnalysisRecords)
+        {
+            return Save(p_bCalculateUsage, p_bUpdateAnalysisRecords, Update);
+        }
+
+        /// <summary>Calculates the usage (when asked), saves, then updates the analysis records (when asked).</summary>
+        private Result Save(bool p_bCalculateUsage, bool p_bUpdateAnalysisRecords, Func<Result> p_fnSave)
         {
             Result result = Result.Success;
             if (p_bCalculateUsage)
@@ -112,7 +105,7 @@ namespace Welririx.AssetManagement.Water
             }
             if (result.IsSuccess)
             {
-                result += Update();
+                result += p_fnSave();
             }
             if (result.IsSuccess && p_bUpdateAnalysisRecords)
             {
@@ -184,7 +177,6 @@ namespace Welririx.AssetManagement.Water
                 + " WHERE readingkey = " + l_colParameters.AddValue(p_iReadingKey)
                 + " AND addresskey = " + l_colParameters.AddValue(p_iAddressKey)
                 + " AND position = " + l_colParameters.AddValue(p_iPosition) + " RETURNING readingkey";
-            Result result = Result.Success;
             try
             {
                 if (DataServices.ExecScalar(GetProvider(), l_sSql, l_colParameters) == null)
@@ -200,8 +192,7 @@ namespace Welririx.AssetManagement.Water
             {
                 ReadyFlag = p_bApprove;
             }
-            result += UpdateAnalysisRecords(p_iReadingKey);
-            return result;
+            return UpdateAnalysisRecords(p_iReadingKey);
         }
 
         public Result UpdateAnalysisRecords()

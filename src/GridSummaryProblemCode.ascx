@@ -1,0 +1,4 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="System.Web.UI.UserControl" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.Stubs" %>
+<%-- The heading of the readings with exception problem codes tab's summary. --%>
+<div><b>Readings with exception problem codes</b></div>

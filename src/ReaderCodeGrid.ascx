@@ -1,0 +1,24 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="System.Web.UI.UserControl" %>
+<%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx.Stubs" %>
+<%-- The readings with an exception reader code: summary lines (built at run time into the group areas), the grid, the buttons. --%>
+<wx:GroupArea id="gaReadingReaderCode" runat="server" />
+<wx:GroupArea id="gaReadingReaderCodeInner" runat="server" />
+<wx:Grid id="gdReaderCode" runat="server" KeyColumn="WaterMeterAnalysisKey" CellKeyColumn="KeyColumn">
+    <wx:GridColumn id="gcException" runat="server" DataField="Exception" HeaderText="Exception" />
+    <wx:GridColumn id="RouteId" runat="server" HeaderText="Route" />
+    <wx:GridColumn id="IndexNo" runat="server" HeaderText="Index" />
+    <wx:GridColumn id="Address" runat="server" HeaderText="Address" />
+    <wx:GridColumn id="CurrentMeterId" runat="server" HeaderText="Meter" />
+    <wx:GridColumn id="CurrentReading" runat="server" HeaderText="Current Reading" Handler="OnClickMeterReading" ArgumentFields="CurrentReadingKey" />
+    <wx:GridColumn id="CurrentReadingDate" runat="server" HeaderText="Read Date" />
+    <wx:GridColumn id="CurrentUsage" runat="server" HeaderText="Current Usage" Handler="OnClickCurrentUsage" ArgumentFields="CurrentUsageReadingKeys" />
+    <wx:GridColumn id="ReaderCode" runat="server" HeaderText="Reader Code" />
+    <wx:GridColumn id="SerReq" runat="server" HeaderText="Service Request" Handler="OnClickReaderCodeServiceRequestLink" SelectsRow="true" />
+    <wx:GridColumn id="WorkOrder" runat="server" HeaderText="Work Order" Handler="OnClickReaderCodeWOLink" SelectsRow="true" />
+    <wx:GridColumn id="OldestAccountNo" runat="server" HeaderText="Account" />
+    <wx:GridColumn id="KeyColumn" runat="server" HideAlways="true" />
+</wx:Grid>
+<wx:GroupBox id="gbGridReaderCode" runat="server">
+    <wx:Button id="btnCreateSR" runat="server" Text="Create SR" Handler="OnClickCreateReaderCodeSRButton" />
+    <wx:Button id="btnWorkOrderCreate" runat="server" Text="Create WO" Handler="OnClickCreateReaderCodeWOButton" />
+</wx:GroupBox>
