@@ -31,8 +31,9 @@ namespace Welririx.Tests
         public void OpenWithoutTheReviewRoleShowsNoViewPage()
         {
             // The same web application, run for a user whose Web.config gives another role.
-            string webRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location), "..", "..", "src"));
-            string otherRoot = Path.Combine(Path.GetTempPath(), "welririx-otherrole");
+            string testBin = Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location);
+            string webRoot = Path.GetFullPath(Path.Combine(testBin, "..", "..", "src"));
+            string otherRoot = Path.Combine(testBin, "OtherRoleWebRoot");
             Directory.CreateDirectory(Path.Combine(otherRoot, "bin"));
             foreach (string file in Directory.GetFiles(Path.Combine(webRoot, "bin"), "*.dll"))
             {
@@ -81,7 +82,7 @@ namespace Welririx.Tests
             string page = browser.Url;
 
             browser.Click("Stop");
-            System.IO.File.WriteAllText("/tmp/closed.html", browser.Text); Assert.Contains("The screen is closed.", browser.Text);
+            Assert.Contains("The screen is closed.", browser.Text);
             browser.Get(page);
             Assert.Contains("No screen is open for this page", browser.Text);
         }

@@ -87,7 +87,8 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Builds the kept run-time content once a request.</summary>
         private void EnsureDynamicContent()
         {
-            if (m_bBuilt)
+            // A page without an applet (no screen open) has no run-time content.
+            if (m_bBuilt || ControlSupport.GetApplet(this) == null)
             {
                 return;
             }
