@@ -182,6 +182,7 @@ CREATE TABLE assetmanagement_water.meterproblemcode (
 -- readyflag 'Y': approved, ready to bill. cyclekey: the reading cycle (metermanagement_water.readingcycle)
 -- the reading was taken for; iscycle 'Y' a cycle reading, 'N' an additional one.
 -- highreading/highusage/highbillableusage: the second register of a dual-read meter.
+-- isbilled 'Y': the reading has been billed; it stays ready to bill (it cannot be unapproved).
 CREATE TABLE assetmanagement_water.meterreading (
     readingkey         serial PRIMARY KEY,
     assetkey           integer REFERENCES assetmanagement_water.watermeter (assetkey),
@@ -203,7 +204,8 @@ CREATE TABLE assetmanagement_water.meterreading (
     readercode         varchar(20),
     problemcode        varchar(20),
     fieldnotes         varchar(400),
-    auditflag          char(1) NOT NULL DEFAULT 'N'
+    auditflag          char(1) NOT NULL DEFAULT 'N',
+    isbilled           char(1) NOT NULL DEFAULT 'N'
 );
 
 CREATE INDEX meterreading_position ON assetmanagement_water.meterreading (addresskey, position, readingdatetime);

@@ -144,3 +144,62 @@ ORDER BY sr.addr, sr.daysago DESC;
 
 DROP TABLE sample_reading;
 DROP TABLE sample_position;
+
+-- Cycle C03 (route R300): the meter positions that the estimate and re-read tests change, so that
+-- cycle C01 stays as the other tests expect it. Residential meters with the shared history, but:
+-- 302 has no current reading, 304 no meter (and no readings), 306 a no-read left by the reader,
+-- 310 no usage in its history (nothing to estimate from).
+INSERT INTO metermanagement_water.readingcycle (code, description, periodstartdate, periodenddate) VALUES
+    ('C03', 'Monthly cycle 3', current_date - 15, current_date + 15);
+INSERT INTO metermanagement_water.route (routeid, description, readingcyclekey)
+SELECT 'R300', 'East route', readingcyclekey FROM metermanagement_water.readingcycle WHERE code = 'C03';
+
+-- addr; current reading (NULL: none); no-read; history readings 91, 61 and 31 days ago.
+CREATE TEMPORARY TABLE sample_position (addr integer, current numeric(14,3), isnoread char(1), history numeric(14,3)[]);
+INSERT INTO sample_position VALUES
+    (301, 1067, 'N', '{1000,1030,1060}'),
+    (302, NULL, 'N', '{1000,1030,1060}'),
+    (303, 1060, 'N', '{1000,1030,1060}'),
+    (304, NULL, 'N', '{}'),
+    (305, 1130, 'N', '{1000,1030,1060}'),
+    (306, 0,    'Y', '{1000,1030,1060}'),
+    (307, 1050, 'N', '{1000,1030,1060}'),
+    (308, 1062, 'N', '{1000,1030,1060}'),
+    (309, 1160, 'N', '{1000,1030,1060}'),
+    (310, 1000, 'N', '{1000,1000,1000}');
+
+INSERT INTO assetmanagement_water.address (addressline, city, zip)
+SELECT addr || ' East Street', 'Springfield', '12345' FROM sample_position ORDER BY addr;
+
+INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey, installdate)
+SELECT 'M' || sp.addr, 'RES', a.addresskey, current_date - 800
+FROM sample_position sp JOIN assetmanagement_water.address a ON a.addressline = sp.addr || ' East Street'
+WHERE sp.addr <> 304 ORDER BY sp.addr;
+
+INSERT INTO assetmanagement_water.meterposition (addresskey, position, assetkey, routekey, indexno)
+SELECT a.addresskey, 1, wm.assetkey, r.routekey, (sp.addr - 300) * 10
+FROM sample_position sp
+JOIN assetmanagement_water.address a ON a.addressline = sp.addr || ' East Street'
+LEFT JOIN assetmanagement_water.watermeter wm ON wm.meterid = 'M' || sp.addr
+JOIN metermanagement_water.route r ON r.routeid = 'R300';
+
+INSERT INTO billing.account (accountno, addresskey, customername, opendate)
+SELECT 'A' || sp.addr, a.addresskey, 'Customer ' || sp.addr, current_date - 700
+FROM sample_position sp JOIN assetmanagement_water.address a ON a.addressline = sp.addr || ' East Street' ORDER BY sp.addr;
+
+INSERT INTO assetmanagement_water.meterreading
+    (assetkey, addresskey, position, cyclekey, readingdatetime, reading, usage, billableusage, isnoread, readyflag)
+SELECT wm.assetkey, wm.addresskey, 1, (SELECT readingcyclekey FROM metermanagement_water.readingcycle WHERE code = 'C03'),
+       current_date - r.daysago + time '08:00', r.reading, r.usage, r.usage, r.isnoread, r.readyflag
+FROM sample_position sp
+JOIN assetmanagement_water.watermeter wm ON wm.meterid = 'M' || sp.addr
+CROSS JOIN LATERAL (VALUES
+    (91, sp.history[1], 0, 'N', 'Y'),
+    (61, sp.history[2], sp.history[2] - sp.history[1], 'N', 'Y'),
+    (31, sp.history[3], sp.history[3] - sp.history[2], 'N', 'Y'),
+    (1, sp.current, CASE WHEN sp.isnoread = 'Y' THEN 0 ELSE sp.current - sp.history[3] END, sp.isnoread, 'N'))
+    AS r (daysago, reading, usage, isnoread, readyflag)
+WHERE r.reading IS NOT NULL
+ORDER BY sp.addr, r.daysago DESC;
+
+DROP TABLE sample_position;

@@ -58,12 +58,16 @@ namespace Welririx.UI.Web.Controls
             {
                 if (m_oState == null)
                 {
+                    // A page without an applet (no screen open) shows an empty grid.
                     VisualApplet oApplet = ControlSupport.GetApplet(this);
-                    m_oState = oApplet.GetStateValue(m_STATEPrefix + ID) as GridState;
+                    m_oState = oApplet == null ? null : oApplet.GetStateValue(m_STATEPrefix + ID) as GridState;
                     if (m_oState == null)
                     {
                         m_oState = new GridState();
-                        oApplet.SaveStateValue(m_STATEPrefix + ID, m_oState);
+                        if (oApplet != null)
+                        {
+                            oApplet.SaveStateValue(m_STATEPrefix + ID, m_oState);
+                        }
                     }
                     Bind(m_oState);
                 }
@@ -211,7 +215,8 @@ namespace Welririx.UI.Web.Controls
             GridState oState = State;
             if (oState.DataSource == null && !string.IsNullOrEmpty(ComponentID))
             {
-                IEnumerable oComponents = ControlSupport.GetApplet(this).CompList.GetByID(ComponentID) as IEnumerable;
+                VisualApplet oApplet = ControlSupport.GetApplet(this);
+                IEnumerable oComponents = oApplet == null ? null : oApplet.CompList.GetByID(ComponentID) as IEnumerable;
                 if (oComponents != null)
                 {
                     oState.AddData(new ComponentPager(oComponents, oState.Columns, KeyColumn));

@@ -167,19 +167,23 @@ namespace Welririx.AssetManagement.Water
         }
 
         /// <summary>
-        /// Sets or clears the ready-to-bill flag of the reading at the meter position, then brings
-        /// its analysis records up to date. NoDataFound when no such reading exists.
+        /// Sets or clears the ready-to-bill flag of the reading at the meter position (a billed
+        /// reading stays ready to bill), then brings its analysis records up to date. NoDataFound
+        /// when no such reading exists.
         /// </summary>
         public Result ApproveOrUnapproveMeterReading(int p_iReadingKey, int p_iAddressKey, int p_iPosition, bool p_bApprove)
         {
             DBParameterCollection l_colParameters = new DBParameterCollection();
-            string l_sSql = "UPDATE " + TableName + " SET readyflag = " + l_colParameters.AddValue(p_bApprove ? "Y" : "N")
+            string l_sSql = "UPDATE " + TableName + " SET readyflag = CASE WHEN isbilled = 'Y' THEN readyflag ELSE "
+                + l_colParameters.AddValue(p_bApprove ? "Y" : "N") + " END"
                 + " WHERE readingkey = " + l_colParameters.AddValue(p_iReadingKey)
                 + " AND addresskey = " + l_colParameters.AddValue(p_iAddressKey)
-                + " AND position = " + l_colParameters.AddValue(p_iPosition) + " RETURNING readingkey";
+                + " AND position = " + l_colParameters.AddValue(p_iPosition) + " RETURNING readyflag";
+            object l_objReadyFlag;
             try
             {
-                if (DataServices.ExecScalar(GetProvider(), l_sSql, l_colParameters) == null)
+                l_objReadyFlag = DataServices.ExecScalar(GetProvider(), l_sSql, l_colParameters);
+                if (l_objReadyFlag == null)
                 {
                     return Result.NoDataFound;
                 }
@@ -190,7 +194,7 @@ namespace Welririx.AssetManagement.Water
             }
             if (p_iReadingKey == ReadingKey)
             {
-                ReadyFlag = p_bApprove;
+                ReadyFlag = Converter.CastToString(l_objReadyFlag) == "Y";
             }
             return UpdateAnalysisRecords(p_iReadingKey);
         }
