@@ -49,10 +49,10 @@ namespace Welririx.Tests
             return this;
         }
 
-        /// <summary>Ticks or clears the check box whose name contains the text.</summary>
+        /// <summary>Ticks or clears the check box of that name, else the first whose name contains the text.</summary>
         public Browser Check(string nameContains, bool check)
         {
-            string name = m_checkboxes.Concat(m_fields.Keys).First(n => n.Contains(nameContains));
+            string name = m_checkboxes.Contains(nameContains) ? nameContains : m_checkboxes.Concat(m_fields.Keys).First(n => n.Contains(nameContains));
             if (check) m_fields[name] = "on"; else m_fields.Remove(name);
             return this;
         }
@@ -74,6 +74,15 @@ namespace Welririx.Tests
                 .First(m => (m.Groups[1].Value + m.Groups[2].Value).Contains(targetContains));
             Dictionary<string, string> fields = new Dictionary<string, string>(m_fields);
             fields["__EVENTTARGET"] = link.Groups[1].Value + link.Groups[2].Value;
+            fields["__EVENTARGUMENT"] = argument ?? "";
+            return Post(fields);
+        }
+
+        /// <summary>Posts the form back as the control of that full name does, though the page does not show it (hidden).</summary>
+        public Browser PostBackHidden(string target, string argument)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>(m_fields);
+            fields["__EVENTTARGET"] = target;
             fields["__EVENTARGUMENT"] = argument ?? "";
             return Post(fields);
         }

@@ -5,28 +5,143 @@ namespace Welririx.Tests
     using System.Text.RegularExpressions;
     using Xunit;
 
+    /// <summary>
+    /// Service requests and work orders of the reader and problem codes, on the code rows of cycle
+    /// C01: reader codes DOG (204 South Street) and LCK (211), problem codes BRK (205) and LKG (212).
+    /// Each test raises the requests of one kind on them (they stay for later analyses of C01).
+    /// </summary>
     public class CodeTests
     {
-        static void D(Browser b, string n) { System.IO.File.WriteAllText("/tmp/cprobe/" + n + ".html", b.Html); }
+        private const string ReaderCodeGrid = "gdReaderCode";
+        private const string ProblemCodeGrid = "gdProblemCode";
 
         [Fact]
-        public void Probe()
+        public void ReaderCodeServiceRequestsAreRaisedAndOpenInTheViewer()
         {
-            Browser b = new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", "C01").PostBack("ebCycle", "");
-            b.Click("btnSearch");
-            if (b.Html.Contains("shellAnswer_")) b.Click("shellAnswer_");
-            b.Click("btnSearch");
-            b.PostBack("tbWaterCycleReading", "tpReaderCode");
-            D(b, "a1");
-            string row = Regex.Match(b.Html, "name=\"([^\"]*gdReaderCode\\$row\\d+)\"[^<]*</td>(?:(?!</tr>).)*DOG", RegexOptions.Singleline).Groups[1].Value;
-            b.Check(row, true).Click("btnCreateSR");
-            D(b, "a2");
-            b.PostBack("lblSelectAggregateLineRDLCK", "");
-            D(b, "a3");
-            b.PostBack("lblRCSRLCK", "");
-            D(b, "a4");
-            b.Click("btnWorkOrderCreate");
-            D(b, "a5");
+            Browser browser = Search("tpReaderCode");
+            Assert.Contains("There are 2 exception reader code readings", browser.Html);
+            Assert.Matches("1  DOG</span><a [^>]*lblRCSRDOG[^>]*><u>Create SR</u>", browser.Html);
+
+            // The link of a code: the selected rows of that code only.
+            browser.Check(CheckBox(browser, "204 South"), true).Check(CheckBox(browser, "211 South"), true).PostBack("lblRCSRLCK", "");
+            Assert.Equal("Create", Requests(browser, "204 South"));
+            string number = Regex.Match(Requests(browser, "211 South"), "^(\\d+) \\(OPEN\\)$").Groups[1].Value;
+            Assert.NotEqual("", number);
+            // The button: the selected rows.
+            browser.Check(CheckBox(browser, "204 South"), true).Click("btnCreateSR");
+            Assert.Matches("^\\d+ \\(OPEN\\)$", Requests(browser, "204 South"));
+
+            string key = Key(browser, "211 South");
+            browser.PostBack(ReaderCodeGrid, "link:SerReq:" + key);
+            Browser viewer = browser.OpenWindow(PopupUrl(browser));
+            Assert.Contains("Service Request " + number, viewer.Text);
+            Assert.Matches("Reader code\\s+LCK", viewer.Text);
+            viewer.Click("btnClose");
+            browser.Submit();
+            // Analysed again: a new row of the reading, with its request.
+            Assert.NotEqual(key, Key(browser, "211 South"));
+            Assert.Equal(number + " (OPEN)", Requests(browser, "211 South"));
+        }
+
+        [Fact]
+        public void ReaderCodeWorkOrdersAreRaisedBehindTheLicenceAndOpenInTheViewer()
+        {
+            Browser browser = Search("tpReaderCode");
+            Assert.DoesNotContain("btnWorkOrderCreate", browser.Html);
+            Assert.DoesNotContain("<th>Work Order</th>", browser.Html);
+
+            browser.Check(CheckBox(browser, "204 South"), true).PostBackHidden(ButtonName(browser, "btnCreateSR", "btnWorkOrderCreate"), "");
+            // The link of a row reading Create raises its order.
+            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + Key(browser, "211 South"));
+            Assert.DoesNotContain("shellModalWindow", browser.Html);
+
+            string key = Key(browser, "204 South");
+            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + key);
+            Browser viewer = browser.OpenWindow(PopupUrl(browser));
+            Assert.Matches("Work Order \\d+", viewer.Text);
+            Assert.Matches("Activity\\s+CLEAR", viewer.Text);
+            Assert.Matches("Reader code\\s+DOG", viewer.Text);
+            viewer.Click("btnClose");
+            browser.Submit();
+            Assert.NotEqual(key, Key(browser, "204 South"));
+
+            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + Key(browser, "211 South"));
+            Assert.Matches("Reader code\\s+LCK", browser.OpenWindow(PopupUrl(browser)).Text);
+        }
+
+        [Fact]
+        public void ProblemCodeServiceRequestsAndWorkOrdersAreRaisedAndOpenInTheViewer()
+        {
+            Browser browser = Search("tpProblemCode");
+            Assert.Contains("There are 2 exception problem codes readings", browser.Html);
+            Assert.Matches("1  LKG</span><a [^>]*lblSRLKG[^>]*><u>Create SR</u>", browser.Html);
+
+            browser.Check(CheckBox(browser, "205 South"), true).Check(CheckBox(browser, "212 South"), true).PostBack("lblSRLKG", "");
+            Assert.Equal("Create / Create", Requests(browser, "205 South"));
+            Assert.Matches("^\\d+ \\(OPEN\\) / Create$", Requests(browser, "212 South"));
+            browser.Check(CheckBox(browser, "205 South"), true).Click("btnCreateSRPC");
+            Assert.Matches("^\\d+ \\(OPEN\\) / Create$", Requests(browser, "205 South"));
+
+            browser.Check(CheckBox(browser, "205 South"), true).PostBackHidden(ButtonName(browser, "btnCreateSRPC", "btnWorkOrderCreatePC"), "");
+            Assert.Matches("^\\d+ \\(OPEN\\) / \\d+ \\(OPEN\\)$", Requests(browser, "205 South"));
+            Assert.Matches(" / Create$", Requests(browser, "212 South"));
+            browser.PostBack(ProblemCodeGrid, "link:WorkOrder:" + Key(browser, "212 South"));
+            string number = Regex.Match(Requests(browser, "212 South"), " / (\\d+) \\(OPEN\\)$").Groups[1].Value;
+            Assert.NotEqual("", number);
+
+            string key = Key(browser, "212 South");
+            browser.PostBack(ProblemCodeGrid, "link:WorkOrder:" + key);
+            Browser viewer = browser.OpenWindow(PopupUrl(browser));
+            Assert.Contains("Work Order " + number, viewer.Text);
+            Assert.Matches("Problem code\\s+LKG", viewer.Text);
+            viewer.Click("btnClose");
+            browser.Submit();
+            Assert.NotEqual(key, Key(browser, "212 South"));
+            Assert.EndsWith(" / " + number + " (OPEN)", Requests(browser, "212 South"));
+        }
+
+        /// <summary>The review screen searched for cycle C01 (the analysis is run when there is none), on the tab.</summary>
+        private static Browser Search(string tab)
+        {
+            Browser browser = new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", "C01").PostBack("ebCycle", "").Click("btnSearch");
+            if (browser.Html.Contains("shellAnswer_"))
+            {
+                browser.Click("shellAnswer_").Click("btnSearch");
+            }
+            return browser.PostBack("tbWaterCycleReading", tab);
+        }
+
+        /// <summary>The cells of the grid row that shows the text ("" when none does).</summary>
+        private static string Row(Browser browser, string text)
+        {
+            return Regex.Match(browser.Html, "<tr>((?:(?!</tr>).)*" + text + "(?:(?!</tr>).)*)</tr>").Groups[1].Value;
+        }
+
+        /// <summary>The service request (and work order) cells of the row, joined by " / ".</summary>
+        private static string Requests(Browser browser, string text)
+        {
+            return string.Join(" / ", Regex.Matches(Row(browser, text), ">([^<>]*)</a>").Cast<Match>().Skip(2).Select(m => m.Groups[1].Value));
+        }
+
+        private static string CheckBox(Browser browser, string text)
+        {
+            return Regex.Match(Row(browser, text), "type=\"checkbox\" name=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        private static string Key(Browser browser, string text)
+        {
+            return Regex.Match(CheckBox(browser, text), "\\$row(\\d+)$").Groups[1].Value;
+        }
+
+        /// <summary>The full name of a button of the page that is not shown, beside a button that is.</summary>
+        private static string ButtonName(Browser browser, string shown, string hidden)
+        {
+            return Regex.Match(browser.Html, "name=\"([^\"]*)" + shown + "\"").Groups[1].Value + hidden;
+        }
+
+        private static string PopupUrl(Browser browser)
+        {
+            return WebUtility.HtmlDecode(Regex.Match(browser.Html, "class=\"shellModalWindow\" href=\"([^\"]*)\"").Groups[1].Value);
         }
     }
 }

@@ -62,10 +62,10 @@ namespace Welririx.MeterManagement.Water
 
         int ReReadServiceRequestNo { get; }
 
-        /// <summary>"CREATE" when a service request can be raised, else the number and status of the one raised.</summary>
+        /// <summary>"Create" when a service request can be raised, else the number and status of the one raised.</summary>
         string SerReq { get; }
 
-        /// <summary>"CREATE" when a work order can be raised, else the number and status of the one raised.</summary>
+        /// <summary>"Create" when a work order can be raised, else the number and status of the one raised.</summary>
         string WorkOrder { get; }
 
         /// <summary>Re-runs the analysis of the row's meter position in the batch and writes a new row.</summary>

@@ -107,10 +107,10 @@ namespace Welririx.MeterManagement.Water
         public int ReReadServiceRequestNo { get; set; }
         public string IsRereadResolved { get; set; }
 
-        /// <summary>"CREATE" when a service request can be raised for the code, else "number (status)" of the one raised.</summary>
+        /// <summary>"Create" when a service request can be raised for the code, else "number (status)" of the one raised.</summary>
         public string SerReq { get; set; }
 
-        /// <summary>"CREATE" when a work order can be raised for the code, else "number (status)" of the one raised.</summary>
+        /// <summary>"Create" when a work order can be raised for the code, else "number (status)" of the one raised.</summary>
         public string WorkOrder { get; set; }
 
         #endregion

@@ -42,7 +42,7 @@ namespace Welririx.MeterManagement.Water
         private const string m_sESTIMATEAction = "Estimate";
         private const string m_sCANCELREREAD = "Cancel Re-read";
         private const string m_sAPPROVEAction = "Approve";
-        private const string m_sCREATE = "CREATE";
+        private const string m_sCREATE = "Create";
 
         #endregion
 
@@ -625,7 +625,7 @@ namespace Welririx.MeterManagement.Water
         /// <summary>
         /// The re-read service request of the position raised in the current period, and for reader
         /// and problem code rows the service request and work order raised for the code (or
-        /// "CREATE" when the code has a default request type or activity).
+        /// "Create" when the code has a default request type or activity).
         /// </summary>
         private Result FillServiceRequests(WaterMeterAnalysis p_oAnalysis)
         {

@@ -91,6 +91,8 @@ CREATE TABLE crm.servicerequest (
     resolveddatetime        timestamp,
     resolutioncode          varchar(20)
 );
+-- Request numbers start above 1: the review module reads re-read request number 1 as "none".
+ALTER SEQUENCE crm.servicerequest_servicerequestnumber_seq RESTART WITH 1001;
 
 -- ---------------------------------------------------------------- work management
 CREATE SCHEMA workmanagement;

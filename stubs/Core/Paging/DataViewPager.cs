@@ -9,8 +9,10 @@ namespace Welririx.Core.Data.Paging
 
     /// <summary>
     /// Pages a query: the page size comes from appSettings "GridPageSize" (10 when not set). The
-    /// first page is read when it is first asked for. After each page read the pager raises
-    /// AfterPage (unless auto paging is disabled).
+    /// query's rows are read when the first page is first asked for and again on RefreshPage;
+    /// PageNext and PagePrevious page through the rows read (a view of them), so rows that change
+    /// in between do not shift the pages. After each page the pager raises AfterPage (unless auto
+    /// paging is disabled).
     /// </summary>
     public class DataViewPager : IPager
     {
@@ -22,6 +24,7 @@ namespace Welririx.Core.Data.Paging
         private readonly DBParameterCollection m_oParameters;
         private readonly PagerTable m_oTable;
         private DataSet m_dsPage;
+        private DataTable m_dtRows;
         private int m_iPageIndex;
         private bool m_bHasMoreRecords;
         private bool m_bLoaded;
@@ -82,7 +85,7 @@ namespace Welririx.Core.Data.Paging
         public Result PageNext()
         {
             m_iPageIndex++;
-            return ReadPage();
+            return ReadPage(false);
         }
 
         /// <summary>Moves to the previous page.</summary>
@@ -92,7 +95,7 @@ namespace Welririx.Core.Data.Paging
             {
                 m_iPageIndex--;
             }
-            return ReadPage();
+            return ReadPage(false);
         }
 
         /// <summary>
@@ -101,11 +104,11 @@ namespace Welririx.Core.Data.Paging
         /// </summary>
         public Result RefreshPage()
         {
-            Result result = ReadPage();
+            Result result = ReadPage(true);
             while (result.IsSuccess && m_iPageIndex > 0 && m_dsPage.Tables[0].Rows.Count == 0)
             {
                 m_iPageIndex--;
-                result += ReadPage();
+                result += ReadPage(false);
             }
             return result;
         }
@@ -115,7 +118,7 @@ namespace Welririx.Core.Data.Paging
         {
             if (!m_bLoaded)
             {
-                Result result = ReadPage();
+                Result result = ReadPage(false);
                 if (result.HasFailed)
                 {
                     throw new ResultException(result);
@@ -124,27 +127,35 @@ namespace Welririx.Core.Data.Paging
         }
 
         /// <summary>
-        /// Reads the current page into the same DataTable (its rows are replaced, columns the caller
-        /// added stay). One row more than the page is asked for, to know whether more follow.
+        /// Puts the rows of the current page into the same DataTable (its rows are replaced, columns
+        /// the caller added stay), reading the query's rows first when none are read or p_bRead.
         /// </summary>
-        private Result ReadPage()
+        private Result ReadPage(bool p_bRead)
         {
             Result result = Result.Success;
-            if (m_dsPage != null && m_dsPage.Tables.Count > 0)
+            if (m_dtRows == null || p_bRead)
             {
-                m_dsPage.Tables[0].Clear();
+                DataSet dsRows = null;
+                result += FillPage(ref dsRows, 0, int.MaxValue);
+                if (result.HasFailed)
+                {
+                    return result;
+                }
+                m_dtRows = dsRows.Tables[0];
             }
-            result += FillPage(ref m_dsPage, m_iPageIndex * PageSize, PageSize + 1);
-            if (result.HasFailed)
+            if (m_dsPage == null)
             {
-                return result;
+                m_dsPage = new DataSet();
+                m_dsPage.Tables.Add(m_dtRows.Clone());
             }
             DataTable dtPage = m_dsPage.Tables[0];
-            m_bHasMoreRecords = dtPage.Rows.Count > PageSize;
-            if (m_bHasMoreRecords)
+            dtPage.Clear();
+            int iFirst = m_iPageIndex * PageSize;
+            for (int i = iFirst; i < m_dtRows.Rows.Count && i < iFirst + PageSize; i++)
             {
-                dtPage.Rows.RemoveAt(dtPage.Rows.Count - 1);
+                dtPage.ImportRow(m_dtRows.Rows[i]);
             }
+            m_bHasMoreRecords = m_dtRows.Rows.Count > iFirst + PageSize;
             dtPage.AcceptChanges();
             m_bLoaded = true;
 

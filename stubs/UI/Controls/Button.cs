@@ -6,7 +6,8 @@ namespace Welririx.UI.Web.Controls
     /// <summary>
     /// Markup: Text (caption), Handler (the applet method the click calls). Renders a submit
     /// input named by the UniqueID; posting that name (or __EVENTTARGET = UniqueID) clicks it.
-    /// A disabled button neither renders as clickable nor raises its handler.
+    /// A disabled button neither renders as clickable nor raises its handler. A hidden one
+    /// (Visible false) is not rendered, but posting its name still clicks it.
     /// </summary>
     public class Button : Control, IPostBackEventHandler
     {
@@ -33,7 +34,7 @@ namespace Welririx.UI.Web.Controls
 
         public void RaisePostBackEvent(string eventArgument)
         {
-            if (Enabled && Visible)
+            if (Enabled)
             {
                 ControlSupport.Raise(this, Handler);
             }

@@ -11,6 +11,8 @@ namespace Welririx.AssetManagement.Water
     /// <summary>A set of meter readings; approves or unapproves them together.</summary>
     public class MeterReadingCollection : BusinessComponentCollection<MeterReading>, IMeterReadingCollection
     {
+        private const string m_sTRANSACTION = "MeterReadings";
+
         /// <summary>What names this component.</summary>
         public static class Metadata
         {
@@ -18,13 +20,6 @@ namespace Welririx.AssetManagement.Water
         }
 
         public int ReadingKey { get; set; }
-
-        /// <summary>
-        /// The readings of the last LoadMeterReadingsInUsage, one row each with the meter id
-        /// (meterid, readingdatetime, reading, usage, billableusage, readercode, iscycle, isestimate,
-        /// readingkey, isinitial), for a grid.
-        /// </summary>
-        public DataTable Table { get; private set; }
 
         IMeterReading IMeterReadingCollection.this[int p_iIndex] { get { return this[p_iIndex]; } }
 
@@ -40,12 +35,29 @@ namespace Welririx.AssetManagement.Water
             return Add((MeterReading)p_objReading);
         }
 
+        /// <summary>Approves or unapproves the readings in one transaction: all of them or, on a failure, none.</summary>
         public Result ApproveOrUnapproveMeterReadings(bool p_bApprove)
         {
-            Result result = Result.Success;
+            Result result = GetProvider().BeginTransaction(m_sTRANSACTION);
+            if (!result.IsSuccess)
+            {
+                return result;
+            }
             foreach (MeterReading l_oReading in this)
             {
                 result += l_oReading.ApproveOrUnapproveMeterReading(l_oReading.ReadingKey, l_oReading.AddressKey, l_oReading.Position, p_bApprove);
+                if (!result.IsSuccess)
+                {
+                    break;
+                }
+            }
+            if (result.IsSuccess)
+            {
+                result += GetProvider().Commit(m_sTRANSACTION);
+            }
+            else
+            {
+                GetProvider().Rollback(m_sTRANSACTION);
             }
             return result;
         }
@@ -68,7 +80,7 @@ namespace Welririx.AssetManagement.Water
             return result;
         }
 
-        /// <summary>Loads the readings of the keys (texts), latest or earliest first, and fills Table.</summary>
+        /// <summary>Loads the readings of the keys (texts), latest or earliest first.</summary>
         public Result LoadMeterReadingsInUsage(ArrayList p_arlReadingKeys, bool p_bLatestFirst)
         {
             DBParameterCollection l_colParameters = new DBParameterCollection();
@@ -79,15 +91,13 @@ namespace Welririx.AssetManagement.Water
             }
             DataSet l_dsReadings = null;
             Result result = DataServices.ExecSQL(GetProvider(),
-                "SELECT r.*, w.meterid FROM assetmanagement_water.meterreading r "
-                + "LEFT JOIN assetmanagement_water.watermeter w ON w.assetkey = r.assetkey "
-                + "WHERE r.readingkey IN (" + string.Join(", ", l_lstKeys) + ") ORDER BY r.readingdatetime" + (p_bLatestFirst ? " DESC" : ""),
+                "SELECT * FROM assetmanagement_water.meterreading WHERE readingkey IN (" + string.Join(", ", l_lstKeys)
+                + ") ORDER BY readingdatetime" + (p_bLatestFirst ? " DESC" : ""),
                 l_colParameters, ref l_dsReadings);
             Clear();
             if (result.IsSuccess)
             {
-                Table = l_dsReadings.Tables[0];
-                foreach (DataRow l_drReading in Table.Rows)
+                foreach (DataRow l_drReading in l_dsReadings.Tables[0].Rows)
                 {
                     MeterReading l_oReading = new MeterReading();
                     l_oReading.Fill(l_drReading);
