@@ -67,8 +67,7 @@ namespace Welririx.Tests
 
             browser.PostBack("$ApproveAll", "");
 
-            Assert.Equal(12, Convert.ToInt32(Scalar("SELECT count(*) FROM assetmanagement_water.meterreading r JOIN assetmanagement_water.watermeter w"
-                + " ON w.assetkey = r.assetkey WHERE w.meterid LIKE 'APR-ALL-%' AND r.readingdatetime > now() - interval '5 days' AND r.readyflag = 'Y'")));
+            Assert.Equal(12, Enumerable.Range(1, 12).Count(i => ReadyFlag("APR-ALL-" + i) == "Y"));
             Assert.Contains("1 exception reading(s) could not be approved: they have no current reading.", MessageBox(browser));
             Assert.NotNull(RowKey(browser, "APR-ALL-13"));
             Assert.Null(RowKey(browser, "APR-ALL-1"));
@@ -96,8 +95,7 @@ namespace Welririx.Tests
         {
             // 1: high usage, approved; 2: normal usage, approved.
             CreateCycle("APR-UNL", 1110, 1090);
-            Scalar("UPDATE assetmanagement_water.meterreading SET readyflag = 'Y' WHERE readyflag = 'N' AND assetkey IN"
-                + " (SELECT assetkey FROM assetmanagement_water.watermeter WHERE meterid LIKE 'APR-UNL-%')");
+            ApproveInDatabase("APR-UNL");
             Browser browser = Search("APR-UNL", "Cycle").PostBack("tbWaterCycleReading", "tpApproved");
 
             browser.PostBack("gdApproved", "link:gcUnapprove:" + RowKey(browser, "APR-UNL-1"));
@@ -113,8 +111,7 @@ namespace Welririx.Tests
         public void UnapproveSelectedRowsUnapprovesJustThem()
         {
             CreateCycle("APR-UNS", 1110, 1090, 1090);
-            Scalar("UPDATE assetmanagement_water.meterreading SET readyflag = 'Y' WHERE readyflag = 'N' AND assetkey IN"
-                + " (SELECT assetkey FROM assetmanagement_water.watermeter WHERE meterid LIKE 'APR-UNS-%')");
+            ApproveInDatabase("APR-UNS");
             Browser browser = Search("APR-UNS", "Cycle").PostBack("tbWaterCycleReading", "tpApproved");
 
             browser.Check("gdApproved$row" + RowKey(browser, "APR-UNS-1"), true).Check("gdApproved$row" + RowKey(browser, "APR-UNS-2"), true);
@@ -130,14 +127,12 @@ namespace Welririx.Tests
         public void UnapproveAllUnapprovesTheRowsOfEveryPage()
         {
             CreateCycle("APR-UNA", Enumerable.Repeat<int?>(1090, 12).ToArray());
-            Scalar("UPDATE assetmanagement_water.meterreading SET readyflag = 'Y' WHERE readyflag = 'N' AND assetkey IN"
-                + " (SELECT assetkey FROM assetmanagement_water.watermeter WHERE meterid LIKE 'APR-UNA-%')");
+            ApproveInDatabase("APR-UNA");
             Browser browser = Search("APR-UNA", "Cycle").PostBack("tbWaterCycleReading", "tpApproved");
 
             browser.PostBack("lblUnapprove", "");
 
-            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT count(*) FROM assetmanagement_water.meterreading r JOIN assetmanagement_water.watermeter w"
-                + " ON w.assetkey = r.assetkey WHERE w.meterid LIKE 'APR-UNA-%' AND r.readingdatetime > now() - interval '5 days' AND r.readyflag = 'Y'")));
+            Assert.Equal(0, Enumerable.Range(1, 12).Count(i => ReadyFlag("APR-UNA-" + i) == "Y"));
             browser.PostBack("tbWaterCycleReading", "tpAcceptable");
             Assert.NotNull(RowKey(browser, "APR-UNA-1"));
         }
@@ -179,6 +174,13 @@ namespace Welririx.Tests
         private static string MessageBox(Browser p_browser)
         {
             return Regex.Replace(Regex.Match(p_browser.Html, "class=\"shellMessageBox\">(.*?)<input", RegexOptions.Singleline).Groups[1].Value, "<[^>]*>", " ").Trim();
+        }
+
+        /// <summary>Makes the current readings of the cycle's meters ready to bill.</summary>
+        private static void ApproveInDatabase(string p_sCycle)
+        {
+            Scalar("UPDATE assetmanagement_water.meterreading SET readyflag = 'Y' WHERE readyflag = 'N' AND assetkey IN"
+                + " (SELECT assetkey FROM assetmanagement_water.watermeter WHERE meterid LIKE @p0 || '-%')", p_sCycle);
         }
 
         private static string ReadyFlag(string p_sMeterId)

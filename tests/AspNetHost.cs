@@ -1,3 +1,6 @@
+// The tests share one database and one user's preferences: they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Welririx.Tests
 {
     using System;

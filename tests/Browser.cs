@@ -67,6 +67,25 @@ namespace Welririx.Tests
             return Post(fields);
         }
 
+        /// <summary>Answers the message box on the page with the choice ("Yes", "No", "OK").</summary>
+        public Browser Answer(string choice)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>(m_fields);
+            fields[Regex.Match(Html, "name=\"(shellAnswer_[^\"]*)\"").Groups[1].Value] = choice;
+            return Post(fields);
+        }
+
+        /// <summary>Chooses the option with the text in the drop-down whose name contains the name part.</summary>
+        public Browser Select(string nameContains, string optionText)
+        {
+            Match select = Regex.Matches(Html, "<select[^>]*>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Cast<Match>()
+                .First(m => Attribute(m.Value, "name").Contains(nameContains));
+            Match option = Regex.Matches(select.Groups[1].Value, "<option[^>]*>([^<]*)", RegexOptions.IgnoreCase).Cast<Match>()
+                .First(o => WebUtility.HtmlDecode(o.Groups[1].Value) == optionText);
+            m_fields[Attribute(select.Value, "name")] = WebUtility.HtmlDecode(Attribute(option.Value, "value"));
+            return this;
+        }
+
         /// <summary>Posts the form back as a link of the control whose name contains the text does.</summary>
         public Browser PostBack(string targetContains, string argument)
         {

@@ -91,17 +91,17 @@ namespace Welririx.Tests
             Assert.Equal("C01", browser.Field("ebCycle"));
             Assert.Equal(OptionValue(browser, "R200"), browser.Field("ddlRoute"));
             Assert.Equal("6", browser.Field("ddlCompare"));
-            browser.Click("btnSearch");
+            browser.Set("ddConditional", "Cycle").Click("btnSearch");
             Assert.DoesNotContain("shellMessageBox", browser.Html);
             Assert.Contains("<td>R200</td>", browser.Html);
             Assert.DoesNotContain("<td>R100</td>", browser.Html);
         }
 
-        /// <summary>Opens the screen and searches the cycle, route (its name) and compare option, running the analysis when there is none.</summary>
+        /// <summary>Opens the screen and searches the cycle readings of the cycle, route (its name) and compare option, running the analysis when there is none.</summary>
         private static Browser Search(string p_sCycle, string p_sRoute, string p_sCompare)
         {
             Browser browser = new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", p_sCycle).PostBack("ebCycle", "");
-            browser.Set("ddlRoute", OptionValue(browser, p_sRoute)).Set("ddlCompare", p_sCompare).Click("btnSearch");
+            browser.Set("ddlRoute", OptionValue(browser, p_sRoute)).Set("ddlCompare", p_sCompare).Set("ddConditional", "Cycle").Click("btnSearch");
             if (browser.Html.Contains("shellAnswer_"))
             {
                 browser.Click("shellAnswer_").Click("btnSearch");
