@@ -54,7 +54,7 @@ namespace Welririx.Tests
         {
             Browser browser = Open("C01", "Previous Reading", "All").Set("ebCycle", "X99").Click("btnSearch");
 
-            Assert.Contains("X99 is an invalid value for ReadingCycle.", Regex.Match(browser.Html, "<div class=\"shellValidationMsg\"[^>]*>[^<]*").Value);
+            Assert.Contains("<div class=\"shellValidationMsg\" data-control=\"ebCycle\">X99 is an invalid value for ReadingCycle.</div>", browser.Html);
             Assert.DoesNotContain("shellMessageBox", browser.Html);
         }
 
