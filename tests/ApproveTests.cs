@@ -1,11 +1,9 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.TestDatabase;
     using System;
-    using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
-    using System.Xml;
-    using Npgsql;
     using Xunit;
 
     /// <summary>
@@ -229,33 +227,6 @@ namespace Welririx.Tests
                     + " WHERE c.code = @p0 AND d.reading IS NOT NULL",
                     p_sCycle, p_sCycle + "-" + (i + 1), i + 1, iReading.HasValue ? (object)Math.Abs(iReading.Value) : DBNull.Value, iReading < 0 ? "N" : "Y");
             }
-        }
-
-        /// <summary>Runs the SQL (parameters @p0, @p1, ...) on the database of the web application; the first value it returns.</summary>
-        private static object Scalar(string p_sSql, params object[] p_aValues)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(ConnectionString()))
-            using (NpgsqlCommand command = new NpgsqlCommand(p_sSql, connection))
-            {
-                connection.Open();
-                for (int i = 0; i < p_aValues.Length; i++)
-                {
-                    command.Parameters.AddWithValue("p" + i, p_aValues[i]);
-                }
-                return command.ExecuteScalar();
-            }
-        }
-
-        private static string ConnectionString()
-        {
-            string sConnection = Environment.GetEnvironmentVariable("WELRIRIX_DB");
-            if (string.IsNullOrEmpty(sConnection))
-            {
-                XmlDocument config = new XmlDocument();
-                config.Load(Path.Combine(Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location), "..", "..", "src", "Web.config"));
-                sConnection = ((XmlElement)config.SelectSingleNode("//appSettings/add[@key='ConnectionString']")).GetAttribute("value");
-            }
-            return sConnection;
         }
     }
 }

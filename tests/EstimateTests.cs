@@ -1,12 +1,10 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.TestDatabase;
     using System;
     using System.Globalization;
-    using System.IO;
     using System.Net;
     using System.Text.RegularExpressions;
-    using System.Xml;
-    using Npgsql;
     using Xunit;
 
     /// <summary>
@@ -45,7 +43,7 @@ namespace Welririx.Tests
             // Added as it is (the analysis row stays until the next analysis): 1060 and a unit a day
             // for the 29 days and 16 hours since the previous reading.
             Assert.Equal("", MessageBox(browser));
-            Assert.Equal("1089.667 29.667 Y N", Scalar("SELECT r.reading || ' ' || r.usage || ' ' || r.isestimate || ' ' || r.isnoread"
+            Assert.Equal("1089.667 29.667 Y N", Text("SELECT r.reading || ' ' || r.usage || ' ' || r.isestimate || ' ' || r.isnoread"
                 + " FROM assetmanagement_water.meterreading r JOIN assetmanagement_water.watermeter w ON w.assetkey = r.assetkey"
                 + " WHERE w.meterid = 'M302' AND r.readingdatetime = current_date - 1"));
         }
@@ -59,7 +57,7 @@ namespace Welririx.Tests
 
             Assert.Contains("There were 1 reading(s) for which no re-read could be requested.", MessageBox(browser));
             Assert.Matches(">Cancel Re-read<.*>\\d+ Pending<", Row(browser, "303 East"));
-            Assert.Equal("303 East Street", Scalar("SELECT string_agg(a.addressline, ',') FROM crm.servicerequest s"
+            Assert.Equal("303 East Street", Text("SELECT string_agg(a.addressline, ',') FROM crm.servicerequest s"
                 + " JOIN assetmanagement_water.address a ON a.addresskey = s.addresskey WHERE s.isreread = 'Y' AND a.addressline IN ('303 East Street', '304 East Street')"));
         }
 
@@ -84,7 +82,7 @@ namespace Welririx.Tests
             string number = Regex.Match(Row(browser, "307 East"), ">Cancel Re-read<.*>(\\d+) Pending<").Groups[1].Value;
             browser.PostBack(ExceptionGrid, "link:OtherAction:" + Key(browser, "307 East"));
 
-            Assert.Equal("CANCELLED Y CANCEL", Scalar("SELECT status || ' ' || isresolved || ' ' || resolutioncode FROM crm.servicerequest WHERE servicerequestnumber = " + number));
+            Assert.Equal("CANCELLED Y CANCEL", Text("SELECT status || ' ' || isresolved || ' ' || resolutioncode FROM crm.servicerequest WHERE servicerequestnumber = " + number));
             Assert.DoesNotMatch("Pending", Row(browser, "307 East"));
             Assert.Matches(">Re-read<.*>Estimate<", Row(browser, "307 East"));
         }
@@ -177,24 +175,6 @@ namespace Welririx.Tests
         private static string MessageBox(Browser browser)
         {
             return WebUtility.HtmlDecode(Regex.Match(browser.Html, "class=\"shellMessageBox\">(.*?)<input", RegexOptions.Singleline).Groups[1].Value);
-        }
-
-        /// <summary>The first value the query gives, as text, on the database of the web application.</summary>
-        private static string Scalar(string sql)
-        {
-            string connection = Environment.GetEnvironmentVariable("WELRIRIX_DB");
-            if (string.IsNullOrEmpty(connection))
-            {
-                XmlDocument config = new XmlDocument();
-                config.Load(Path.Combine(Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location), "..", "..", "src", "Web.config"));
-                connection = ((XmlElement)config.SelectSingleNode("//appSettings/add[@key='ConnectionString']")).GetAttribute("value");
-            }
-            using (NpgsqlConnection db = new NpgsqlConnection(connection))
-            using (NpgsqlCommand command = new NpgsqlCommand(sql, db))
-            {
-                db.Open();
-                return Convert.ToString(command.ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
         }
     }
 }

@@ -1,14 +1,12 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.TestDatabase;
     using System;
-    using System.Collections.Generic;
     using System.Globalization;
-    using System.IO;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Net;
     using System.Text.RegularExpressions;
-    using System.Xml;
-    using Npgsql;
     using Xunit;
 
     /// <summary>
@@ -135,24 +133,6 @@ namespace Welririx.Tests
         private static string OptionValue(Browser p_browser, string p_sText)
         {
             return Regex.Match(p_browser.Html, "<option value=\"([^\"]*)\"[^>]*>" + p_sText + "<").Groups[1].Value;
-        }
-
-        /// <summary>Runs the SQL on the database of the web application; the first value it returns.</summary>
-        private static object Scalar(string p_sSql)
-        {
-            string sConnection = Environment.GetEnvironmentVariable("WELRIRIX_DB");
-            if (string.IsNullOrEmpty(sConnection))
-            {
-                XmlDocument config = new XmlDocument();
-                config.Load(Path.Combine(Path.GetDirectoryName(typeof(AspNetHost).Assembly.Location), "..", "..", "src", "Web.config"));
-                sConnection = ((XmlElement)config.SelectSingleNode("//appSettings/add[@key='ConnectionString']")).GetAttribute("value");
-            }
-            using (NpgsqlConnection connection = new NpgsqlConnection(sConnection))
-            using (NpgsqlCommand command = new NpgsqlCommand(p_sSql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
-            }
         }
     }
 }

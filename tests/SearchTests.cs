@@ -1,10 +1,10 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.TestDatabase;
     using System;
     using System.Linq;
     using System.Net;
     using System.Text.RegularExpressions;
-    using Npgsql;
     using Xunit;
 
     /// <summary>
@@ -20,7 +20,7 @@ namespace Welririx.Tests
         [Fact]
         public void SearchWithNoAnalysisAsksAndYesRunsItAndShowsTheExceptions()
         {
-            Sql("DELETE FROM metermanagement_water.watermeteranalysis WHERE batchkey IN (SELECT watermeterreadingbatchkey"
+            Text("DELETE FROM metermanagement_water.watermeteranalysis WHERE batchkey IN (SELECT watermeterreadingbatchkey"
                 + " FROM metermanagement_water.watermeterreadingbatch WHERE cycle = 'C01' AND routekey = 1 AND compareoptions = 3);"
                 + " DELETE FROM metermanagement_water.watermeterreadingbatch WHERE cycle = 'C01' AND routekey = 1 AND compareoptions = 3");
             Browser browser = Open("C01", "Previous Cycle Reading", "All").Click("btnSearch");
@@ -62,7 +62,7 @@ namespace Welririx.Tests
         public void SearchOfAnAnalysisOlderThan14DaysAsksToRunItAgain()
         {
             Searched("C01", "Previous Actual Reading", "All");
-            Sql("UPDATE metermanagement_water.watermeterreadingbatch SET batchdate = now() - interval '20 days'"
+            Text("UPDATE metermanagement_water.watermeterreadingbatch SET batchdate = now() - interval '20 days'"
                 + " WHERE cycle = 'C01' AND routekey = 1 AND compareoptions = 4");
 
             Browser browser = Open("C01", "Previous Actual Reading", "All").Click("btnSearch");
@@ -74,7 +74,7 @@ namespace Welririx.Tests
             browser = Open("C01", "Previous Actual Reading", "All").Click("btnSearch");
             Assert.Contains(ReRun, browser.Text);
             browser.Answer("Yes");
-            Assert.Equal("1", Sql("SELECT count(*) FROM metermanagement_water.watermeterreadingbatch"
+            Assert.Equal("1", Text("SELECT count(*) FROM metermanagement_water.watermeterreadingbatch"
                 + " WHERE cycle = 'C01' AND routekey = 1 AND compareoptions = 4 AND batchdate > now() - interval '1 day'"));
 
             browser = Open("C01", "Previous Actual Reading", "All").Click("btnSearch");
@@ -170,7 +170,7 @@ namespace Welririx.Tests
             // A work order raised elsewhere for the problem code of 205 shows only once the status is updated.
             browser = Searched("C01", "Same Reading Last Year", "R200").PostBack("tbWaterCycleReading", "tpProblemCode");
             string before = Cell(browser, "M205", 11);
-            string number = Sql("INSERT INTO workmanagement.workorder (addresskey, position, problemcode, initiateddatetime)"
+            string number = Text("INSERT INTO workmanagement.workorder (addresskey, position, problemcode, initiateddatetime)"
                 + " SELECT mp.addresskey, mp.position, 'BRK', now() FROM assetmanagement_water.meterposition mp"
                 + " JOIN assetmanagement_water.watermeter wm ON wm.assetkey = mp.assetkey WHERE wm.meterid = 'M205' RETURNING workordernumber");
             try
@@ -183,7 +183,7 @@ namespace Welririx.Tests
             }
             finally
             {
-                Sql("DELETE FROM workmanagement.workorder WHERE workordernumber = " + number);
+                Text("DELETE FROM workmanagement.workorder WHERE workordernumber = " + number);
                 RestoreOptions();
             }
         }
@@ -260,20 +260,6 @@ namespace Welririx.Tests
         private static string LinkText(Browser browser, string idPart)
         {
             return Regex.Match(browser.Html, "<a id=\"[^\"]*" + idPart + "\"[^>]*>([^<]*)</a>").Groups[1].Value;
-        }
-
-        /// <summary>Runs SQL on the test database; gives the first value it returns.</summary>
-        private static string Sql(string sql)
-        {
-            string connection = Environment.GetEnvironmentVariable("WELRIRIX_DB") ?? "Host=127.0.0.1;Port=5432;Database=welririx;Username=welririx;Password=welririx";
-            using (NpgsqlConnection db = new NpgsqlConnection(connection))
-            {
-                db.Open();
-                using (NpgsqlCommand command = new NpgsqlCommand(sql, db))
-                {
-                    return Convert.ToString(command.ExecuteScalar());
-                }
-            }
         }
     }
 }
