@@ -51,13 +51,7 @@ namespace Welririx.Core
             get { return new Result(ResultSeverity.Success, CommonResultCodes.NoDataFound, "", true, null); }
         }
 
-        public ResultSeverity Severity { get { return m_severity; } }
-
-        public long Code { get { return m_code; } }
-
         public string Description { get { return m_description; } }
-
-        public Exception Exception { get { return m_exception; } }
 
         public bool IsSuccess { get { return m_severity <= ResultSeverity.Warning; } }
 
