@@ -1,6 +1,5 @@
 namespace Welririx.MeterManagement.Water
 {
-    using System;
     using Welririx.Core.Business;
 
     /// <summary>
@@ -8,11 +7,5 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public interface IReadingCycle : IComponent, IReadOnlyComponent, IComponentCode
     {
-        int ReadingCycleKey { get; set; }
-
-        string Description { get; }
-
-        /// <summary>The first day of the cycle's current reading period.</summary>
-        DateTime PeriodStartDate { get; }
     }
 }

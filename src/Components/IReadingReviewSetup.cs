@@ -8,7 +8,7 @@ namespace Welririx.MeterManagement.Water
 
     /// <summary>
     /// How readings of one meter unit type are reviewed (metermanagement_water.readingreviewsetup):
-    /// the usage limits, the colours (ARGB integers), the default actions, the approval handlers,
+    /// the colours (ARGB integers), the default actions, the approval handlers,
     /// the re-read request type and the resolution of a cancelled re-read.
     /// </summary>
     public interface IReadingReviewSetup : IComponent, IReadOnlyComponent
@@ -17,13 +17,6 @@ namespace Welririx.MeterManagement.Water
 
         /// <summary>The meter unit type the setup is for; its Code is "" for the default setup.</summary>
         UnitType MeterType { get; }
-
-        double High1Percent { get; }
-        double High2Percent { get; }
-        double High3Percent { get; }
-        double Low1Percent { get; }
-        double Low2Percent { get; }
-        double Low3Percent { get; }
 
         int NoReadingBackground { get; }
         int ZeroUsageBackground { get; }
@@ -44,10 +37,6 @@ namespace Welririx.MeterManagement.Water
         int Low3Text { get; }
         int NoAccountBackground { get; }
         int NoAccountText { get; }
-        int ReaderCodeBackground { get; }
-        int ReaderCodeText { get; }
-        int ProblemCodeBackground { get; }
-        int ProblemCodeText { get; }
         Color EstimatedBackgroundColor { get; }
         Color EstimatedTextColor { get; }
 

@@ -8,8 +8,6 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public interface IReadingReviewSetupCollection : IEnumerable
     {
-        int Count { get; }
-
         Result Load();
     }
 }

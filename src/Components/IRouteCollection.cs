@@ -12,8 +12,6 @@ namespace Welririx.MeterManagement.Water
         /// <summary>The code of the cycle whose routes Load reads.</summary>
         string ReadingCycle { set; }
 
-        int Count { get; }
-
         void SetOrderBy(string p_sColumn, OrderByDirection p_enDirection);
 
         Result Load();

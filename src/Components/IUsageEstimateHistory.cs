@@ -1,6 +1,5 @@
 namespace Welririx.MeterManagement.Water
 {
-    using System;
     using Welririx.Core.Business;
 
     /// <summary>
@@ -8,16 +7,5 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public interface IUsageEstimateHistory : IComponent, IReadOnlyComponent
     {
-        int UsageEstimateHistoryKey { get; set; }
-
-        int AddressKey { get; }
-
-        int Position { get; }
-
-        DateTime ReadingDateTime { get; }
-
-        double EstimatedUsage { get; }
-
-        string Message { get; }
     }
 }

@@ -8,11 +8,6 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public interface IUsageEstimationSetup : IComponent, IReadOnlyComponent
     {
-        int UsageEstimationSetupKey { get; set; }
-
-        /// <summary>The number of earlier reading periods whose usage the estimate is based on.</summary>
-        int HistoryPeriods { get; }
-
         /// <summary>The rule group that estimates the usage of one reading period.</summary>
         UsageEstimationRuleGroup DefaultSingleCycleRuleGroup { get; }
     }

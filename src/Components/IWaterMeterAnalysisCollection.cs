@@ -9,8 +9,6 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public interface IWaterMeterAnalysisCollection : IEnumerable
     {
-        int Count { get; }
-
         Result Load(DBOperativeCollection p_objWhere);
 
         Result Add(IWaterMeterAnalysis p_objAnalysis);

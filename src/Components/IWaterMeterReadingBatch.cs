@@ -14,12 +14,6 @@ namespace Welririx.MeterManagement.Water
 
         DateTime BatchDate { get; }
 
-        string Cycle { get; }
-
-        int RouteKey { get; }
-
-        int CompareOptions { get; }
-
         /// <summary>Brings the service request and work order columns of the batch's rows up to date.</summary>
         Result UpdateAnalysisForSRWOStatus(int p_iBatchKey);
     }

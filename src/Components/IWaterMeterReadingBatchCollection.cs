@@ -9,8 +9,6 @@ namespace Welririx.MeterManagement.Water
     /// </summary>
     public interface IWaterMeterReadingBatchCollection : IEnumerable
     {
-        int Count { get; }
-
         object this[int p_iIndex] { get; }
 
         Result Load(DBOperativeCollection p_objSchema, DBOperativeCollection p_objWhere, DBOperativeCollection p_objOrderBy);

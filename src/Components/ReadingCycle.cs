@@ -18,11 +18,7 @@ namespace Welririx.MeterManagement.Water
 
         public string Code { get; set; }
 
-        public string Description { get; set; }
-
         /// <summary>The first day of the current reading period.</summary>
         public DateTime PeriodStartDate { get; set; }
-
-        public DateTime PeriodEndDate { get; set; }
     }
 }

@@ -19,8 +19,6 @@ namespace Welririx.MeterManagement.Water
 
         public int ReadingReviewSUKey { get; set; }
 
-        public string Description { get; set; }
-
         /// <summary>The code of the meter unit type; "" for the default setup.</summary>
         public string UnitType { get; set; }
 

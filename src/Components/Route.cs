@@ -29,28 +29,14 @@ namespace Welririx.MeterManagement.Water
 
         public string RouteId { get; set; }
 
-        public string Description { get; set; }
-
-        public int ReadingCycleKey { get; set; }
-
         /// <summary>
         /// Fills the table with one row per compare option: "id" the option's number, "value" its text.
         /// </summary>
         public Result GetReadingReviewCompareOptions(ref DataTable p_dtCompareOptions)
         {
             Result result = Result.Success;
-            if (p_dtCompareOptions == null)
-            {
-                p_dtCompareOptions = new DataTable();
-            }
-            if (!p_dtCompareOptions.Columns.Contains("id"))
-            {
-                p_dtCompareOptions.Columns.Add("id", typeof(int));
-            }
-            if (!p_dtCompareOptions.Columns.Contains("value"))
-            {
-                p_dtCompareOptions.Columns.Add("value", typeof(string));
-            }
+            p_dtCompareOptions.Columns.Add("id", typeof(int));
+            p_dtCompareOptions.Columns.Add("value", typeof(string));
             foreach (ReadingReviewComparisonOptions option in Enum.GetValues(typeof(ReadingReviewComparisonOptions)))
             {
                 DataRow row = p_dtCompareOptions.NewRow();

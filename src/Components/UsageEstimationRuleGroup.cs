@@ -56,9 +56,6 @@ namespace Welririx.MeterManagement.Water
                 return result;
             }
 
-            double dBasisUsage = NullDefault.DoubleDefault;
-            double dBasisDays = NullDefault.DoubleDefault;
-            double dEstimateDays = NullDefault.DoubleDefault;
             if (result.IsNoDataFound || dsReadings.Tables[0].Rows.Count < 2)
             {
                 p_sMessage = "Not enough earlier readings to estimate the usage.";
@@ -69,9 +66,9 @@ namespace Welririx.MeterManagement.Water
             DataRow drPrevious = rows[0];
             DataRow drOldest = rows[rows.Count - 1];
             DateTime dtPrevious = Convert.ToDateTime(drPrevious["readingdatetime"]);
-            dBasisUsage = Converter.CastToDouble(drPrevious["registervalue"]) - Converter.CastToDouble(drOldest["registervalue"]);
-            dBasisDays = (dtPrevious - Convert.ToDateTime(drOldest["readingdatetime"])).TotalDays;
-            dEstimateDays = (dtReadingDate - dtPrevious).TotalDays;
+            double dBasisUsage = Converter.CastToDouble(drPrevious["registervalue"]) - Converter.CastToDouble(drOldest["registervalue"]);
+            double dBasisDays = (dtPrevious - Convert.ToDateTime(drOldest["readingdatetime"])).TotalDays;
+            double dEstimateDays = (dtReadingDate - dtPrevious).TotalDays;
 
             if (dBasisDays <= 0 || dBasisUsage < 0)
             {

@@ -13,10 +13,6 @@ namespace Welririx.MeterManagement.Water
 
         public int UsageEstimationSetupKey { get; set; }
 
-        public string Code { get; set; }
-
-        public string Description { get; set; }
-
         /// <summary>The number of earlier reading periods whose usage the estimate is based on.</summary>
         public int HistoryPeriods { get; set; }
 

@@ -34,8 +34,6 @@ namespace Welririx.MeterManagement.Water
         /// <summary>The key of the batch (analysis run) of the row.</summary>
         public int BatchKey { get; set; }
 
-        public int ParentKey { get; set; }
-
         public ReadingType ReadingType { get; set; }
 
         /// <summary>The category of the row (ReadingReviewExceptionType: Exception, noException, approvedRecords, problemCode, readerCode).</summary>
@@ -188,11 +186,6 @@ namespace Welririx.MeterManagement.Water
                         }
                     }
                 }
-                if (result.IsSuccess)
-                {
-                    oBatch.MeterCount = lstRows.Count;
-                    result += oBatch.Update();
-                }
             }
             catch (System.Exception ex)
             {
@@ -217,10 +210,9 @@ namespace Welririx.MeterManagement.Water
         public Result RunSingleMeter(IWaterMeterReadingBatch p_objBatch, IWaterMeterAnalysis p_objAnalysis)
         {
             Result result = Result.Success;
-            WaterMeterReadingBatch oBatch = null;
             List<WaterMeterAnalysis> lstRows = null;
-            result += AnalyzePosition(p_objBatch.WaterMeterReadingBatchKey, p_objAnalysis.AddressKey, p_objAnalysis.Position, out oBatch, out lstRows);
-            if (result.IsSuccess && lstRows != null)
+            result += AnalyzePosition(p_objBatch.WaterMeterReadingBatchKey, p_objAnalysis.AddressKey, p_objAnalysis.Position, out lstRows);
+            if (result.IsSuccess)
             {
                 foreach (WaterMeterAnalysis oRow in lstRows)
                 {
@@ -256,14 +248,13 @@ namespace Welririx.MeterManagement.Water
             }
             foreach (WaterMeterAnalysis oRow in oRows)
             {
-                WaterMeterReadingBatch oBatch = null;
                 List<WaterMeterAnalysis> lstRows = null;
-                result += AnalyzePosition(oRow.BatchKey, oRow.AddressKey, oRow.Position, out oBatch, out lstRows);
+                result += AnalyzePosition(oRow.BatchKey, oRow.AddressKey, oRow.Position, out lstRows);
                 if (!result.IsSuccess)
                 {
                     break;
                 }
-                if (lstRows == null || lstRows.Count == 0)
+                if (lstRows.Count == 0)
                 {
                     result += oRow.Delete();
                 }
@@ -290,20 +281,20 @@ namespace Welririx.MeterManagement.Water
         }
 
         /// <summary>The row (none when left out) of the meter position in the batch, worked out again.</summary>
-        private Result AnalyzePosition(int p_iBatchKey, int p_iAddressKey, int p_iPosition, out WaterMeterReadingBatch p_oBatch, out List<WaterMeterAnalysis> p_lstRows)
+        private Result AnalyzePosition(int p_iBatchKey, int p_iAddressKey, int p_iPosition, out List<WaterMeterAnalysis> p_lstRows)
         {
             Result result = Result.Success;
             p_lstRows = null;
-            p_oBatch = new WaterMeterReadingBatch();
-            p_oBatch.WaterMeterReadingBatchKey = p_iBatchKey;
-            result += p_oBatch.LoadByKey();
-            if (result.IsSuccess && !p_oBatch.IsLoaded)
+            WaterMeterReadingBatch oBatch = new WaterMeterReadingBatch();
+            oBatch.WaterMeterReadingBatchKey = p_iBatchKey;
+            result += oBatch.LoadByKey();
+            if (result.IsSuccess && !oBatch.IsLoaded)
             {
                 result += new Result(this, 1, ResultSeverity.Error, "Analysis batch " + p_iBatchKey + " not found.");
             }
             if (result.IsSuccess)
             {
-                result += new WaterMeterAnalyzer(p_oBatch, GetProvider()).Analyze(p_iAddressKey, p_iPosition, out p_lstRows);
+                result += new WaterMeterAnalyzer(oBatch, GetProvider()).Analyze(p_iAddressKey, p_iPosition, out p_lstRows);
             }
             return result.IsSuccess ? Result.Success : result;
         }
@@ -329,7 +320,6 @@ namespace Welririx.MeterManagement.Water
             foreach (int[] aReading in p_lstReadings)
             {
                 IMeterReading oReading = ServerApplication.NewComponent<IMeterReading>();
-                oReading.ReadingKey = aReading[0];
                 Result approveResult = oReading.ApproveOrUnapproveMeterReading(aReading[0], aReading[1], aReading[2], p_bApprove);
                 if (approveResult.IsSuccess && approveResult.IsNoDataFound)
                 {

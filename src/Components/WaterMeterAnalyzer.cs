@@ -53,6 +53,7 @@ namespace Welririx.MeterManagement.Water
         private ReadingReviewSetup m_oDefaultSetup;
         private Dictionary<string, DataRow> m_dictReaderCodes;
         private Dictionary<string, DataRow> m_dictProblemCodes;
+        private Dictionary<string, DataRow> m_dictRereadRequests;
 
         public WaterMeterAnalyzer(WaterMeterReadingBatch p_oBatch, DBProvider p_oProvider)
         {
@@ -63,14 +64,14 @@ namespace Welririx.MeterManagement.Water
         #region Descriptions
 
         /// <summary>The description of the exception ("High Usage", ...); "None" for no exception.</summary>
-        public static string Describe(ReadingReviewExceptionType p_enException)
+        private static string Describe(ReadingReviewExceptionType p_enException)
         {
             string sDescription;
             return s_Descriptions.TryGetValue(p_enException, out sDescription) ? sDescription : m_sNOEXCEPTION;
         }
 
         /// <summary>The exception of the description; NOEXCEPTION when it names none.</summary>
-        public static ReadingReviewExceptionType ToExceptionType(string p_sDescription)
+        private static ReadingReviewExceptionType ToExceptionType(string p_sDescription)
         {
             foreach (KeyValuePair<ReadingReviewExceptionType, string> pair in s_Descriptions)
             {
@@ -154,7 +155,7 @@ namespace Welririx.MeterManagement.Water
             return result;
         }
 
-        /// <summary>Reads the cycle, the reading review setups and the reader and problem codes.</summary>
+        /// <summary>Reads the cycle, the reading review setups, the reader and problem codes and the re-read requests.</summary>
         private Result LoadReferenceData()
         {
             Result result = Result.Success;
@@ -169,7 +170,6 @@ namespace Welririx.MeterManagement.Water
 
             m_oSetups = new ReadingReviewSetupCollection();
             result += m_oSetups.Load();
-            m_oDefaultSetup = null;
             foreach (ReadingReviewSetup oSetup in m_oSetups)
             {
                 if (oSetup.IsDefault)
@@ -180,6 +180,7 @@ namespace Welririx.MeterManagement.Water
 
             result += LoadCodes("assetmanagement_water.meterreadercode", out m_dictReaderCodes);
             result += LoadCodes("assetmanagement_water.meterproblemcode", out m_dictProblemCodes);
+            result += LoadRereadRequests();
             return result;
         }
 
@@ -196,6 +197,27 @@ namespace Welririx.MeterManagement.Water
                 }
             }
             return result;
+        }
+
+        /// <summary>The newest re-read service request (not cancelled) of each meter position raised in the current period.</summary>
+        private Result LoadRereadRequests()
+        {
+            m_dictRereadRequests = new Dictionary<string, DataRow>();
+            DBParameterCollection parameters = new DBParameterCollection();
+            string sSql = "SELECT DISTINCT ON (addresskey, position) addresskey, position, servicerequestnumber, isresolved FROM crm.servicerequest"
+                + " WHERE isreread = 'Y' AND status <> 'CANCELLED'"
+                + " AND initiateddatetime >= " + parameters.AddValue(m_oCycle.PeriodStartDate)
+                + " ORDER BY addresskey, position, servicerequestnumber DESC";
+            DataSet dsRequests = null;
+            Result result = DataServices.ExecSQL(m_oProvider, sSql, parameters, ref dsRequests);
+            if (result.IsSuccess && !result.IsNoDataFound)
+            {
+                foreach (DataRow drRequest in dsRequests.Tables[0].Rows)
+                {
+                    m_dictRereadRequests[PositionKey(drRequest["addresskey"], drRequest["position"])] = drRequest;
+                }
+            }
+            return result.IsSuccess ? Result.Success : result;
         }
 
         /// <summary>
@@ -630,18 +652,9 @@ namespace Welririx.MeterManagement.Water
         private Result FillServiceRequests(WaterMeterAnalysis p_oAnalysis)
         {
             Result result = Result.Success;
-            DBParameterCollection parameters = new DBParameterCollection();
-            string sSql = "SELECT servicerequestnumber, isresolved FROM crm.servicerequest"
-                + " WHERE isreread = 'Y' AND status <> 'CANCELLED'"
-                + " AND addresskey = " + parameters.AddValue(p_oAnalysis.AddressKey)
-                + " AND position = " + parameters.AddValue(p_oAnalysis.Position)
-                + " AND initiateddatetime >= " + parameters.AddValue(m_oCycle.PeriodStartDate)
-                + " ORDER BY servicerequestnumber DESC LIMIT 1";
-            DataSet dsRequest = null;
-            result += DataServices.ExecSQL(m_oProvider, sSql, parameters, ref dsRequest);
-            if (result.IsSuccess && !result.IsNoDataFound)
+            DataRow drRequest;
+            if (m_dictRereadRequests.TryGetValue(PositionKey(p_oAnalysis.AddressKey, p_oAnalysis.Position), out drRequest))
             {
-                DataRow drRequest = dsRequest.Tables[0].Rows[0];
                 p_oAnalysis.ReReadServiceRequestNo = Converter.CastToInt(drRequest["servicerequestnumber"]);
                 p_oAnalysis.IsRereadResolved = Converter.CastToString(drRequest["isresolved"]) == "Y" ? "Y" : "N";
             }
@@ -745,7 +758,7 @@ namespace Welririx.MeterManagement.Water
         /// "Approve" for an actual reading, and the state of a re-read request; on approved rows
         /// only the re-read request; none on reader and problem code rows.
         /// </summary>
-        public static void ApplyActions(WaterMeterAnalysis p_oAnalysis, ReadingReviewSetup p_oSetup)
+        private static void ApplyActions(WaterMeterAnalysis p_oAnalysis, ReadingReviewSetup p_oSetup)
         {
             string sDefaultAction = NullDefault.StringDefault;
             string sOtherAction = NullDefault.StringDefault;

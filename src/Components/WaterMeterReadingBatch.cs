@@ -28,9 +28,6 @@ namespace Welririx.MeterManagement.Water
 
         public bool ExcludeMeters { get; set; }
 
-        /// <summary>How many meter positions the run analysed.</summary>
-        public int MeterCount { get; set; }
-
         /// <summary>
         /// Brings the re-read, service request and work order columns of the batch's rows up to the
         /// state of their service requests and work orders.

@@ -5,8 +5,8 @@
 CREATE SCHEMA metermanagement_water;
 
 -- ---------------------------------------------------------------- reading cycles and routes
--- A reading cycle; periodstartdate/periodenddate: the current reading period. Readings of the cycle
--- (assetmanagement_water.meterreading.cyclekey) taken on or after periodstartdate are current.
+-- A reading cycle; periodstartdate/periodenddate: the current reading period. Readings of the cycle's
+-- meter positions taken on or after periodstartdate are current.
 CREATE TABLE metermanagement_water.readingcycle (
     readingcyclekey  serial PRIMARY KEY,
     code             varchar(20) NOT NULL UNIQUE,
@@ -33,7 +33,6 @@ CREATE TABLE metermanagement_water.route (
 -- re-read service request type and the resolution code of a cancelled re-read.
 CREATE TABLE metermanagement_water.readingreviewsetup (
     readingreviewsukey          integer PRIMARY KEY,
-    description                 varchar(200),
     unittype                    varchar(20) REFERENCES assetmanagement_water.unittype (code),
     isdefault                   char(1) NOT NULL DEFAULT 'N',
     high1percent                numeric(10,2) NOT NULL,
@@ -95,8 +94,7 @@ CREATE TABLE metermanagement_water.watermeterreadingbatch (
     cycle                      varchar(20) NOT NULL,
     routekey                   integer NOT NULL DEFAULT 1,
     compareoptions             integer NOT NULL,
-    excludemeters              char(1) NOT NULL DEFAULT 'N',
-    metercount                 integer NOT NULL DEFAULT 0
+    excludemeters              char(1) NOT NULL DEFAULT 'N'
 );
 
 -- One analysed meter position of a run.
@@ -173,8 +171,6 @@ CREATE INDEX watermeteranalysis_position ON metermanagement_water.watermeteranal
 -- last historyperiods reading periods to the days since the previous reading.
 CREATE TABLE metermanagement_water.usageestimationsetup (
     usageestimationsetupkey  serial PRIMARY KEY,
-    code                     varchar(20) NOT NULL UNIQUE,
-    description              varchar(200),
     historyperiods           integer NOT NULL DEFAULT 1
 );
 
@@ -208,7 +204,7 @@ INSERT INTO metermanagement_water.route (routeid, description, readingcyclekey) 
 -- Colours: red -65536 (FFFF0000), white -1, black -16777216, yellow -256, orange -23296 (FFFFA500),
 -- light blue -5383962 (FFADD8E6), pink -16181 (FFFFC0CB), light green -7278960 (FF90EE90), gray -8355712.
 INSERT INTO metermanagement_water.readingreviewsetup (
-    readingreviewsukey, description, unittype, isdefault,
+    readingreviewsukey, unittype, isdefault,
     high1percent, high2percent, high3percent, low1percent, low2percent, low3percent,
     noreadingbackground, zerousagebackground, zerousagetext, negativeusagebackground, negativeusagetext,
     high1background, high1text, high2background, high2text, high3background, high3text,
@@ -220,7 +216,7 @@ INSERT INTO metermanagement_water.readingreviewsetup (
     uponcyclereadhandlerkey, uponadditionalreadhandlerkey, preselectaccountforbilling,
     rereadprobkey, cancelrereadresolution)
 VALUES
-    (1001, 'Default review setup', NULL, 'Y',
+    (1001, NULL, 'Y',
      150, 200, 300, 50, 25, 10,
      -256, -5383962, -16777216, -65536, -1,
      -256, -16777216, -23296, -16777216, -65536, -1,
@@ -231,7 +227,7 @@ VALUES
      0, 1, 1, 0, 1, 1,
      1, 2, 'Y',
      (SELECT probkey FROM crm.probdefn WHERE probcode = 'REREAD'), 'CANCEL'),
-    (1002, 'Residential meters', 'RES', 'N',
+    (1002, 'RES', 'N',
      150, 200, 300, 50, 25, 10,
      -256, -5383962, -16777216, -65536, -1,
      -256, -16777216, -23296, -16777216, -65536, -1,
@@ -242,7 +238,7 @@ VALUES
      0, 1, 1, 0, 1, 1,
      1, 2, 'Y',
      (SELECT probkey FROM crm.probdefn WHERE probcode = 'REREAD'), 'CANCEL'),
-    (1003, 'Commercial meters', 'COM', 'N',
+    (1003, 'COM', 'N',
      125, 175, 250, 75, 50, 25,
      -256, -5383962, -16777216, -65536, -1,
      -256, -16777216, -23296, -16777216, -65536, -1,
@@ -253,7 +249,7 @@ VALUES
      0, 1, 1, 0, 1, 1,
      1, 2, 'N',
      (SELECT probkey FROM crm.probdefn WHERE probcode = 'REREAD'), 'CANCEL'),
-    (1004, 'Dual register meters', 'DUAL', 'N',
+    (1004, 'DUAL', 'N',
      150, 200, 300, 50, 25, 10,
      -256, -5383962, -16777216, -65536, -1,
      -256, -16777216, -23296, -16777216, -65536, -1,
@@ -265,5 +261,5 @@ VALUES
      1, 2, 'N',
      (SELECT probkey FROM crm.probdefn WHERE probcode = 'REREAD'), 'CANCEL');
 
-INSERT INTO metermanagement_water.usageestimationsetup (code, description, historyperiods) VALUES
-    ('STD', 'Average daily usage of the last three periods', 3);
+-- The average daily usage of the last three periods.
+INSERT INTO metermanagement_water.usageestimationsetup (historyperiods) VALUES (3);
