@@ -17,39 +17,27 @@ namespace Welririx.Core.Data.Paging
         /// <summary>Takes the schema to select from and the provider to select with.</summary>
         public Result Init(CDBSchema p_oSchema, DBProvider p_oProvider)
         {
-            if (p_oSchema == null)
-            {
-                return new Result(this, CommonResultCodes.Unknown, ResultSeverity.Error, "DataSource.Init: no schema.");
-            }
             m_oSchema = p_oSchema;
             m_oProvider = p_oProvider;
             return Result.Success;
         }
 
         /// <summary>
-        /// Selects the rows of one table: the table named by the first operative of p_oTables (else
-        /// the schema's first table), matching p_oWhere, sorted by p_oOrderBy. The pager is on its
-        /// first page.
+        /// Selects the rows of one table: the table named by the first common id of p_oTables,
+        /// matching p_oWhere, sorted by p_oOrderBy. The pager is on its first page.
         /// </summary>
         public Result Select_AsSingleTable(DBOperativeCollection p_oTables, DBOperativeCollection p_oWhere, DBOperativeCollection p_oOrderBy, ref DataSetPager p_oPager)
         {
             Result result = Result.Success;
             string sTable = null;
-            if (p_oTables != null)
+            foreach (IDOperative oOperative in p_oTables)
             {
-                foreach (IDOperative oOperative in p_oTables)
+                IDOperativeByCommonID oByCommonID = oOperative as IDOperativeByCommonID;
+                if (oByCommonID != null)
                 {
-                    IDOperativeByCommonID oByCommonID = oOperative as IDOperativeByCommonID;
-                    if (oByCommonID != null)
-                    {
-                        sTable = oByCommonID.Schema + "." + oByCommonID.Table;
-                        break;
-                    }
+                    sTable = oByCommonID.Schema + "." + oByCommonID.Table;
+                    break;
                 }
-            }
-            if (sTable == null && m_oSchema.TableNames.Count > 0)
-            {
-                sTable = m_oSchema.TableNames[0];
             }
             if (sTable == null || !m_oSchema.Contains(sTable))
             {
@@ -58,8 +46,8 @@ namespace Welririx.Core.Data.Paging
             }
 
             DBParameterCollection oParameters = new DBParameterCollection();
-            string sWhere = p_oWhere == null ? null : p_oWhere.RenderWhere(oParameters);
-            string sOrderBy = p_oOrderBy == null ? null : p_oOrderBy.RenderOrderBy();
+            string sWhere = p_oWhere.RenderWhere(oParameters);
+            string sOrderBy = p_oOrderBy.RenderOrderBy();
 
             DataTablePager oTablePager = new DataTablePager(m_oProvider, sTable, sWhere, oParameters, sOrderBy);
             result += oTablePager.RefreshPage();

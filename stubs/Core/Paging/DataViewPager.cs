@@ -1,4 +1,4 @@
-// Stand-in for the suite's platform: a pager over one SQL query (LIMIT/OFFSET), the base of the pagers the grids show.
+// Stand-in for the suite's platform: a pager over one SQL query, the base of the pagers the grids show.
 namespace Welririx.Core.Data.Paging
 {
     using System;
@@ -23,13 +23,11 @@ namespace Welririx.Core.Data.Paging
         private readonly string m_sSql;
         private readonly DBParameterCollection m_oParameters;
         private readonly PagerTable m_oTable;
-        private DataSet m_dsPage;
+        private DataTable m_dtPage;
         private DataTable m_dtRows;
         private int m_iPageIndex;
-        private bool m_bHasMoreRecords;
-        private bool m_bLoaded;
 
-        /// <summary>A pager over the query (without LIMIT/OFFSET), with its parameters.</summary>
+        /// <summary>A pager over the query, with its parameters.</summary>
         protected DataViewPager(DBProvider p_oProvider, string p_sSql, DBParameterCollection p_oParameters)
         {
             m_oProvider = p_oProvider;
@@ -64,7 +62,7 @@ namespace Welririx.Core.Data.Paging
             get
             {
                 EnsurePage();
-                return m_bHasMoreRecords;
+                return m_dtRows.Rows.Count > (m_iPageIndex + 1) * PageSize;
             }
         }
 
@@ -77,7 +75,7 @@ namespace Welririx.Core.Data.Paging
             get
             {
                 EnsurePage();
-                return m_dsPage.Tables[0];
+                return m_dtPage;
             }
         }
 
@@ -104,19 +102,13 @@ namespace Welririx.Core.Data.Paging
         /// </summary>
         public Result RefreshPage()
         {
-            Result result = ReadPage(true);
-            while (result.IsSuccess && m_iPageIndex > 0 && m_dsPage.Tables[0].Rows.Count == 0)
-            {
-                m_iPageIndex--;
-                result += ReadPage(false);
-            }
-            return result;
+            return ReadPage(true);
         }
 
         /// <summary>Reads the first page if no page has been read yet.</summary>
         private void EnsurePage()
         {
-            if (!m_bLoaded)
+            if (m_dtPage == null)
             {
                 Result result = ReadPage(false);
                 if (result.HasFailed)
@@ -128,51 +120,52 @@ namespace Welririx.Core.Data.Paging
 
         /// <summary>
         /// Puts the rows of the current page into the same DataTable (its rows are replaced, columns
-        /// the caller added stay), reading the query's rows first when none are read or p_bRead.
+        /// the caller added stay), reading the query's rows first when none are read or p_bRead
+        /// (then a page past the end steps back to the last page that has rows).
         /// </summary>
         private Result ReadPage(bool p_bRead)
         {
-            Result result = Result.Success;
             if (m_dtRows == null || p_bRead)
             {
                 DataSet dsRows = null;
-                result += FillPage(ref dsRows, 0, int.MaxValue);
+                Result result = ReadRows(ref dsRows);
                 if (result.HasFailed)
                 {
                     return result;
                 }
                 m_dtRows = dsRows.Tables[0];
+                if (p_bRead)
+                {
+                    while (m_iPageIndex > 0 && m_iPageIndex * PageSize >= m_dtRows.Rows.Count)
+                    {
+                        m_iPageIndex--;
+                    }
+                }
             }
-            if (m_dsPage == null)
+            if (m_dtPage == null)
             {
-                m_dsPage = new DataSet();
-                m_dsPage.Tables.Add(m_dtRows.Clone());
+                m_dtPage = m_dtRows.Clone();
             }
-            DataTable dtPage = m_dsPage.Tables[0];
-            dtPage.Clear();
+            m_dtPage.Clear();
             int iFirst = m_iPageIndex * PageSize;
             for (int i = iFirst; i < m_dtRows.Rows.Count && i < iFirst + PageSize; i++)
             {
-                dtPage.ImportRow(m_dtRows.Rows[i]);
+                m_dtPage.ImportRow(m_dtRows.Rows[i]);
             }
-            m_bHasMoreRecords = m_dtRows.Rows.Count > iFirst + PageSize;
-            dtPage.AcceptChanges();
-            m_bLoaded = true;
+            m_dtPage.AcceptChanges();
 
             // An empty page is a page too: NoDataFound is not passed on.
-            result = Result.Success;
             if (AutoPage && AfterPage != null)
             {
                 AfterPage(this, new PagerEventArgs(this));
             }
-            return result;
+            return Result.Success;
         }
 
-        /// <summary>Fills the first table of the data set with p_iCount rows from row p_iOffset on.</summary>
-        protected virtual Result FillPage(ref DataSet p_dsPage, int p_iOffset, int p_iCount)
+        /// <summary>Fills the first table of the data set with all the rows of the query.</summary>
+        protected virtual Result ReadRows(ref DataSet p_dsRows)
         {
-            string sSql = m_sSql + " LIMIT " + p_iCount + " OFFSET " + p_iOffset;
-            return DataServices.ExecSQL(m_oProvider, sSql, m_oParameters, ref p_dsPage);
+            return DataServices.ExecSQL(m_oProvider, m_sSql, m_oParameters, ref p_dsRows);
         }
 
         private static int ReadPageSize()

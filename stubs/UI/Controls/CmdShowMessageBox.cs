@@ -5,7 +5,7 @@ namespace Welririx.UI.Web.Controls
     using System.Web.UI;
 
     /// <summary>
-    /// A message box: &lt;div class="shellMessageBox"&gt;text&lt;/div&gt;. A box with buttons writes
+    /// A message box: &lt;div class="shellMessageBox"&gt;text&lt;/div&gt;. A Yes/No box writes
     /// one submit button a choice, named "shellAnswer_" + token, with the choice as value; the
     /// applet calls the box's delegate with the value on that postback.
     /// </summary>
@@ -17,20 +17,17 @@ namespace Welririx.UI.Web.Controls
         /// <summary>The buttons of a box.</summary>
         public enum MessageBoxType
         {
-            OK = 0,
             YesNo = 1
         }
 
         /// <summary>A button of a box.</summary>
         public enum MessageBoxButton
         {
-            OK = 0,
             Yes = 1,
             No = 2
         }
 
         private readonly string m_sHtmlText;
-        private readonly MessageBoxType m_type;
         private readonly string m_sToken;
         private readonly MessageBoxButton m_defaultButton;
 
@@ -38,14 +35,12 @@ namespace Welririx.UI.Web.Controls
         public CmdShowMessageBox(string p_sHtmlText)
         {
             m_sHtmlText = p_sHtmlText;
-            m_type = MessageBoxType.OK;
         }
 
-        /// <summary>A box whose answer is posted with the token.</summary>
-        public CmdShowMessageBox(string p_sHtmlText, MessageBoxType p_type, string p_sToken, MessageBoxButton p_defaultButton)
+        /// <summary>A Yes/No box whose answer is posted with the token.</summary>
+        public CmdShowMessageBox(string p_sHtmlText, string p_sToken, MessageBoxButton p_defaultButton)
         {
             m_sHtmlText = p_sHtmlText;
-            m_type = p_type;
             m_sToken = p_sToken;
             m_defaultButton = p_defaultButton;
         }
@@ -57,15 +52,8 @@ namespace Welririx.UI.Web.Controls
             if (m_sToken != null)
             {
                 writer.Write("<br />");
-                if (m_type == MessageBoxType.YesNo)
-                {
-                    RenderButton(writer, MessageBoxButton.Yes);
-                    RenderButton(writer, MessageBoxButton.No);
-                }
-                else
-                {
-                    RenderButton(writer, MessageBoxButton.OK);
-                }
+                RenderButton(writer, MessageBoxButton.Yes);
+                RenderButton(writer, MessageBoxButton.No);
             }
             writer.WriteLine("</div>");
         }

@@ -26,44 +26,33 @@ namespace Welririx.UI.Web.Controls
             {
                 m_lstFields.Add(oColumn.DataField);
             }
-            if (!string.IsNullOrEmpty(p_sKeyColumn) && !m_lstFields.Contains(p_sKeyColumn))
+            if (!string.IsNullOrEmpty(p_sKeyColumn))
             {
                 m_lstFields.Add(p_sKeyColumn);
             }
         }
 
-        protected override Result FillPage(ref DataSet p_dsPage, int p_iOffset, int p_iCount)
+        protected override Result ReadRows(ref DataSet p_dsRows)
         {
-            if (p_dsPage == null)
+            DataTable dtRows = new DataTable();
+            foreach (string sField in m_lstFields)
             {
-                p_dsPage = new DataSet();
-            }
-            if (p_dsPage.Tables.Count == 0)
-            {
-                DataTable dtNew = p_dsPage.Tables.Add();
-                foreach (string sField in m_lstFields)
+                if (!dtRows.Columns.Contains(sField))
                 {
-                    if (!dtNew.Columns.Contains(sField))
-                    {
-                        dtNew.Columns.Add(sField, typeof(object));
-                    }
+                    dtRows.Columns.Add(sField, typeof(object));
                 }
             }
-            DataTable dtPage = p_dsPage.Tables[0];
-            int iIndex = 0;
             foreach (object oComponent in m_oComponents)
             {
-                if (iIndex >= p_iOffset && iIndex < p_iOffset + p_iCount)
+                DataRow drRow = dtRows.NewRow();
+                foreach (DataColumn dcColumn in dtRows.Columns)
                 {
-                    DataRow drRow = dtPage.NewRow();
-                    foreach (DataColumn dcColumn in dtPage.Columns)
-                    {
-                        drRow[dcColumn] = ReadPath(oComponent, dcColumn.ColumnName) ?? DBNull.Value;
-                    }
-                    dtPage.Rows.Add(drRow);
+                    drRow[dcColumn] = ReadPath(oComponent, dcColumn.ColumnName) ?? DBNull.Value;
                 }
-                iIndex++;
+                dtRows.Rows.Add(drRow);
             }
+            p_dsRows = new DataSet();
+            p_dsRows.Tables.Add(dtRows);
             return Result.Success;
         }
 

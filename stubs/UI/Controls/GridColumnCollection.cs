@@ -1,4 +1,4 @@
-// Stand-in for the suite's platform: the columns of a grid, by position and by id.
+// Stand-in for the suite's platform: the columns of a grid, in order and by id.
 namespace Welririx.UI.Web.Controls
 {
     using System;
@@ -12,16 +12,6 @@ namespace Welririx.UI.Web.Controls
     public class GridColumnCollection : IEnumerable<GridColumn>
     {
         private readonly List<GridColumn> m_lstColumns = new List<GridColumn>();
-
-        public int Count
-        {
-            get { return m_lstColumns.Count; }
-        }
-
-        public GridColumn this[int p_iIndex]
-        {
-            get { return m_lstColumns[p_iIndex]; }
-        }
 
         public GridColumn this[string p_sName]
         {

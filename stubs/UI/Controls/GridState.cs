@@ -311,7 +311,7 @@ namespace Welririx.UI.Web.Controls
         #region Rows and cells
 
         /// <summary>Rows of a grid (the selected rows).</summary>
-        public class GridRowCollection : IEnumerable<GridRow>
+        public class GridRowCollection
         {
             private readonly List<GridRow> m_lstRows;
 
@@ -328,16 +328,6 @@ namespace Welririx.UI.Web.Controls
             public GridRow this[int p_iIndex]
             {
                 get { return m_lstRows[p_iIndex]; }
-            }
-
-            public IEnumerator<GridRow> GetEnumerator()
-            {
-                return m_lstRows.GetEnumerator();
-            }
-
-            IEnumerator IEnumerable.GetEnumerator()
-            {
-                return GetEnumerator();
             }
         }
 
@@ -391,21 +381,17 @@ namespace Welririx.UI.Web.Controls
             {
                 object oValue;
                 m_dicValues.TryGetValue(p_sDataColumn, out oValue);
-                return new GridCell(p_sDataColumn, oValue is DBNull ? null : oValue);
+                return new GridCell(oValue is DBNull ? null : oValue);
             }
         }
 
         /// <summary>One value of a row.</summary>
         public class GridCell
         {
-            internal GridCell(string p_sColumn, object p_oValue)
+            internal GridCell(object p_oValue)
             {
-                Column = p_sColumn;
                 Value = p_oValue;
             }
-
-            /// <summary>The data column.</summary>
-            public string Column { get; private set; }
 
             /// <summary>The value (null for a database NULL).</summary>
             public object Value { get; private set; }

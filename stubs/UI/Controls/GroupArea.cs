@@ -26,11 +26,7 @@ namespace Welririx.UI.Web.Controls
         protected override void OnLoad(System.EventArgs e)
         {
             base.OnLoad(e);
-            // A page whose screen is closed has no applet, and so no run-time content.
-            if (ControlSupport.GetApplet(this) != null)
-            {
-                EnsureDynamicContent();
-            }
+            EnsureDynamicContent();
         }
 
         /// <summary>Removes the content added at run time.</summary>
@@ -48,23 +44,25 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Adds a text line (a TextTemplate) under the parent (a line added before, else the area).</summary>
         internal void AddDynamicTemplate(string p_sParentID, string p_sID, string p_sFormat, int p_iWidth, bool p_bBold)
         {
-            DynamicEntry oEntry = new DynamicEntry { IsTemplate = true, ParentID = p_sParentID, ID = p_sID, Text = p_sFormat, Width = p_iWidth, Flag = p_bBold };
-            EnsureDynamicContent();
-            Entries.Add(oEntry);
-            Build(oEntry);
+            AddDynamicEntry(new DynamicEntry { IsTemplate = true, ParentID = p_sParentID, ID = p_sID, Text = p_sFormat, Width = p_iWidth, Flag = p_bBold });
         }
 
         /// <summary>Adds a label under the parent (a line added before, else the area).</summary>
         internal void AddDynamicLabel(string p_sParentID, string p_sID, string p_sText, string p_sHandler, bool p_bVisible, string p_sAlign, int p_iWidth, string p_sToolTip)
         {
-            DynamicEntry oEntry = new DynamicEntry
+            AddDynamicEntry(new DynamicEntry
             {
                 ParentID = p_sParentID, ID = p_sID, Text = p_sText, Handler = p_sHandler, Flag = p_bVisible,
                 Align = p_sAlign, Width = p_iWidth, ToolTip = p_sToolTip
-            };
+            });
+        }
+
+        /// <summary>Keeps the entry in the applet state and builds it now.</summary>
+        private void AddDynamicEntry(DynamicEntry p_oEntry)
+        {
             EnsureDynamicContent();
-            Entries.Add(oEntry);
-            Build(oEntry);
+            Entries.Add(p_oEntry);
+            Build(p_oEntry);
         }
 
         /// <summary>The description of the run-time content, kept in the applet state.</summary>
@@ -87,7 +85,7 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Builds the kept run-time content once a request.</summary>
         private void EnsureDynamicContent()
         {
-            // A page without an applet (no screen open) has no run-time content.
+            // A page without an applet (no screen open, or closed) has no run-time content.
             if (m_bBuilt || ControlSupport.GetApplet(this) == null)
             {
                 return;

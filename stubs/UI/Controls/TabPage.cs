@@ -1,13 +1,11 @@
 // Stand-in for the suite's platform: one tab of a TabPane; the applet fills it with a user control (FillTab).
 namespace Welririx.UI.Web.Controls
 {
-    using System.Web.UI;
-
     /// <summary>
     /// Markup: Title (the tab's caption), Handler (applet method called with the tab's id when
     /// the tab is chosen). A plain container for its content.
     /// </summary>
-    public class TabPage : Control
+    public class TabPage : UserControlContainer
     {
         /// <summary>The caption of the tab.</summary>
         public string Title
@@ -21,13 +19,6 @@ namespace Welririx.UI.Web.Controls
         {
             get { return (string)ViewState["Handler"]; }
             set { ViewState["Handler"] = value; }
-        }
-
-        protected override void Render(HtmlTextWriter writer)
-        {
-            writer.Write("<div id=\"" + ControlSupport.Attr(ClientID) + "\">");
-            RenderChildren(writer);
-            writer.Write("</div>");
         }
     }
 }

@@ -5,6 +5,7 @@ namespace Welririx.UI.Web
 
     /// <summary>
     /// A delegate (or a named handler of the applet) to call with the values, on the opener page.
+    /// Without values: the delegate of a message box or search window waiting for its answer.
     /// </summary>
     internal class AppletReturn
     {

@@ -33,8 +33,7 @@ namespace Welririx.UI.Web
         private readonly VisualContext m_context = new VisualContext();
         private readonly List<ViewRecord> m_views = new List<ViewRecord>();
         private readonly List<AppletReturn> m_returns = new List<AppletReturn>();
-        private readonly Dictionary<string, EventDelegate> m_answers = new Dictionary<string, EventDelegate>();
-        private readonly Dictionary<string, string> m_answerPages = new Dictionary<string, string>();
+        private readonly Dictionary<string, AppletReturn> m_answers = new Dictionary<string, AppletReturn>();
         private readonly Dictionary<string, string> m_windowOpeners = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly List<PageCommand> m_shellCommands = new List<PageCommand>();
         private int m_iToken;
@@ -139,14 +138,13 @@ namespace Welririx.UI.Web
             foreach (string sKey in p_page.Request.Form.AllKeys.Where(k => k != null && k.StartsWith(CmdShowMessageBox.AnswerPrefix)).ToArray())
             {
                 string sToken = sKey.Substring(CmdShowMessageBox.AnswerPrefix.Length);
-                EventDelegate callback;
-                if (m_answers.TryGetValue(sToken, out callback))
+                AppletReturn answer;
+                if (m_answers.TryGetValue(sToken, out answer))
                 {
                     m_answers.Remove(sToken);
-                    m_answerPages.Remove(sToken);
-                    if (callback != null)
+                    if (answer.Callback != null)
                     {
-                        result += callback(p_page.Request.Form[sKey]);
+                        result += answer.Callback(p_page.Request.Form[sKey]);
                     }
                 }
             }
@@ -185,14 +183,13 @@ namespace Welririx.UI.Web
         /// <summary>The chosen row of a search window: returned to the window's delegate.</summary>
         internal Result ReturnSearchRow(string p_sToken, object p_oChosen)
         {
-            EventDelegate callback;
-            if (!m_answers.TryGetValue(p_sToken, out callback))
+            AppletReturn answer;
+            if (!m_answers.TryGetValue(p_sToken, out answer))
             {
                 return new Result(this, CommonResultCodes.UIMethodFailure, ResultSeverity.Error, "The search window is no longer open.");
             }
-            m_returns.Add(new AppletReturn(m_answerPages[p_sToken], callback, null, new object[] { p_oChosen }));
+            m_returns.Add(new AppletReturn(answer.PagePath, answer.Callback, null, new object[] { p_oChosen }));
             m_answers.Remove(p_sToken);
-            m_answerPages.Remove(p_sToken);
             return Result.Success;
         }
 
@@ -260,7 +257,6 @@ namespace Welririx.UI.Web
             m_views.Clear();
             m_returns.Clear();
             m_answers.Clear();
-            m_answerPages.Clear();
             m_windowOpeners.Clear();
             m_compList.Clear();
         }
@@ -398,9 +394,7 @@ namespace Welririx.UI.Web
                                   "SetCurrentTab: no tab pane " + p_sTabPaneID + " on the page.");
             }
             pane.SelectedTab = p_sTabPageID;
-            string sPath = CurrentPagePath;
-            m_views.RemoveAll(v => v.Url == null && SamePath(v.PagePath, sPath) && v.Container == pane.UniqueID);
-            m_views.Add(new ViewRecord(sPath, pane.UniqueID, null, p_sTabPageID));
+            RecordView(new ViewRecord(CurrentPagePath, pane.UniqueID, null, p_sTabPageID));
             return Result.Success;
         }
 
@@ -471,13 +465,10 @@ namespace Welririx.UI.Web
             return AddPageCommand(new CmdShowMessageBox(p_sHtmlText));
         }
 
-        /// <summary>Shows the text with the buttons of the type; the delegate gets the button's name ("Yes", "No", "OK").</summary>
+        /// <summary>Shows the text with the Yes and No buttons (YesNo is the only type); the delegate gets the button's name ("Yes", "No").</summary>
         public Result OpenMessageBox(string p_sHtmlText, CmdShowMessageBox.MessageBoxType p_type, EventDelegate p_callback, CmdShowMessageBox.MessageBoxButton p_defaultButton)
         {
-            string sToken = NewToken();
-            m_answers[sToken] = p_callback;
-            m_answerPages[sToken] = CurrentPagePath;
-            return AddPageCommand(new CmdShowMessageBox(p_sHtmlText, p_type, sToken, p_defaultButton));
+            return AddPageCommand(new CmdShowMessageBox(p_sHtmlText, NewAnswer(p_callback), p_defaultButton));
         }
 
         /// <summary>Opens the page of this applet in a popup window.</summary>
@@ -563,10 +554,7 @@ namespace Welririx.UI.Web
         /// </summary>
         public Result OpenGenericSearchWindow(EventDelegate p_onClose, bool p_bModal, bool p_bSingleSelect)
         {
-            string sToken = NewToken();
-            m_answers[sToken] = p_onClose;
-            m_answerPages[sToken] = CurrentPagePath;
-            string sUrl = PagePath + m_SEARCHUrl + "?" + ShellHandler.SearchKey + "=" + sToken;
+            string sUrl = PagePath + m_SEARCHUrl + "?" + ShellHandler.SearchKey + "=" + NewAnswer(p_onClose);
             return AddPageCommand(new CmdOpenModalWindow(AppletSession.AddAppletID(sUrl, this), 500, 400, "Search"));
         }
 
@@ -618,9 +606,15 @@ namespace Welririx.UI.Web
                 m_views.RemoveAll(v => SamePath(v.PagePath, sPath) && v.Container.StartsWith(sPrefix, StringComparison.Ordinal));
             }
             LoadInto(page, p_container, p_sUrl);
-            m_views.RemoveAll(v => v.Url != null && SamePath(v.PagePath, sPath) && v.Container == p_container.UniqueID);
-            m_views.Add(new ViewRecord(sPath, p_container.UniqueID, p_sUrl, null));
+            RecordView(new ViewRecord(sPath, p_container.UniqueID, p_sUrl, null));
             return Result.Success;
+        }
+
+        /// <summary>Records the content for the next requests, in place of the record of the same kind (view or current tab) of its container.</summary>
+        private void RecordView(ViewRecord p_record)
+        {
+            m_views.RemoveAll(v => (v.Url == null) == (p_record.Url == null) && SamePath(v.PagePath, p_record.PagePath) && v.Container == p_record.Container);
+            m_views.Add(p_record);
         }
 
         /// <summary>Replaces the container's content by the user control (ID: container ID + "_view").</summary>
@@ -709,10 +703,13 @@ namespace Welririx.UI.Web
             return String.Equals(p_sA, p_sB, StringComparison.OrdinalIgnoreCase);
         }
 
-        private string NewToken()
+        /// <summary>Keeps the delegate (and the current page) under a new token, until the answer comes; returns the token.</summary>
+        private string NewAnswer(EventDelegate p_callback)
         {
             m_iToken++;
-            return m_iToken.ToString();
+            string sToken = m_iToken.ToString();
+            m_answers[sToken] = new AppletReturn(CurrentPagePath, p_callback, null, null);
+            return sToken;
         }
 
         #endregion
