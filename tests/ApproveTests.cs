@@ -1,5 +1,6 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.ReviewScreen;
     using static Welririx.Tests.TestDatabase;
     using System;
     using System.Linq;
@@ -152,13 +153,8 @@ namespace Welririx.Tests
         /// <summary>Opens the screen, searches the cycle (running its analysis) with the Cycle/Both/Additional choice.</summary>
         private static Browser Search(string p_sCycle, string p_sReadings)
         {
-            Browser browser = new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", p_sCycle).PostBack("ebCycle", "")
-                .Set("ddConditional", p_sReadings).Click("btnSearch");
-            if (browser.Html.Contains("shellAnswer_"))
-            {
-                browser.Click("shellAnswer_").Click("btnSearch");
-            }
-            return browser;
+            return RunAnalysisWhenAsked(new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", p_sCycle).PostBack("ebCycle", "")
+                .Set("ddConditional", p_sReadings).Click("btnSearch"));
         }
 
         /// <summary>The key of the grid row of the meter on the page shown, or null.</summary>
@@ -214,17 +210,17 @@ namespace Welririx.Tests
             for (int i = 0; i < p_aCurrentReadings.Length; i++)
             {
                 int? iReading = p_aCurrentReadings[i];
-                Scalar("WITH a AS (INSERT INTO assetmanagement_water.address (addressline, city, zip) VALUES (@p1 || ' Test Street', 'Springfield', '12345') RETURNING addresskey),"
-                    + " w AS (INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey, installdate)"
-                    + "   SELECT @p1, 'RES', addresskey, current_date - 800 FROM a RETURNING assetkey, addresskey),"
+                Scalar("WITH a AS (INSERT INTO assetmanagement_water.address (addressline) VALUES (@p1 || ' Test Street') RETURNING addresskey),"
+                    + " w AS (INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey)"
+                    + "   SELECT @p1, 'RES', addresskey FROM a RETURNING assetkey, addresskey),"
                     + " p AS (INSERT INTO assetmanagement_water.meterposition (addresskey, position, assetkey, routekey, indexno)"
                     + "   SELECT w.addresskey, 1, w.assetkey, r.routekey, @p2 FROM w, metermanagement_water.route r WHERE r.routeid = @p0),"
-                    + " b AS (INSERT INTO billing.account (accountno, addresskey, customername, opendate) SELECT @p1, addresskey, 'Customer', current_date - 700 FROM a)"
-                    + " INSERT INTO assetmanagement_water.meterreading (assetkey, addresskey, position, cyclekey, readingdatetime, reading, usage, billableusage, iscycle, readyflag)"
-                    + " SELECT w.assetkey, w.addresskey, 1, c.readingcyclekey, current_date - d.daysago + time '08:00', d.reading, d.reading - d.previous, d.reading - d.previous, d.iscycle, d.ready"
-                    + " FROM w, metermanagement_water.readingcycle c, (VALUES (91, 1000, 1000, 'Y', 'Y'), (61, 1030, 1000, 'Y', 'Y'), (31, 1060, 1030, 'Y', 'Y'),"
+                    + " b AS (INSERT INTO billing.account (accountno, addresskey, opendate) SELECT @p1, addresskey, current_date - 700 FROM a)"
+                    + " INSERT INTO assetmanagement_water.meterreading (assetkey, addresskey, position, readingdatetime, reading, usage, billableusage, iscycle, readyflag)"
+                    + " SELECT w.assetkey, w.addresskey, 1, current_date - d.daysago + time '08:00', d.reading, d.reading - d.previous, d.reading - d.previous, d.iscycle, d.ready"
+                    + " FROM w, (VALUES (91, 1000, 1000, 'Y', 'Y'), (61, 1030, 1000, 'Y', 'Y'), (31, 1060, 1030, 'Y', 'Y'),"
                     + "   (1, CAST(@p3 AS integer), 1060, @p4, 'N')) d (daysago, reading, previous, iscycle, ready)"
-                    + " WHERE c.code = @p0 AND d.reading IS NOT NULL",
+                    + " WHERE d.reading IS NOT NULL",
                     p_sCycle, p_sCycle + "-" + (i + 1), i + 1, iReading.HasValue ? (object)Math.Abs(iReading.Value) : DBNull.Value, iReading < 0 ? "N" : "Y");
             }
         }

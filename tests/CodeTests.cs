@@ -1,7 +1,7 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.ReviewScreen;
     using System.Linq;
-    using System.Net;
     using System.Text.RegularExpressions;
     using Xunit;
 
@@ -103,18 +103,8 @@ namespace Welririx.Tests
         /// <summary>The review screen searched for cycle C01 (the analysis is run when there is none), on the tab.</summary>
         private static Browser Search(string tab)
         {
-            Browser browser = new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", "C01").PostBack("ebCycle", "").Click("btnSearch");
-            if (browser.Html.Contains("shellAnswer_"))
-            {
-                browser.Click("shellAnswer_").Click("btnSearch");
-            }
-            return browser.PostBack("tbWaterCycleReading", tab);
-        }
-
-        /// <summary>The cells of the grid row that shows the text ("" when none does).</summary>
-        private static string Row(Browser browser, string text)
-        {
-            return Regex.Match(browser.Html, "<tr>((?:(?!</tr>).)*" + text + "(?:(?!</tr>).)*)</tr>").Groups[1].Value;
+            return RunAnalysisWhenAsked(new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", "C01").PostBack("ebCycle", "").Click("btnSearch"))
+                .PostBack("tbWaterCycleReading", tab);
         }
 
         /// <summary>The service request (and work order) cells of the row, joined by " / ".</summary>
@@ -123,25 +113,10 @@ namespace Welririx.Tests
             return string.Join(" / ", Regex.Matches(Row(browser, text), ">([^<>]*)</a>").Cast<Match>().Skip(2).Select(m => m.Groups[1].Value));
         }
 
-        private static string CheckBox(Browser browser, string text)
-        {
-            return Regex.Match(Row(browser, text), "type=\"checkbox\" name=\"([^\"]*)\"").Groups[1].Value;
-        }
-
-        private static string Key(Browser browser, string text)
-        {
-            return Regex.Match(CheckBox(browser, text), "\\$row(\\d+)$").Groups[1].Value;
-        }
-
         /// <summary>The full name of a button of the page that is not shown, beside a button that is.</summary>
         private static string ButtonName(Browser browser, string shown, string hidden)
         {
             return Regex.Match(browser.Html, "name=\"([^\"]*)" + shown + "\"").Groups[1].Value + hidden;
-        }
-
-        private static string PopupUrl(Browser browser)
-        {
-            return WebUtility.HtmlDecode(Regex.Match(browser.Html, "class=\"shellModalWindow\" href=\"([^\"]*)\"").Groups[1].Value);
         }
     }
 }

@@ -1,5 +1,6 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.ReviewScreen;
     using static Welririx.Tests.TestDatabase;
     using System;
     using System.Globalization;
@@ -143,33 +144,7 @@ namespace Welririx.Tests
             {
                 browser.Set("ddConditional", "Cycle");
             }
-            browser.Click("btnSearch");
-            if (browser.Html.Contains("shellAnswer_"))
-            {
-                browser.Click("shellAnswer_").Click("btnSearch");
-            }
-            return browser;
-        }
-
-        /// <summary>The cells of the grid row that shows the text ("" when none does).</summary>
-        private static string Row(Browser browser, string text)
-        {
-            return Regex.Match(browser.Html, "<tr>((?:(?!</tr>).)*" + text + "(?:(?!</tr>).)*)</tr>").Groups[1].Value;
-        }
-
-        private static string CheckBox(Browser browser, string text)
-        {
-            return Regex.Match(Row(browser, text), "type=\"checkbox\" name=\"([^\"]*)\"").Groups[1].Value;
-        }
-
-        private static string Key(Browser browser, string text)
-        {
-            return Regex.Match(CheckBox(browser, text), "\\$row(\\d+)$").Groups[1].Value;
-        }
-
-        private static string PopupUrl(Browser browser)
-        {
-            return WebUtility.HtmlDecode(Regex.Match(browser.Html, "class=\"shellModalWindow\" href=\"([^\"]*)\"").Groups[1].Value);
+            return RunAnalysisWhenAsked(browser.Click("btnSearch"));
         }
 
         private static string MessageBox(Browser browser)

@@ -1,5 +1,6 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.ReviewScreen;
     using static Welririx.Tests.TestDatabase;
     using System;
     using System.Globalization;
@@ -99,12 +100,7 @@ namespace Welririx.Tests
         private static Browser Search(string p_sCycle, string p_sRoute, string p_sCompare)
         {
             Browser browser = new Browser().Get(ReviewScreenTests.ShellUrl).Set("ebCycle", p_sCycle).PostBack("ebCycle", "");
-            browser.Set("ddlRoute", OptionValue(browser, p_sRoute)).Set("ddlCompare", p_sCompare).Set("ddConditional", "Cycle").Click("btnSearch");
-            if (browser.Html.Contains("shellAnswer_"))
-            {
-                browser.Click("shellAnswer_").Click("btnSearch");
-            }
-            return browser;
+            return RunAnalysisWhenAsked(browser.Set("ddlRoute", OptionValue(browser, p_sRoute)).Set("ddlCompare", p_sCompare).Set("ddConditional", "Cycle").Click("btnSearch"));
         }
 
         /// <summary>The popup window the page opened last.</summary>

@@ -63,7 +63,7 @@ namespace Welririx.Tests
         public void PickingACycleInTheLookupFillsTheBoxAndTheRoutes()
         {
             Browser browser = new Browser().Get(ShellUrl).Click("btnCycleLookup");
-            Browser popup = browser.OpenWindow(WebUtility.HtmlDecode(Regex.Match(browser.Html, "class=\"shellModalWindow\" href=\"([^\"]*)\"").Groups[1].Value));
+            Browser popup = browser.OpenWindow(ReviewScreen.PopupUrl(browser));
 
             Assert.Contains("Monthly cycle 1", popup.Text);
             Assert.Contains("Monthly cycle 2", popup.Text);

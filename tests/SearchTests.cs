@@ -1,5 +1,6 @@
 namespace Welririx.Tests
 {
+    using static Welririx.Tests.ReviewScreen;
     using static Welririx.Tests.TestDatabase;
     using System;
     using System.Linq;
@@ -33,7 +34,7 @@ namespace Welririx.Tests
             Assert.Empty(Rows(browser));
 
             browser.Click("btnSearch").Answer("Yes");
-            Browser status = browser.OpenWindow(Popup(browser));
+            Browser status = browser.OpenWindow(PopupUrl(browser));
             Assert.Contains("Batch Task WMeterReviewC01-1-3", status.Text);
             Assert.Matches("Status\\s+Completed", status.Text);
 
@@ -228,11 +229,6 @@ namespace Welririx.Tests
         private static void RestoreOptions()
         {
             Open("C01", "Previous Reading", "All").Click("btnSearch");
-        }
-
-        private static string Popup(Browser browser)
-        {
-            return WebUtility.HtmlDecode(Regex.Match(browser.Html, "class=\"shellModalWindow\" href=\"([^\"]*)\"").Groups[1].Value);
         }
 
         /// <summary>The data rows (with a row check box) of the grid shown.</summary>

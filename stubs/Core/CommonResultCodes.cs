@@ -3,7 +3,6 @@ namespace Welririx.Core
 {
     public static class CommonResultCodes
     {
-        public const long Success = 0;
         public const long NoDataFound = 1;
         public const long Unknown = 2;
         public const long System = 3;

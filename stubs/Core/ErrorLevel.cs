@@ -3,9 +3,6 @@ namespace Welririx.Core
 {
     public enum ErrorLevel
     {
-        Success = ResultSeverity.Success,
-        Warning = ResultSeverity.Warning,
-        Error = ResultSeverity.Error,
-        Critical = ResultSeverity.Critical
+        Error = ResultSeverity.Error
     }
 }

@@ -4,51 +4,48 @@ namespace Welririx.Core
     using System;
 
     /// <summary>
-    /// Outcome of a call: severity, code and description. A success may carry the NoDataFound flag.
+    /// Outcome of a call: severity and description (the callers' source, code and exception are not
+    /// kept: nothing reads them). A success may carry the NoDataFound flag.
     /// </summary>
     public class Result
     {
         private readonly ResultSeverity m_severity;
-        private readonly long m_code;
         private readonly string m_description;
         private readonly bool m_noDataFound;
-        private readonly Exception m_exception;
 
         public Result(object source, long code, ResultSeverity severity, string message)
-            : this(source, code, severity, message, null)
+            : this(severity, message, false)
         {
         }
 
         public Result(object source, long code, ResultSeverity severity, string message, Exception ex)
-            : this(severity, code, message, false, ex)
+            : this(severity, message, false)
         {
         }
 
-        /// <summary>A failure with the code and message.</summary>
+        /// <summary>A failure with the message.</summary>
         public Result(long code, string message)
-            : this(ResultSeverity.Error, code, message, false, null)
+            : this(ResultSeverity.Error, message, false)
         {
         }
 
-        private Result(ResultSeverity severity, long code, string description, bool noDataFound, Exception ex)
+        private Result(ResultSeverity severity, string description, bool noDataFound)
         {
             m_severity = severity;
-            m_code = code;
             m_description = description ?? "";
             m_noDataFound = noDataFound;
-            m_exception = ex;
         }
 
         /// <summary>A fresh success each time.</summary>
         public static Result Success
         {
-            get { return new Result(ResultSeverity.Success, CommonResultCodes.Success, "", false, null); }
+            get { return new Result(ResultSeverity.Success, "", false); }
         }
 
         /// <summary>A success that found no data.</summary>
         public static Result NoDataFound
         {
-            get { return new Result(ResultSeverity.Success, CommonResultCodes.NoDataFound, "", true, null); }
+            get { return new Result(ResultSeverity.Success, "", true); }
         }
 
         public string Description { get { return m_description; } }
@@ -64,16 +61,9 @@ namespace Welririx.Core
         {
             if (a == null) return b;
             if (b == null) return a;
-            Result worst = b.m_severity > a.m_severity ? b : a;
             string description = a.m_description.Length == 0 ? b.m_description
                 : b.m_description.Length == 0 ? a.m_description : a.m_description + " " + b.m_description;
-            return new Result(worst.m_severity, worst.m_code, description,
-                a.m_noDataFound || b.m_noDataFound, worst.m_exception ?? a.m_exception ?? b.m_exception);
-        }
-
-        public override string ToString()
-        {
-            return m_severity + " " + m_code + ": " + m_description;
+            return new Result(b.m_severity > a.m_severity ? b.m_severity : a.m_severity, description, a.m_noDataFound || b.m_noDataFound);
         }
     }
 }

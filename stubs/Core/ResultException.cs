@@ -1,4 +1,4 @@
-// Stand-in for the suite's platform: an exception that carries a Result.
+// Stand-in for the suite's platform: an exception whose message tells a failed Result's description.
 namespace Welririx.Core
 {
     using System;
@@ -13,9 +13,6 @@ namespace Welririx.Core
         public ResultException(string message, Result result)
             : base(message + " " + result.Description)
         {
-            Result = result;
         }
-
-        public Result Result { get; private set; }
     }
 }

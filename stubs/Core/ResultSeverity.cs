@@ -4,7 +4,6 @@ namespace Welririx.Core
     public enum ResultSeverity
     {
         Success = 0,
-        Information = 1,
         Warning = 2,
         Alert = 3,
         Error = 4,

@@ -65,8 +65,7 @@ CREATE TABLE crm.probdefn (
 );
 
 CREATE TABLE crm.resolution (
-    code         varchar(20) PRIMARY KEY,
-    description  varchar(200)
+    code  varchar(20) PRIMARY KEY
 );
 
 -- A service request. status: OPEN, CANCELLED (a cancelled re-read request is resolved too).
@@ -128,15 +127,12 @@ CREATE SCHEMA assetmanagement_water;
 -- A service address.
 CREATE TABLE assetmanagement_water.address (
     addresskey   serial PRIMARY KEY,
-    addressline  varchar(200) NOT NULL,
-    city         varchar(100),
-    zip          varchar(20)
+    addressline  varchar(200) NOT NULL
 );
 
 -- Meter unit types. configuration: MeterRegisterConfig by number (SingleRead = 0, DualRead = 1).
 CREATE TABLE assetmanagement_water.unittype (
     code           varchar(20) PRIMARY KEY,
-    description    varchar(200),
     configuration  integer NOT NULL DEFAULT 0
 );
 
@@ -145,8 +141,7 @@ CREATE TABLE assetmanagement_water.watermeter (
     assetkey     serial PRIMARY KEY,
     meterid      varchar(40) NOT NULL UNIQUE,
     unittype     varchar(20) REFERENCES assetmanagement_water.unittype (code),
-    addresskey   integer REFERENCES assetmanagement_water.address (addresskey),
-    installdate  date
+    addresskey   integer REFERENCES assetmanagement_water.address (addresskey)
 );
 
 -- A meter position of an address: the meter now installed there, the reading route
@@ -166,7 +161,6 @@ CREATE TABLE assetmanagement_water.meterposition (
 -- work order activity.
 CREATE TABLE assetmanagement_water.meterreadercode (
     code          varchar(20) PRIMARY KEY,
-    description   varchar(200),
     exceptflag    char(1) NOT NULL DEFAULT 'N',
     defsrprobkey  integer REFERENCES crm.probdefn (probkey),
     actkey        integer REFERENCES workmanagement.actdefn (actkey)
@@ -174,15 +168,13 @@ CREATE TABLE assetmanagement_water.meterreadercode (
 
 CREATE TABLE assetmanagement_water.meterproblemcode (
     code          varchar(20) PRIMARY KEY,
-    description   varchar(200),
     exceptflag    char(1) NOT NULL DEFAULT 'N',
     defsrprobkey  integer REFERENCES crm.probdefn (probkey),
     actkey        integer REFERENCES workmanagement.actdefn (actkey)
 );
 
 -- A reading of the meter (assetkey) at a meter position (addresskey, position).
--- readyflag 'Y': approved, ready to bill. cyclekey: the reading cycle (metermanagement_water.readingcycle)
--- the reading was taken for; iscycle 'Y' a cycle reading, 'N' an additional one.
+-- readyflag 'Y': approved, ready to bill. iscycle 'Y': a cycle reading, 'N' an additional one.
 -- highreading/highusage/highbillableusage: the second register of a dual-read meter.
 -- isbilled 'Y': the reading has been billed; it stays ready to bill (it cannot be unapproved).
 CREATE TABLE assetmanagement_water.meterreading (
@@ -190,7 +182,6 @@ CREATE TABLE assetmanagement_water.meterreading (
     assetkey           integer REFERENCES assetmanagement_water.watermeter (assetkey),
     addresskey         integer NOT NULL,
     position           integer NOT NULL,
-    cyclekey           integer,
     readingdatetime    timestamp NOT NULL,
     reading            numeric(14,3) NOT NULL DEFAULT 0,
     usage              numeric(14,3) NOT NULL DEFAULT 0,
@@ -201,7 +192,6 @@ CREATE TABLE assetmanagement_water.meterreading (
     iscycle            char(1) NOT NULL DEFAULT 'Y',
     isestimate         char(1) NOT NULL DEFAULT 'N',
     isnoread           char(1) NOT NULL DEFAULT 'N',
-    isinitial          char(1) NOT NULL DEFAULT 'N',
     readyflag          char(1) NOT NULL DEFAULT 'N',
     readercode         varchar(20),
     problemcode        varchar(20),
@@ -221,7 +211,6 @@ CREATE TABLE billing.account (
     accountkey           serial PRIMARY KEY,
     accountno            varchar(40) NOT NULL UNIQUE,
     addresskey           integer NOT NULL REFERENCES assetmanagement_water.address (addresskey),
-    customername         varchar(200),
     opendate             date NOT NULL,
     closedate            date,
     preselectforbilling  char(1) NOT NULL DEFAULT 'N'
@@ -238,9 +227,10 @@ INSERT INTO crm.probdefn (probcode, description, priority, responsibility, isrer
     ('ACCESS',  'No access to meter',          'LOW',    'METER READING', 'N'),
     ('DAMAGE',  'Damaged meter',               'HIGH',   'FIELD SERVICE', 'N');
 
-INSERT INTO crm.resolution (code, description) VALUES
-    ('DONE',   'Completed'),
-    ('CANCEL', 'Cancelled by reading review');
+-- DONE: completed; CANCEL: cancelled by reading review.
+INSERT INTO crm.resolution (code) VALUES
+    ('DONE'),
+    ('CANCEL');
 
 INSERT INTO workmanagement.actdefn (actcode, description, priority) VALUES
     ('INSPECT', 'Inspect meter',  'NORMAL'),
@@ -248,17 +238,20 @@ INSERT INTO workmanagement.actdefn (actcode, description, priority) VALUES
     ('REPLACE', 'Replace meter',  'HIGH'),
     ('CLEAR',   'Clear access',   'LOW');
 
-INSERT INTO assetmanagement_water.unittype (code, description, configuration) VALUES
-    ('RES', 'Residential single register', 0),
-    ('COM', 'Commercial single register',  0),
-    ('DUAL', 'Dual register compound',     1);
+-- Residential and commercial single register meters, dual register compound meters.
+INSERT INTO assetmanagement_water.unittype (code, configuration) VALUES
+    ('RES', 0),
+    ('COM', 0),
+    ('DUAL', 1);
 
-INSERT INTO assetmanagement_water.meterreadercode (code, description, exceptflag, defsrprobkey, actkey) VALUES
-    ('DOG', 'Dog in yard',      'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'ACCESS'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'CLEAR')),
-    ('LCK', 'Gate locked',      'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'ACCESS'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'CLEAR')),
-    ('OK',  'Read without note', 'N', NULL, NULL);
+-- DOG: dog in yard; LCK: gate locked; OK: read without note.
+INSERT INTO assetmanagement_water.meterreadercode (code, exceptflag, defsrprobkey, actkey) VALUES
+    ('DOG', 'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'ACCESS'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'CLEAR')),
+    ('LCK', 'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'ACCESS'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'CLEAR')),
+    ('OK',  'N', NULL, NULL);
 
-INSERT INTO assetmanagement_water.meterproblemcode (code, description, exceptflag, defsrprobkey, actkey) VALUES
-    ('BRK', 'Broken register',  'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'DAMAGE'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'REPLACE')),
-    ('LKG', 'Leak at meter',    'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'LEAK'),   (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'REPAIR')),
-    ('FOG', 'Fogged dial',      'N', (SELECT probkey FROM crm.probdefn WHERE probcode = 'MTRINSP'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'INSPECT'));
+-- BRK: broken register; LKG: leak at meter; FOG: fogged dial.
+INSERT INTO assetmanagement_water.meterproblemcode (code, exceptflag, defsrprobkey, actkey) VALUES
+    ('BRK', 'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'DAMAGE'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'REPLACE')),
+    ('LKG', 'Y', (SELECT probkey FROM crm.probdefn WHERE probcode = 'LEAK'),   (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'REPAIR')),
+    ('FOG', 'N', (SELECT probkey FROM crm.probdefn WHERE probcode = 'MTRINSP'), (SELECT actkey FROM workmanagement.actdefn WHERE actcode = 'INSPECT'));

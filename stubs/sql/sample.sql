@@ -4,9 +4,9 @@
 -- Readings are dated relative to today: the current reading one day ago (inside the cycle's
 -- current period), earlier ones 31, 61 and 91 days ago, 30 units of usage a period unless noted.
 
--- A unit type that has no reading review setup.
-INSERT INTO assetmanagement_water.unittype (code, description, configuration) VALUES
-    ('IRR', 'Irrigation meter', 0);
+-- A unit type (irrigation meters) that has no reading review setup.
+INSERT INTO assetmanagement_water.unittype (code, configuration) VALUES
+    ('IRR', 0);
 
 -- addr: address number; route; indexno; unit type; manual review; account state (O open, C closed);
 -- what the analysis should find.
@@ -44,12 +44,12 @@ INSERT INTO sample_position VALUES
     (211, 'R200', 110, 'RES', 'N', 'O', 'Normal Usage, reader code LCK (reader code tab)'),
     (212, 'R200', 120, 'RES', 'N', 'O', 'Normal Usage, problem code LKG (problem code tab)');
 
-INSERT INTO assetmanagement_water.address (addressline, city, zip)
-SELECT addr || CASE WHEN routeid = 'R100' THEN ' North Street' ELSE ' South Street' END, 'Springfield', '12345'
+INSERT INTO assetmanagement_water.address (addressline)
+SELECT addr || CASE WHEN routeid = 'R100' THEN ' North Street' ELSE ' South Street' END
 FROM sample_position ORDER BY addr;
 
-INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey, installdate)
-SELECT 'M' || sp.addr, sp.unittype, a.addresskey, current_date - 800
+INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey)
+SELECT 'M' || sp.addr, sp.unittype, a.addresskey
 FROM sample_position sp
 JOIN assetmanagement_water.address a ON a.addressline LIKE sp.addr || ' %'
 ORDER BY sp.addr;
@@ -61,8 +61,8 @@ JOIN assetmanagement_water.address a ON a.addressline LIKE sp.addr || ' %'
 JOIN assetmanagement_water.watermeter wm ON wm.meterid = 'M' || sp.addr
 JOIN metermanagement_water.route r ON r.routeid = sp.routeid;
 
-INSERT INTO billing.account (accountno, addresskey, customername, opendate, closedate)
-SELECT 'A' || sp.addr, a.addresskey, 'Customer ' || sp.addr, current_date - 700,
+INSERT INTO billing.account (accountno, addresskey, opendate, closedate)
+SELECT 'A' || sp.addr, a.addresskey, current_date - 700,
        CASE WHEN sp.account = 'C' THEN current_date - 100 END
 FROM sample_position sp
 JOIN assetmanagement_water.address a ON a.addressline LIKE sp.addr || ' %'
@@ -121,11 +121,10 @@ INSERT INTO sample_reading VALUES
     (212, 1, 1090, 0, 'Y', 'N', 'N', 'N', NULL, 'LKG', 'Water around the meter box');
 
 INSERT INTO assetmanagement_water.meterreading
-    (assetkey, addresskey, position, cyclekey, readingdatetime, reading, usage, billableusage,
+    (assetkey, addresskey, position, readingdatetime, reading, usage, billableusage,
      highreading, highusage, highbillableusage, iscycle, isestimate, isnoread, readyflag,
      readercode, problemcode, fieldnotes)
 SELECT wm.assetkey, mp.addresskey, mp.position,
-       (SELECT readingcyclekey FROM metermanagement_water.readingcycle WHERE code = 'C01'),
        current_date - sr.daysago + time '08:00',
        sr.reading,
        CASE WHEN sr.isnoread = 'Y' THEN 0
@@ -168,11 +167,11 @@ INSERT INTO sample_position VALUES
     (309, 1160, 'N', '{1000,1030,1060}'),
     (310, 1000, 'N', '{1000,1000,1000}');
 
-INSERT INTO assetmanagement_water.address (addressline, city, zip)
-SELECT addr || ' East Street', 'Springfield', '12345' FROM sample_position ORDER BY addr;
+INSERT INTO assetmanagement_water.address (addressline)
+SELECT addr || ' East Street' FROM sample_position ORDER BY addr;
 
-INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey, installdate)
-SELECT 'M' || sp.addr, 'RES', a.addresskey, current_date - 800
+INSERT INTO assetmanagement_water.watermeter (meterid, unittype, addresskey)
+SELECT 'M' || sp.addr, 'RES', a.addresskey
 FROM sample_position sp JOIN assetmanagement_water.address a ON a.addressline = sp.addr || ' East Street'
 WHERE sp.addr <> 304 ORDER BY sp.addr;
 
@@ -183,13 +182,13 @@ JOIN assetmanagement_water.address a ON a.addressline = sp.addr || ' East Street
 LEFT JOIN assetmanagement_water.watermeter wm ON wm.meterid = 'M' || sp.addr
 JOIN metermanagement_water.route r ON r.routeid = 'R300';
 
-INSERT INTO billing.account (accountno, addresskey, customername, opendate)
-SELECT 'A' || sp.addr, a.addresskey, 'Customer ' || sp.addr, current_date - 700
+INSERT INTO billing.account (accountno, addresskey, opendate)
+SELECT 'A' || sp.addr, a.addresskey, current_date - 700
 FROM sample_position sp JOIN assetmanagement_water.address a ON a.addressline = sp.addr || ' East Street' ORDER BY sp.addr;
 
 INSERT INTO assetmanagement_water.meterreading
-    (assetkey, addresskey, position, cyclekey, readingdatetime, reading, usage, billableusage, isnoread, readyflag)
-SELECT wm.assetkey, wm.addresskey, 1, (SELECT readingcyclekey FROM metermanagement_water.readingcycle WHERE code = 'C03'),
+    (assetkey, addresskey, position, readingdatetime, reading, usage, billableusage, isnoread, readyflag)
+SELECT wm.assetkey, wm.addresskey, 1,
        current_date - r.daysago + time '08:00', r.reading, r.usage, r.usage, r.isnoread, r.readyflag
 FROM sample_position sp
 JOIN assetmanagement_water.watermeter wm ON wm.meterid = 'M' || sp.addr

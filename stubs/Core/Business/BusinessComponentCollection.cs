@@ -51,11 +51,6 @@ namespace Welririx.Core.Business
             return Load(null, where, null);
         }
 
-        public Result Load(DBOperativeCollection where, DBOperativeCollection orderBy)
-        {
-            return Load(null, where, orderBy);
-        }
-
         /// <summary>Loads the rows that the conditions select, in the order of the sort terms.</summary>
         public Result Load(DBOperativeCollection schema, DBOperativeCollection where, DBOperativeCollection orderBy)
         {

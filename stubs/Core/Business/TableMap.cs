@@ -80,7 +80,6 @@ namespace Welririx.Core.Business
                 string text = ((string)value).Trim().ToUpperInvariant();
                 return text == "Y" || text == "YES" || text == "TRUE" || text == "1";
             }
-            if (target == typeof(string) && value is bool) return (bool)value ? "Y" : "N";
             return Convert.ChangeType(value, target);
         }
 
@@ -91,10 +90,9 @@ namespace Welririx.Core.Business
             if (value == null) return DBNull.Value;
             if (value is DateTime && (DateTime)value == NullDefault.DateTimeDefault) return DBNull.Value;
             if (value is bool && columnType.StartsWith("char")) return (bool)value ? "Y" : "N";
-            if (value is Enum) return columnType.StartsWith("char") || columnType == "text" ? (object)value.ToString() : Convert.ToInt32(value);
+            if (value is Enum) return columnType.StartsWith("char") ? (object)value.ToString() : Convert.ToInt32(value);
             if (columnType == "numeric" && !(value is decimal)) return Convert.ToDecimal(value);
             if (columnType == "integer" && !(value is int)) return Convert.ToInt32(value);
-            if (columnType == "boolean" && value is string) return ToProperty(value, typeof(bool));
             return value;
         }
     }

@@ -4,10 +4,6 @@ namespace Welririx.Core.Data
     public enum ComparisonOperator
     {
         EqualsTo = 0,
-        NotEqualTo = 1,
-        LessThan = 2,
-        LessThanOrEqual = 3,
-        GreaterThan = 4,
-        GreaterThanOrEqual = 5
+        GreaterThanOrEqual = 1
     }
 }

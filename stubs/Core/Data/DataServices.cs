@@ -23,7 +23,7 @@ namespace Welririx.Core
                     }
                     finally
                     {
-                        Release(provider, command);
+                        Release(command);
                     }
                 }
                 if (dataSet.Tables.Count == 0 || dataSet.Tables[0].Rows.Count == 0) return Result.NoDataFound;
@@ -47,7 +47,7 @@ namespace Welririx.Core
                     }
                     finally
                     {
-                        Release(provider, command);
+                        Release(command);
                     }
                 }
                 return Result.Success;
@@ -70,16 +70,17 @@ namespace Welririx.Core
                 }
                 finally
                 {
-                    Release(provider, command);
+                    Release(command);
                 }
             }
         }
 
         private static NpgsqlCommand CreateCommand(DBProvider provider, string sql, DBParameterCollection parameters)
         {
+            DBProvider current = provider ?? ServerApplication.Provider;
             bool owned;
-            NpgsqlConnection connection = (provider ?? ServerApplication.Provider).OpenConnection(out owned);
-            NpgsqlCommand command = new NpgsqlCommand(sql, connection, owned ? null : (provider ?? ServerApplication.Provider).Transaction);
+            NpgsqlConnection connection = current.OpenConnection(out owned);
+            NpgsqlCommand command = new NpgsqlCommand(sql, connection, owned ? null : current.Transaction);
             if (parameters != null)
             {
                 foreach (var parameter in parameters)
@@ -90,9 +91,10 @@ namespace Welririx.Core
             return command;
         }
 
-        private static void Release(DBProvider provider, NpgsqlCommand command)
+        /// <summary>Closes the command's connection unless it is a transaction's.</summary>
+        private static void Release(NpgsqlCommand command)
         {
-            if (command.Transaction == null && command.Connection != null)
+            if (command.Transaction == null)
             {
                 command.Connection.Dispose();
             }

@@ -43,9 +43,7 @@ namespace Welririx.Core.Data
         public override string RenderCondition(DBParameterCollection parameters)
         {
             if (!m_isCondition) return null;
-            if (m_value == null) return Column + (m_operator == ComparisonOperator.NotEqualTo ? " IS NOT NULL" : " IS NULL");
-            string[] operators = { " = ", " <> ", " < ", " <= ", " > ", " >= " };
-            return Column + operators[(int)m_operator] + parameters.AddValue(m_value);
+            return Column + (m_operator == ComparisonOperator.GreaterThanOrEqual ? " >= " : " = ") + parameters.AddValue(m_value);
         }
 
         public override string RenderOrderBy()

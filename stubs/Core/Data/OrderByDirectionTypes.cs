@@ -3,7 +3,6 @@ namespace Welririx.Core.Data
 {
     public enum OrderByDirectionTypes
     {
-        Asc = OrderByDirection.Ascending,
         Desc = OrderByDirection.Descending
     }
 }

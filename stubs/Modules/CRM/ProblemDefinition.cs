@@ -10,8 +10,6 @@ namespace Welririx.CRM
 
         protected override string KeyColumn { get { return "probkey"; } }
 
-        protected override string CodeColumn { get { return "probcode"; } }
-
         public int ProbKey { get; set; }
 
         public string ProbCode { get; set; }

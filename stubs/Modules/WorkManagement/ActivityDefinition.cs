@@ -10,8 +10,6 @@ namespace Welririx.WorkManagement
 
         protected override string KeyColumn { get { return "actkey"; } }
 
-        protected override string CodeColumn { get { return "actcode"; } }
-
         public int ActKey { get; set; }
 
         public string ActCode { get; set; }

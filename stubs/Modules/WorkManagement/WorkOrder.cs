@@ -5,14 +5,11 @@ namespace Welririx.WorkManagement
     using Welririx.AssetManagement.Water;
     using Welririx.Core;
     using Welririx.Core.Business;
-    using Welririx.CRM;
 
     /// <summary>A work order; the number is the key.</summary>
     public class WorkOrder : BusinessComponent
     {
         private readonly Address m_oAddress = new Address();
-        private readonly Asset m_oAsset = new Asset();
-        private readonly Account m_oAccount = new Account();
 
         public WorkOrder()
         {
@@ -44,21 +41,9 @@ namespace Welririx.WorkManagement
 
         public int Position { get; set; }
 
-        public Asset Asset { get { return m_oAsset; } }
+        public int AssetKey { get; set; }
 
-        public int AssetKey
-        {
-            get { return m_oAsset.AssetKey; }
-            set { m_oAsset.AssetKey = value; }
-        }
-
-        public Account Account { get { return m_oAccount; } }
-
-        public int AccountKey
-        {
-            get { return m_oAccount.AccountKey; }
-            set { m_oAccount.AccountKey = value; }
-        }
+        public int AccountKey { get; set; }
 
         public string ReaderCode { get; set; }
 

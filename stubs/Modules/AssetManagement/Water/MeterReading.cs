@@ -43,9 +43,6 @@ namespace Welririx.AssetManagement.Water
             set { m_oWaterMeter.Position = value; }
         }
 
-        /// <summary>The reading cycle (metermanagement_water.readingcycle) the reading was taken for.</summary>
-        public int CycleKey { get; set; }
-
         public DateTime ReadingDateTime { get; set; }
 
         public double Reading { get; set; }
@@ -74,19 +71,8 @@ namespace Welririx.AssetManagement.Water
 
         public bool IsReadyToBill { get { return ReadyFlag; } }
 
-        /// <summary>
-        /// Adds the reading. A cycle reading without a cycle takes the cycle of the position's
-        /// earlier readings.
-        /// </summary>
         public Result Add(bool p_bCalculateUsage, bool p_bUpdateAnalysisRecords)
         {
-            if (IsCycle && CycleKey == 0)
-            {
-                DBParameterCollection l_colParameters = new DBParameterCollection();
-                string l_sSql = "SELECT cyclekey FROM assetmanagement_water.meterreading WHERE addresskey = " + l_colParameters.AddValue(AddressKey)
-                    + " AND position = " + l_colParameters.AddValue(Position) + " AND cyclekey IS NOT NULL ORDER BY readingdatetime DESC, readingkey DESC LIMIT 1";
-                CycleKey = Converter.CastToInt(DataServices.ExecScalar(GetProvider(), l_sSql, l_colParameters));
-            }
             return Save(p_bCalculateUsage, p_bUpdateAnalysisRecords, Add);
         }
 

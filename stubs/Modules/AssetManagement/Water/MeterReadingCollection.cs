@@ -3,7 +3,6 @@ namespace Welririx.AssetManagement.Water
 {
     using System.Collections;
     using System.Collections.Generic;
-    using System.Data;
     using Welririx.Core;
     using Welririx.Core.Business;
     using Welririx.Core.Data;
@@ -89,23 +88,8 @@ namespace Welririx.AssetManagement.Water
             {
                 l_lstKeys.Add(l_colParameters.AddValue(Converter.CastToInt(Converter.CastToString(l_objKey).Trim())));
             }
-            DataSet l_dsReadings = null;
-            Result result = DataServices.ExecSQL(GetProvider(),
-                "SELECT * FROM assetmanagement_water.meterreading WHERE readingkey IN (" + string.Join(", ", l_lstKeys)
-                + ") ORDER BY readingdatetime" + (p_bLatestFirst ? " DESC" : ""),
-                l_colParameters, ref l_dsReadings);
-            Clear();
-            if (result.IsSuccess)
-            {
-                foreach (DataRow l_drReading in l_dsReadings.Tables[0].Rows)
-                {
-                    MeterReading l_oReading = new MeterReading();
-                    l_oReading.Fill(l_drReading);
-                    Add(l_oReading);
-                }
-                IsLoaded = Count > 0;
-            }
-            return result;
+            return LoadWhere("readingkey IN (" + string.Join(", ", l_lstKeys) + ")", l_colParameters,
+                "readingdatetime" + (p_bLatestFirst ? " DESC" : ""));
         }
     }
 }

@@ -4,7 +4,6 @@ namespace Welririx.Core.BatchProcessing
     /// <summary>The type of a configured batch task (BATCHPROCESSING section, task taskType).</summary>
     public enum BatchTaskType
     {
-        General = 0,
         MeterReading = 1
     }
 }
