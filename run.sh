@@ -77,9 +77,12 @@ CONF
         echo "Water Readings Review: http://127.0.0.1:$PORT/Shell.axd?applet=Welririx.MeterManagement.Water.WaterReadingsReviewApplet"
         ;;
     stop)
+        PIDS="$(cat "$RUNDIR/apache.pid" "$RUNDIR/mono.pid" 2>/dev/null || true)"
         [ -f "$RUNDIR/apache.pid" ] && /usr/sbin/apache2 -f "$RUNDIR/apache.conf" -k stop || true
         [ -f "$RUNDIR/mono.pid" ] && kill "$(cat "$RUNDIR/mono.pid")" 2>/dev/null || true
         rm -f "$RUNDIR/mono.pid"
+        # Return only when they have exited, so that a start that follows can take the ports.
+        for pid in $PIDS; do while kill -0 "$pid" 2>/dev/null; do sleep 0.2; done; done
         ;;
     *) echo "usage: $0 build|db|test|start|stop"; exit 2 ;;
 esac
