@@ -9,6 +9,8 @@ namespace Welririx.Tests
     using System.Text;
     using System.Web;
     using System.Web.Hosting;
+    using Welririx.Core;
+    using Welririx.MeterManagement.Water;
 
     /// <summary>
     /// Runs requests through the real ASP.NET pipeline of the web root (src/) in its own application domain.
@@ -38,6 +40,19 @@ namespace Welririx.Tests
         public override object InitializeLifetimeService()
         {
             return null;
+        }
+
+        /// <summary>
+        /// In the web application's domain, raises the reader-code work order of the analysis row as the
+        /// controls that the licence check hides do; the row's WorkOrder cell afterwards.
+        /// </summary>
+        public string AddReaderCodeWorkOrderRequest(int p_iWaterMeterAnalysisKey)
+        {
+            IWaterMeterAnalysis oWMA = ServerApplication.NewComponent<IWaterMeterAnalysis>();
+            oWMA.WaterMeterAnalysisKey = p_iWaterMeterAnalysisKey;
+            Result result = oWMA.LoadByKey();
+            result += oWMA.AddReaderCodeWorkOrderRequest();
+            return result.IsSuccess ? oWMA.WorkOrder : result.Description;
         }
 
         /// <summary>Runs one request; returns status, the response headers (name: value lines) and the body.</summary>

@@ -44,29 +44,23 @@ namespace Welririx.Tests
         }
 
         [Fact]
-        public void ReaderCodeWorkOrdersAreRaisedBehindTheLicenceAndOpenInTheViewer()
+        public void ReaderCodeWorkOrdersAreHiddenByTheLicenceAndRaisedBehindIt()
         {
             Browser browser = Search("tpReaderCode");
             Assert.DoesNotContain("btnWorkOrderCreate", browser.Html);
             Assert.DoesNotContain("<th>Work Order</th>", browser.Html);
+            string orders = TestDatabase.Text("SELECT count(*) FROM workmanagement.workorder");
 
+            // Posts that name the hidden button or a link of the hidden column raise nothing.
             browser.Check(CheckBox(browser, "204 South"), true).PostBackHidden(ButtonName(browser, "btnCreateSR", "btnWorkOrderCreate"), "");
-            // The link of a row reading Create raises its order.
-            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + Key(browser, "211 South"));
-            Assert.DoesNotContain("shellModalWindow", browser.Html);
+            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + Key(browser, "204 South"));
+            Assert.Equal(orders, TestDatabase.Text("SELECT count(*) FROM workmanagement.workorder"));
 
-            string key = Key(browser, "204 South");
-            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + key);
-            Browser viewer = browser.OpenWindow(PopupUrl(browser));
-            Assert.Matches("Work Order \\d+", viewer.Text);
-            Assert.Matches("Activity\\s+CLEAR", viewer.Text);
-            Assert.Matches("Reader code\\s+DOG", viewer.Text);
-            viewer.Click("btnClose");
-            browser.Submit();
-            Assert.NotEqual(key, Key(browser, "204 South"));
-
-            browser.PostBack(ReaderCodeGrid, "link:WorkOrder:" + Key(browser, "211 South"));
-            Assert.Matches("Reader code\\s+LCK", browser.OpenWindow(PopupUrl(browser)).Text);
+            // Behind the check: the code's default activity, for the row's meter position.
+            string cell = AspNetHost.Instance.AddReaderCodeWorkOrderRequest(int.Parse(Key(browser, "204 South")));
+            Assert.Matches("^\\d+ \\(OPEN\\)$", cell);
+            Assert.Equal("CLEAR DOG", TestDatabase.Text("SELECT a.actcode || ' ' || w.readercode FROM workmanagement.workorder w"
+                + " JOIN workmanagement.actdefn a USING (actkey) WHERE w.workordernumber = " + cell.Split(' ')[0]));
         }
 
         [Fact]
@@ -82,9 +76,6 @@ namespace Welririx.Tests
             browser.Check(CheckBox(browser, "205 South"), true).Click("btnCreateSRPC");
             Assert.Matches("^\\d+ \\(OPEN\\) / Create$", Requests(browser, "205 South"));
 
-            browser.Check(CheckBox(browser, "205 South"), true).PostBackHidden(ButtonName(browser, "btnCreateSRPC", "btnWorkOrderCreatePC"), "");
-            Assert.Matches("^\\d+ \\(OPEN\\) / \\d+ \\(OPEN\\)$", Requests(browser, "205 South"));
-            Assert.Matches(" / Create$", Requests(browser, "212 South"));
             browser.PostBack(ProblemCodeGrid, "link:WorkOrder:" + Key(browser, "212 South"));
             string number = Regex.Match(Requests(browser, "212 South"), " / (\\d+) \\(OPEN\\)$").Groups[1].Value;
             Assert.NotEqual("", number);

@@ -6,8 +6,8 @@ namespace Welririx.UI.Web.Controls
     /// <summary>
     /// Markup: Text (caption), Handler (the applet method the click calls). Renders a submit
     /// input named by the UniqueID; posting that name (or __EVENTTARGET = UniqueID) clicks it.
-    /// A disabled button neither renders as clickable nor raises its handler. A hidden one
-    /// (Visible false) is not rendered, but posting its name still clicks it.
+    /// A disabled button neither renders as clickable nor raises its handler; a hidden one
+    /// (Visible false) is not rendered and raises no click either.
     /// </summary>
     public class Button : Control, IPostBackEventHandler
     {
@@ -34,7 +34,7 @@ namespace Welririx.UI.Web.Controls
 
         public void RaisePostBackEvent(string eventArgument)
         {
-            if (Enabled)
+            if (Enabled && Visible)
             {
                 ControlSupport.Raise(this, Handler);
             }

@@ -18,7 +18,8 @@ namespace Welririx.UI.Web.Controls
     /// "GridState." + ID; its value is that GridState.
     /// HTML: a table; each row has a check box named UniqueID + "$row" + row key (value "on"); a
     /// hidden field named by the UniqueID carries "page:N", the page shown; a link cell
-    /// posts __EVENTTARGET = UniqueID, __EVENTARGUMENT = "link:columnID:rowKey"; the pager links
+    /// posts __EVENTTARGET = UniqueID, __EVENTARGUMENT = "link:columnID:rowKey" (a column not
+    /// shown, HideAlways, raises none); the pager links
     /// post "page:next" / "page:prev".
     /// </summary>
     public class Grid : Control, IPostBackDataHandler, IPostBackEventHandler, IValueControl
@@ -175,7 +176,7 @@ namespace Welririx.UI.Web.Controls
             {
                 string[] aParts = eventArgument.Substring(m_LINKPrefix.Length).Split(new[] { ':' }, 2);
                 GridColumn oColumn = aParts.Length == 2 ? oState.Columns[aParts[0]] : null;
-                DataRow drRow = oColumn == null ? null : oState.FindRow(aParts[1]);
+                DataRow drRow = oColumn == null || oColumn.HideAlways ? null : oState.FindRow(aParts[1]);
                 if (drRow != null)
                 {
                     if (oColumn.SelectsRow)
