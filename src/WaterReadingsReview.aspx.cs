@@ -42,7 +42,7 @@ namespace Welririx.MeterManagement.Water
         protected Welririx.UI.Web.Controls.TabPage tpReaderCode;
         protected Welririx.UI.Web.Controls.CheckBox cbExcludeMeters;
         protected Welririx.UI.Web.Controls.TabPane tbWaterCycleReading;
-        protected Welririx.UI.Web.Controls.NavigationBar nbReadingsReview;
+        protected Welririx.UI.Web.Controls.NavigationBar nbInstallMeter;
 
         #region EventHandlers
 

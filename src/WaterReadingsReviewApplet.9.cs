@@ -227,8 +227,6 @@ namespace Welririx.MeterManagement.Water
                 dt = dataSet.Tables[0];
 
             }
-            // A fresh data set for the count: filling the used one would add its row to the codes' table.
-            dataSet = null;
             selectQuery = string.Format(sb1.ToString(), exceptiontype.ToString(), whereSuffix);
 
             result += DataServices.ExecSQL(CurrentUser.GetProvider(), selectQuery, null, ref dataSet);
@@ -278,8 +276,6 @@ namespace Welririx.MeterManagement.Water
                 dt = dataSet.Tables[0];
 
             }
-            // A fresh data set for the count: filling the used one would add its row to the codes' table.
-            dataSet = null;
             selectQuery = string.Format(sb1.ToString(), exceptiontype.ToString(), whereSuffix);
 
             result += DataServices.ExecSQL(CurrentUser.GetProvider(), selectQuery, null, ref dataSet);

@@ -495,6 +495,8 @@ namespace Welririx.MeterManagement.Water
                     // The row count is read before pageDataSource is null-checked, so a grid
                     // without a DataViewPager source fails here and not at the check below.
                     DataViewPager pageDataSource = (DataViewPager)gdExceptionReadings.DataSource;
+                    // Starts at the first page, whichever page the grid shows.
+                    while (pageDataSource.PageIndex > 0) { pageDataSource.PagePrevious(); }
 
                     int iCount = pageDataSource.Table.DataTable.Rows.Count;
                     if (pageDataSource != null)
@@ -745,6 +747,8 @@ namespace Welririx.MeterManagement.Water
                 {
                     IMeterReading MeterReading = (IMeterReading)NewComponent("Welririx.AssetManagement.Water.MeterReading", CurrentUser);
                     DataViewPager pageDataSource = (DataViewPager)gdExceptionReadings.DataSource;
+                    // Starts at the first page, whichever page the grid shows.
+                    while (pageDataSource.PageIndex > 0) { pageDataSource.PagePrevious(); }
 
                     int iCount = pageDataSource.Table.DataTable.Rows.Count;
                     if (pageDataSource != null && MeterReading != null)

@@ -58,11 +58,11 @@ namespace Welririx.Tests
         }
 
         [Fact]
-        public void ApproveAllApprovesTheRowsOfEveryPage()
+        public void ApproveAllFromPageTwoApprovesTheRowsOfEveryPage()
         {
             // Twelve high usages (two pages) and one position with no current reading.
             CreateCycle("APR-ALL", Enumerable.Repeat<int?>(1110, 12).Concat(new int?[] { null }).ToArray());
-            Browser browser = Search("APR-ALL", "Cycle");
+            Browser browser = Search("APR-ALL", "Cycle").PostBack(m_sGRIDException, "page:next");
 
             browser.PostBack("$ApproveAll", "");
 
@@ -123,11 +123,11 @@ namespace Welririx.Tests
         }
 
         [Fact]
-        public void UnapproveAllUnapprovesTheRowsOfEveryPage()
+        public void UnapproveAllFromPageTwoUnapprovesTheRowsOfEveryPage()
         {
             CreateCycle("APR-UNA", Enumerable.Repeat<int?>(1090, 12).ToArray());
             ApproveInDatabase("APR-UNA");
-            Browser browser = Search("APR-UNA", "Cycle").PostBack("tbWaterCycleReading", "tpApproved");
+            Browser browser = Search("APR-UNA", "Cycle").PostBack("tbWaterCycleReading", "tpApproved").PostBack("gdApproved", "page:next");
 
             browser.PostBack("lblUnapprove", "");
 

@@ -41,12 +41,19 @@ namespace Welririx.Tests
             Assert.Contains("shellCloseWindow", popup.Html);
             browser.Submit();
 
-            // Added as it is (the analysis row stays until the next analysis): 1060 and a unit a day
-            // for the 29 days and 16 hours since the previous reading.
+            // 1060 and a unit a day for the 29 days and 16 hours since the previous reading; the row shows it.
             Assert.Equal("", MessageBox(browser));
             Assert.Equal("1089.667 29.667 Y N", Text("SELECT r.reading || ' ' || r.usage || ' ' || r.isestimate || ' ' || r.isnoread"
                 + " FROM assetmanagement_water.meterreading r JOIN assetmanagement_water.watermeter w ON w.assetkey = r.assetkey"
                 + " WHERE w.meterid = 'M302' AND r.readingdatetime = current_date - 1"));
+            Assert.Equal("", Row(browser, "302 East"));
+            browser.PostBack("tbWaterCycleReading", "tpAcceptable");
+            Assert.Matches(">1089.667<.*>29.667<", Row(browser, "302 East"));
+
+            // Estimated again: the reading is estimated in place, none is added.
+            browser.Check(CheckBox(browser, "302 East"), true).Click("btnEstimateAcc");
+            Assert.Equal("4", Text("SELECT count(*) FROM assetmanagement_water.meterreading r"
+                + " JOIN assetmanagement_water.watermeter w ON w.assetkey = r.assetkey WHERE w.meterid = 'M302'"));
         }
 
         [Fact]

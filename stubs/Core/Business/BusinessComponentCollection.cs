@@ -34,13 +34,6 @@ namespace Welririx.Core.Business
             return Result.Success;
         }
 
-        public virtual Result Clear()
-        {
-            m_items.Clear();
-            IsLoaded = false;
-            return Result.Success;
-        }
-
         public Result Load()
         {
             return Load(null, null, null);

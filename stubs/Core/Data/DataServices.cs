@@ -9,11 +9,12 @@ namespace Welririx.Core
 
     public static class DataServices
     {
+        /// <summary>Hands back a new data set, filled with the rows of the query, each call.</summary>
         public static Result ExecSQL(DBProvider provider, string sql, DBParameterCollection parameters, ref DataSet dataSet)
         {
             try
             {
-                if (dataSet == null) dataSet = new DataSet();
+                dataSet = new DataSet();
                 using (NpgsqlCommand command = CreateCommand(provider, sql, parameters))
                 using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(command))
                 {

@@ -71,9 +71,13 @@ namespace Welririx.AssetManagement.Water
 
         public bool IsReadyToBill { get { return ReadyFlag; } }
 
+        /// <summary>
+        /// A new reading becomes the current reading of its meter position, so the review rows of
+        /// the position always follow it, whatever p_bUpdateAnalysisRecords says.
+        /// </summary>
         public Result Add(bool p_bCalculateUsage, bool p_bUpdateAnalysisRecords)
         {
-            return Save(p_bCalculateUsage, p_bUpdateAnalysisRecords, Add);
+            return Save(p_bCalculateUsage, true, Add);
         }
 
         public Result Update(bool p_bCalculateUsage, bool p_bUpdateAnalysisRecords)
