@@ -213,7 +213,7 @@ namespace Welririx.MeterManagement.Water
                     {
                         IRoute m_obRoute = ServerApplication.NewComponent<IRoute>();
                         m_obRoute.RouteKey = Converter.CastToInt(dr["ROUTEKEY"]);
-                        result += ((IComponent)m_obRoute).LoadByKey();
+                        ((IComponent)m_obRoute).LoadByKey();
                         if (((IReadOnlyComponent)m_obRoute).IsLoaded)
                         {
                             dr["gcReadingRoute"] = m_obRoute.RouteId;
@@ -303,9 +303,9 @@ namespace Welririx.MeterManagement.Water
                         {
                             m_StrCycle = Converter.CastToString(SelectedRows[i].Cells["Cycle"].Value);
                             m_StrRoute = Converter.CastToString(SelectedRows[i].Cells["gcReadingRoute"].Value);
-                            // Parses the enum name written into gcCompareOption. An empty cell or
-                            // an unknown name makes Enum.Parse throw.
-                            m_CompareOption = (ReadingReviewComparisonOptions)Enum.Parse(typeof(ReadingReviewComparisonOptions), SelectedRows[i].Cells["gcCompareOption"].Value.ToString());
+                            // The stored CompareOptions number, so a value with no enum name is
+                            // handed back as it is.
+                            m_CompareOption = (ReadingReviewComparisonOptions)Converter.CastToInt(SelectedRows[i].Cells["CompareOptions"].Value);
                             m_WaterBatchKey = Converter.CastToInt(SelectedRows[i].Cells["WATERMETERREADINGBATCHKEY"].Value);
                             m_RouteKey = Converter.CastToInt(SelectedRows[i].Cells["ROUTEKEY"].Value);
                         }

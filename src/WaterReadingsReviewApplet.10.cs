@@ -150,8 +150,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result ReReadOrEstimateSelectedRows(IWaterMeterAnalysisCollection oAnalysisCollection, ActionButton p_enActionButton)
         {
-            // Per-row failures are collected here, but the result is reset to Success after the
-            // loop.
+            // Per-row failures are collected here and returned with the failure notice.
             Result result = Welririx.Core.Result.Success;
 
             //ArrayList to track cancelled and rejected reads
@@ -228,9 +227,6 @@ namespace Welririx.MeterManagement.Water
             //Initializing value to default for subsequent attempt
             SaveStateValue(m_SVEstimatedReadingDate, NullDefault.DateTimeDefault);
 
-
-            //Restore the result as there is nothing that needs to be returned.
-            result = Result.Success;
 
             // Show the failure message to the user
             result += ShowFailureNotification(p_enActionButton);

@@ -549,7 +549,7 @@ namespace Welririx.MeterManagement.Water
                         // Nothing is unapproved unless every selected row loaded and was added.
                         // The batch unapprove either runs for the whole selection or does not run
                         // at all.
-                        if (result.IsSuccess)
+                        if (result.IsSuccess && !result.IsNoDataFound)
                         {
                             // Plural call version of the approve/unapprove method.
                             result = colReadsToProcess.ApproveOrUnapproveMeterReadings(false);
@@ -730,9 +730,7 @@ namespace Welririx.MeterManagement.Water
                 {
                     // The Batch Analysis was old, but the user might refresh it if needed, if user answer no then show the existing analysis
                     result += FillAndSwapTab(getCurrentTab());
-                     // This assignment replaces the FillAndSwapTab result with the populate
-                     // result.
-                     result = PopulateSelectedTab();
+                     result += PopulateSelectedTab();
                 }
             }
             // Both delegates re-enable the search button whatever the answer, so it is never left
@@ -760,7 +758,7 @@ namespace Welririx.MeterManagement.Water
 
                 if (sButtonPressed.Equals("Yes"))
                 {
-                    CreateAnalyzeTask();
+                    result += CreateAnalyzeTask();
                 }
             }
             result += Page.AddCommand(new CmdSetInternalButtonDisabled(m_Navbar, m_btnSearch, false));            

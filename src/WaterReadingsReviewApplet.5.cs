@@ -56,21 +56,24 @@ namespace Welririx.MeterManagement.Water
                     // The condition is set and saved after the task is added, so it is written
                     // against a task that already exists.
                     oTask.Condition = GetTaskConfigConditionString();
-                    oTask.Update();
+                    oResult += oTask.Update();
                     oSchedule.Task.TaskKey = oTask.TaskKey;
                     oSchedule.TimeSchedule.TimeScheduleKey = ScheduleKeyTemp;
                     oSchedule.ScheduleStatus = BatchScheduleStatus.Ready;
                     oSchedule.Server.ServerKey = this.GetServer();
 
-                    
-                    oResult += oSchedule.Add();
-                    // The schedule is queued even when adding it failed, because the result of the
-                    // add is not checked first.
-                    BatchManagerProxy.EnqueueWelririxBatchTask(oSchedule);
+                    // The schedule is added only once the task's condition is saved, and queued
+                    // only once it is added.
+                    if (oResult.IsSuccess)
+                    {
+                        oResult += oSchedule.Add();
+                    }
+                    if (oResult.IsSuccess)
+                    {
+                        BatchManagerProxy.EnqueueWelririxBatchTask(oSchedule);
 
-                    // The result is replaced here, so failures from the earlier steps are not
-                    // returned to the caller.
-                    oResult = this.CallChildApplet("Welririx.Core.BatchProcessing.BatchManagerStatusApplet", null, oTask.TaskKey, oSchedule.Server.ServerKey, true);
+                        oResult += this.CallChildApplet("Welririx.Core.BatchProcessing.BatchManagerStatusApplet", null, oTask.TaskKey, oSchedule.Server.ServerKey, true);
+                    }
                 }
             
             }
@@ -115,9 +118,9 @@ namespace Welririx.MeterManagement.Water
                         break;
                     }
                 }
-                // If no server is marked default, the first server is used. A key of 0 is taken to
-                // mean that none was found.
-                if (serverKey == 0)
+                // If no server is marked default, the first server, if any, is used. A key of 0 is
+                // taken to mean that none was found.
+                if (serverKey == 0 && oServerCollection.Count > 0)
                 {
                     serverKey = ((IServer)oServerCollection[0]).ServerKey;
                 }
@@ -621,9 +624,6 @@ namespace Welririx.MeterManagement.Water
                 oResult += new Result(this, 2, ResultSeverity.Error, "Error occurred while adding a Reread request", oException);
             }
             p_iReReadRequestNo = iReReadRequestNo; 
-            // The out value is always 0 here, whatever request number was raised; the assignment
-            // above it has no effect on what callers receive.
-            p_iReReadRequestNo = 0;
             return oResult;
         }
 

@@ -57,8 +57,8 @@ namespace Welririx.MeterManagement.Water
                 //read the exception occured, if NULL return Normal
                 object objException = p_drMeterReadingInfo["Exception"];
 
-                //color the cells if the exception column is not empty
-                if (objException != null)
+                //color the cells if the exception column is not empty and the unit type has a setup
+                if (objException != null && m_oReviewSetupForMeterType != null)
                 {
                     thisException = ConvertStringToExceptionType(Converter.CastToString(objException));
 

@@ -404,7 +404,7 @@ namespace Welririx.MeterManagement.Water
                         sOldCompareReadingStr,
                         p_drExceptionDataRow["CompareHighReading"],
                         sCurrentReadingStr,
-                        p_drExceptionDataRow["CompareHighReading"],
+                        p_drExceptionDataRow["CurrentHighReading"],
                         dPrevUsage,
                         sUsage,
                         p_drExceptionDataRow["CompareBillable"],

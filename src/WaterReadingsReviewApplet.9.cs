@@ -753,7 +753,7 @@ namespace Welririx.MeterManagement.Water
             // Fill the current tab, before change over
             result += FillAndSwapTab(selectedTab);
 
-            result = PopulateSelectedTab(selectedTab, (string)ids[0]);
+            result += PopulateSelectedTab(selectedTab, (string)ids[0]);
 
             if (result.IsSuccess)
             {

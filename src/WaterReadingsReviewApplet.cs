@@ -492,15 +492,13 @@ namespace Welririx.MeterManagement.Water
 
                 if (gdExceptionReadings != null && MeterReadings != null)
                 {
-                    // The row count is read before pageDataSource is null-checked, so a grid
-                    // without a DataViewPager source fails here and not at the check below.
                     DataViewPager pageDataSource = (DataViewPager)gdExceptionReadings.DataSource;
-                    // Starts at the first page, whichever page the grid shows.
-                    while (pageDataSource.PageIndex > 0) { pageDataSource.PagePrevious(); }
-
-                    int iCount = pageDataSource.Table.DataTable.Rows.Count;
                     if (pageDataSource != null)
                     {
+                        // Starts at the first page, whichever page the grid shows.
+                        while (pageDataSource.PageIndex > 0) { pageDataSource.PagePrevious(); }
+
+                        int iCount = pageDataSource.Table.DataTable.Rows.Count;
                         // Every approval below runs inside this one named transaction, so either
                         // all listed readings are approved or none are. The same name must be
                         // passed to Commit and Rollback further down.
@@ -510,104 +508,112 @@ namespace Welririx.MeterManagement.Water
                             return result;
                         }
 
-                        // Pages through the whole result set, not only the visible page: the loop
-                        // ends when PageNext yields a page with no rows. If PageNext ever kept
-                        // returning the last page, this loop would not end.
-                        while (iCount > 0 && result.IsSuccess)
+                        // An exception on any row ends the paging and rolls the batch back below.
+                        try
                         {
-                            // Only rows whose Approve column reads "APPROVE" (case ignored) are
-                            // queued. Any other row only raises a failure counter, so a partial
-                            // approval still commits.
-                            for (int i = 0; i < pageDataSource.Table.Rows.Count; i++)
+                            // Pages through the whole result set, not only the visible page: the loop
+                            // ends when PageNext yields a page with no rows. If PageNext ever kept
+                            // returning the last page, this loop would not end.
+                            while (iCount > 0 && result.IsSuccess)
                             {
-                                string sApprove = Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["Approve"].ToString());
-                                if (sApprove.ToUpper().Equals("APPROVE"))
+                                // Only rows whose Approve column reads "APPROVE" (case ignored) are
+                                // queued. Any other row only raises a failure counter, so a partial
+                                // approval still commits.
+                                for (int i = 0; i < pageDataSource.Table.Rows.Count; i++)
                                 {
-                                    IReadingReviewSetup readingReviewSetup = null;
-                                    string reviewSetupUnitType = NullDefault.StringDefault;
-
-
-                                    reviewSetupUnitType = Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["ReadingUnitType"]);
-                                    // Picks the review setup that matches the reading's unit type.
-                                    // Its result is added to the running result, so a lookup
-                                    // failure stops the paging loop and later causes a rollback.
-                                    // The array below still reads readingReviewSetup on this pass.
-                                    result += GetReadingReviewSetupForMeterType(reviewSetupUnitType, out readingReviewSetup);
-
-                                    // Each entry is a nine-int array, and ApproveReadings reads it
-                                    // by position: reading key, address key, position, route key,
-                                    // event handler key, reading component key, reading type,
-                                    // exception type, oldest account key. Reordering or inserting
-                                    // elements shifts every field after that point.
-                                    lstApprove.Add(new int[]{
-                                                                    Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i][m_CurrentReadingKey] ),  //READINGKEY       --m_CurrentReadingKey AXH.READINGKEY
-                                                                    Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i]["AddressKey"]),       //ADDRESSKEY
-                                                                    Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["Position"]),          //POSITION
-                                                                    Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i][m_RouteKey]),          //RouteKey
-                                                                    Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["ReadingType"]) == (int) ReadingType.CYCLE ? readingReviewSetup.UponCycleReadApproval.HandlerKey : readingReviewSetup.UponAdditionalReadApproval.HandlerKey,          //Event handler key
-                                                                    Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i]["ReadingCompKey"]),    //READED
-                                                                    Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["ReadingType"]),        //READING TYPE
-                                                                    (int) ConvertStringToExceptionType(Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["Exception"])),  //EXCEPTION
-                                                                    Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["OldestAccountkey"])   //PERDKEY                                                                    
-                                                                }
-                                                );
-
-                                    //Jira Id 8617 Addded check for uploaded reading and not for CYCLE READING
-                                    ReadingType eReadingType = (ReadingType)Enum.Parse(typeof(ReadingType), Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["ReadingType"]));
-                                    if (eReadingType != ReadingType.CYCLE)
+                                    string sApprove = Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["Approve"].ToString());
+                                    if (sApprove.ToUpper().Equals("APPROVE"))
                                     {
-                                        if (readingReviewSetup.PreSelectAccountForBilling)
+                                        IReadingReviewSetup readingReviewSetup = null;
+                                        string reviewSetupUnitType = NullDefault.StringDefault;
+
+
+                                        reviewSetupUnitType = Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["ReadingUnitType"]);
+                                        // Picks the review setup that matches the reading's unit type.
+                                        // Its result is added to the running result, so a lookup
+                                        // failure stops the paging loop and later causes a rollback.
+                                        // The array below still reads readingReviewSetup on this pass.
+                                        result += GetReadingReviewSetupForMeterType(reviewSetupUnitType, out readingReviewSetup);
+
+                                        // Each entry is a nine-int array, and ApproveReadings reads it
+                                        // by position: reading key, address key, position, route key,
+                                        // event handler key, reading component key, reading type,
+                                        // exception type, oldest account key. Reordering or inserting
+                                        // elements shifts every field after that point.
+                                        lstApprove.Add(new int[]{
+                                                                        Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i][m_CurrentReadingKey] ),  //READINGKEY       --m_CurrentReadingKey AXH.READINGKEY
+                                                                        Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i]["AddressKey"]),       //ADDRESSKEY
+                                                                        Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["Position"]),          //POSITION
+                                                                        Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i][m_RouteKey]),          //RouteKey
+                                                                        Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["ReadingType"]) == (int) ReadingType.CYCLE ? readingReviewSetup.UponCycleReadApproval.HandlerKey : readingReviewSetup.UponAdditionalReadApproval.HandlerKey,          //Event handler key
+                                                                        Welririx.Core.Converter.CastToInt( pageDataSource.Table.Rows[i]["ReadingCompKey"]),    //READED
+                                                                        Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["ReadingType"]),        //READING TYPE
+                                                                        (int) ConvertStringToExceptionType(Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["Exception"])),  //EXCEPTION
+                                                                        Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["OldestAccountkey"])   //PERDKEY                                                                    
+                                                                    }
+                                                    );
+
+                                        //Jira Id 8617 Addded check for uploaded reading and not for CYCLE READING
+                                        ReadingType eReadingType = (ReadingType)Enum.Parse(typeof(ReadingType), Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["ReadingType"]));
+                                        if (eReadingType != ReadingType.CYCLE)
                                         {
-                                            lstPreSelectAccountForBilling.Add(Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["AddressKey"]));
-                                        }
-                                    }
-                                }
-                                else
-                                {
-                                    string sOtherAction = Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["OtherAction"].ToString());
-                                    // A row whose OtherAction is "Cancel Re-read" counts as
-                                    // blocked by a pending service request. Every other unapproved
-                                    // row counts as having no reading. These two counters feed the
-                                    // message built after the loop.
-                                    if (sOtherAction.ToUpper().Equals(m_sCANCELREREAD.ToUpper()))
-                                    {
-                                        // The counters live in state, so they grow across rows of
-                                        // every page until they are reset at the end of this
-                                        // handler.
-                                        object oPendingSR = GetStateValue(m_SVApproveFailureCounterPendingSR);
-                                        if (oPendingSR != null)
-                                        {
-                                            int iPendingSR = Welririx.Core.Converter.CastToInt(oPendingSR);
-                                            iPendingSR = iPendingSR + 1;
-                                            SaveStateValue(m_SVApproveFailureCounterPendingSR, iPendingSR);
-                                        }
-                                        else
-                                        {
-                                            SaveStateValue(m_SVApproveFailureCounterPendingSR, 1);
+                                            if (readingReviewSetup.PreSelectAccountForBilling)
+                                            {
+                                                lstPreSelectAccountForBilling.Add(Welririx.Core.Converter.CastToInt(pageDataSource.Table.Rows[i]["AddressKey"]));
+                                            }
                                         }
                                     }
                                     else
                                     {
-                                        object oCounterNoRead = GetStateValue(m_SVApproveFailureCounterNoRead);
-                                        if (oCounterNoRead != null)
+                                        string sOtherAction = Welririx.Core.Converter.CastToString(pageDataSource.Table.Rows[i]["OtherAction"].ToString());
+                                        // A row whose OtherAction is "Cancel Re-read" counts as
+                                        // blocked by a pending service request. Every other unapproved
+                                        // row counts as having no reading. These two counters feed the
+                                        // message built after the loop.
+                                        if (sOtherAction.ToUpper().Equals(m_sCANCELREREAD.ToUpper()))
                                         {
-                                            int iCounterNoRead = Welririx.Core.Converter.CastToInt(oCounterNoRead);
-                                            iCounterNoRead = iCounterNoRead + 1;
-                                            SaveStateValue(m_SVApproveFailureCounterNoRead, iCounterNoRead);
+                                            // The counters live in state, so they grow across rows of
+                                            // every page until they are reset at the end of this
+                                            // handler.
+                                            object oPendingSR = GetStateValue(m_SVApproveFailureCounterPendingSR);
+                                            if (oPendingSR != null)
+                                            {
+                                                int iPendingSR = Welririx.Core.Converter.CastToInt(oPendingSR);
+                                                iPendingSR = iPendingSR + 1;
+                                                SaveStateValue(m_SVApproveFailureCounterPendingSR, iPendingSR);
+                                            }
+                                            else
+                                            {
+                                                SaveStateValue(m_SVApproveFailureCounterPendingSR, 1);
+                                            }
                                         }
                                         else
                                         {
-                                            SaveStateValue(m_SVApproveFailureCounterNoRead, 1);
+                                            object oCounterNoRead = GetStateValue(m_SVApproveFailureCounterNoRead);
+                                            if (oCounterNoRead != null)
+                                            {
+                                                int iCounterNoRead = Welririx.Core.Converter.CastToInt(oCounterNoRead);
+                                                iCounterNoRead = iCounterNoRead + 1;
+                                                SaveStateValue(m_SVApproveFailureCounterNoRead, iCounterNoRead);
+                                            }
+                                            else
+                                            {
+                                                SaveStateValue(m_SVApproveFailureCounterNoRead, 1);
+                                            }
                                         }
                                     }
                                 }
+
+                                // Moves the pager itself forward. The grid's data source is left on
+                                // the page after the last one that had rows.
+                                pageDataSource.PageNext();
+                                iCount = pageDataSource.Table.DataTable.Rows.Count;
+
                             }
-
-                            // Moves the pager itself forward. The grid's data source is left on
-                            // the page after the last one that had rows.
-                            pageDataSource.PageNext();
-                            iCount = pageDataSource.Table.DataTable.Rows.Count;
-
+                        }
+                        catch (Exception ex)
+                        {
+                            result += new Result(this, CommonResultCodes.System, ResultSeverity.Error, "Error occurred while approving all readings. " + ex.Message, ex);
                         }
 
                         // ApproveReadings is called once with every collected reading, across all
@@ -747,12 +753,12 @@ namespace Welririx.MeterManagement.Water
                 {
                     IMeterReading MeterReading = (IMeterReading)NewComponent("Welririx.AssetManagement.Water.MeterReading", CurrentUser);
                     DataViewPager pageDataSource = (DataViewPager)gdExceptionReadings.DataSource;
-                    // Starts at the first page, whichever page the grid shows.
-                    while (pageDataSource.PageIndex > 0) { pageDataSource.PagePrevious(); }
-
-                    int iCount = pageDataSource.Table.DataTable.Rows.Count;
                     if (pageDataSource != null && MeterReading != null)
                     {
+                        // Starts at the first page, whichever page the grid shows.
+                        while (pageDataSource.PageIndex > 0) { pageDataSource.PagePrevious(); }
+
+                        int iCount = pageDataSource.Table.DataTable.Rows.Count;
                         while (iCount > 0)
                         {
                             for (int i = 0; i < pageDataSource.Table.Rows.Count; i++)
@@ -772,10 +778,14 @@ namespace Welririx.MeterManagement.Water
                                 }
 
                                 // The address key and meter position come from the loaded
-                                // reading's meter, not from the grid row. The result of this call
-                                // is not checked.
-                                MeterReading.ApproveOrUnapproveMeterReading(MeterReading.ReadingKey, MeterReading.WaterMeter.Asset.Address.AddressKey, MeterReading.WaterMeter.Position,
+                                // reading's meter, not from the grid row. A failure ends the
+                                // paging like a failed load.
+                                result += MeterReading.ApproveOrUnapproveMeterReading(MeterReading.ReadingKey, MeterReading.WaterMeter.Asset.Address.AddressKey, MeterReading.WaterMeter.Position,
                                                                                 false);
+                                if (!result.IsSuccess)
+                                {
+                                    break;
+                                }
 
                             }
                             pageDataSource.PageNext();

@@ -136,6 +136,7 @@ namespace Welririx.Tests
 
             Assert.Contains("There were 1 reading(s) that could not be estimated.", MessageBox(browser));
             Assert.Contains("usage was found to be Zero", Row(browser, "310 East"));
+            Assert.Contains("usage was found to be Zero", Regex.Match(browser.Html, "class=\"shellError\"[^>]*>([^<]*)").Groups[1].Value);
         }
 
         /// <summary>The review screen searched for cycle C03 (the analysis is run when there is none).</summary>

@@ -94,6 +94,13 @@ namespace Welririx.Tests
             Assert.DoesNotContain("shellMessageBox", browser.Html);
             Assert.Contains("<td>R200</td>", browser.Html);
             Assert.DoesNotContain("<td>R100</td>", browser.Html);
+
+            // A run whose compare option has no name still picks its cycle.
+            sBatchKey = Text("INSERT INTO metermanagement_water.watermeterreadingbatch (batchdate, cycle, routekey, compareoptions)"
+                + " VALUES (localtimestamp, 'C03', 1, 9) RETURNING watermeterreadingbatchkey");
+            popup = Popup(browser.Click("btnRecentRun"));
+            Assert.Contains("shellCloseWindow", popup.PostBack("gdBatchRun", "link:Cycle:" + sBatchKey).Html);
+            Assert.Equal("C03", browser.Submit().Field("ebCycle"));
         }
 
         /// <summary>Opens the screen and searches the cycle readings of the cycle, route (its name) and compare option, running the analysis when there is none.</summary>

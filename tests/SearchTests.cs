@@ -33,6 +33,22 @@ namespace Welririx.Tests
             Assert.Contains("getElementById('btnSearch'); if (shellButton) { shellButton.disabled = false; }", browser.Html);
             Assert.Empty(Rows(browser));
 
+            // With no batch server the schedule can't be added: the error shows and nothing runs.
+            string sServer = Text("SELECT serverkey FROM core_batchprocessing.server");
+            Text("UPDATE core_batchprocessing.schedule SET serverkey = NULL; DELETE FROM core_batchprocessing.server");
+            try
+            {
+                browser.Click("btnSearch").Answer("Yes");
+                Assert.Contains("schedule failed", Regex.Match(browser.Html, "class=\"shellError\"[^>]*>([^<]*)").Groups[1].Value);
+                Assert.DoesNotContain("shellModalWindow", browser.Html);
+                Assert.Equal("0", Text("SELECT count(*) FROM metermanagement_water.watermeterreadingbatch WHERE cycle = 'C01' AND routekey = 1 AND compareoptions = 3"));
+            }
+            finally
+            {
+                Text("INSERT INTO core_batchprocessing.server (serverkey, servername, isdefault) VALUES (" + sServer + ", 'WEB', 'Y');"
+                    + " UPDATE core_batchprocessing.schedule SET serverkey = " + sServer + " WHERE serverkey IS NULL");
+            }
+
             browser.Click("btnSearch").Answer("Yes");
             Browser status = browser.OpenWindow(PopupUrl(browser));
             Assert.Contains("Batch Task WMeterReviewC01-1-3", status.Text);

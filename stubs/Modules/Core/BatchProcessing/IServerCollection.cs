@@ -7,6 +7,8 @@ namespace Welririx.Core.BatchProcessing
     {
         Result Load();
 
+        int Count { get; }
+
         IServer this[int p_iIndex] { get; }
     }
 }
