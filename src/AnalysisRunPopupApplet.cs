@@ -28,7 +28,7 @@ namespace Welririx.MeterManagement.Water
         /// The batch run grid ID used for FindControl and for the grid state lookup; it must match
         /// the field name on the popup page.
         /// </summary>
-        private const string m_PAYMENTIMPORTRUNGrid = "gdBatchRun";
+        private const string m_BATCHRUNGrid = "gdBatchRun";
         private const string m_sProductFamily = "MeterManagement.Water";
 
         public struct AppletResultCodes
@@ -111,12 +111,12 @@ namespace Welririx.MeterManagement.Water
         public Result LoadData()
         {
             Result result = Result.Success;
-            Welririx.Core.Data.DBOperativeCollection dBOperativeSchemaCOLL = new Welririx.Core.Data.DBOperativeCollection();
-            Welririx.Core.Data.DBOperativeCollection dBOperativeFilterCOLL = new Welririx.Core.Data.DBOperativeCollection();
+            Welririx.Core.Data.DBOperativeCollection dBFilterCOLL = new Welririx.Core.Data.DBOperativeCollection();
+            Welririx.Core.Data.DBOperativeCollection dBTableCOLL = new Welririx.Core.Data.DBOperativeCollection();
             Welririx.Core.Data.DBOperativeCollection dBSortCOLL = new Welririx.Core.Data.DBOperativeCollection();
-            // The filter picks the WaterMeterReadingBatch table; the sort puts the newest batch
+            // The table collection picks the WaterMeterReadingBatch table; the sort puts the newest batch
             // date first.
-            dBOperativeFilterCOLL.Add(new Welririx.Core.Data.IDOperativeByCommonID(m_sProductFamily, "WaterMeterReadingBatch"));
+            dBTableCOLL.Add(new Welririx.Core.Data.IDOperativeByCommonID(m_sProductFamily, "WaterMeterReadingBatch"));
             dBSortCOLL.Add(new IDOperativeByCommonID(m_sProductFamily, "WaterMeterReadingBatch.BatchDate", OrderByDirection.Descending));
             CDBSchema schema = null;
             DataSource dsMain = new DataSource();
@@ -125,7 +125,7 @@ namespace Welririx.MeterManagement.Water
 
             // Only batches dated within the last 14 days from the current server time are listed;
             // for example, a load at noon on the 20th keeps batches from noon on the 6th onward.
-            dBOperativeSchemaCOLL.Add(new IDOperativeByCommonID(m_sProductFamily, "WaterMeterReadingBatch.BatchDate", ComparisonOperator.GreaterThanOrEqual, System.DateTime.Now.AddDays(-14)));
+            dBFilterCOLL.Add(new IDOperativeByCommonID(m_sProductFamily, "WaterMeterReadingBatch.BatchDate", ComparisonOperator.GreaterThanOrEqual, System.DateTime.Now.AddDays(-14)));
 
             if (result.IsSuccess)
             {
@@ -139,7 +139,7 @@ namespace Welririx.MeterManagement.Water
 
             if (result.IsSuccess)
             {
-                result += dsMain.Select_AsSingleTable(dBOperativeFilterCOLL, dBOperativeSchemaCOLL, dBSortCOLL, ref pager);
+                result += dsMain.Select_AsSingleTable(dBTableCOLL, dBFilterCOLL, dBSortCOLL, ref pager);
             }
 
             if (result.IsSuccess)
@@ -152,16 +152,16 @@ namespace Welririx.MeterManagement.Water
 
                 // gcCompareOption and gcReadingRoute are display-only columns that are not read
                 // from the database; their names must match the grid columns.
-                DataColumn dtColReadingUnitType = new DataColumn("gcCompareOption", typeof(String));
-                dtColReadingUnitType.Caption = "CompareOption";
-                pager.Tables[0].DataTable.Columns.Add(dtColReadingUnitType);
+                DataColumn dtColCompareOption = new DataColumn("gcCompareOption", typeof(String));
+                dtColCompareOption.Caption = "CompareOption";
+                pager.Tables[0].DataTable.Columns.Add(dtColCompareOption);
 
                 //Add a column Route ID
                 DataColumn dtColRouteID = new DataColumn("gcReadingRoute", typeof(String));
                 dtColRouteID.Caption = "Route";
                 pager.Tables[0].DataTable.Columns.Add(dtColRouteID);
 
-                result += this.PopulatePaymentImportRunGrid(pager.Tables[0]);
+                result += this.PopulateBatchRunGrid(pager.Tables[0]);
                 pager.Tables[0].EnableAutoPage();
             }
             else
@@ -178,7 +178,7 @@ namespace Welririx.MeterManagement.Water
 
         private void AfterDataSourcePage(object sender, PagerEventArgs e)
         {
-            Result result = this.PopulatePaymentImportRunGrid((DataTablePager)e.Pager);
+            Result result = this.PopulateBatchRunGrid((DataTablePager)e.Pager);
 
             if (result.HasFailed)
             {
@@ -192,7 +192,7 @@ namespace Welririx.MeterManagement.Water
 
         #region Public Actions
 
-        private Result PopulatePaymentImportRunGrid(DataTablePager RunInformation)
+        private Result PopulateBatchRunGrid(DataTablePager RunInformation)
         {
             Result result = Result.Success;
 
@@ -233,40 +233,40 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception ex)
             {
-                result += new Result(this, AppletResultCodes.SYSTEMException, ResultSeverity.Error, "Exception occurred in PopulatePaymentImportRunGrid(). " + ex.Message);
+                result += new Result(this, AppletResultCodes.SYSTEMException, ResultSeverity.Error, "Exception occurred in PopulateBatchRunGrid(). " + ex.Message);
             }
 
             if (result.IsSuccess)
             {
                 // The grid is loaded only when every row was filled without error.
-                result += this.LoadPaymentImportRunGrids(RunInformation);
+                result += this.LoadBatchRunGrid(RunInformation);
             }
             return result;
         }
 
-        private Result LoadPaymentImportRunGrids(DataTablePager dtMasterPager)
+        private Result LoadBatchRunGrid(DataTablePager dtMasterPager)
         {
             Result result = Result.Success;
 
             // On the first load the grid control exists on the page; on a later request only its
             // saved state is available, so that is updated and refreshed instead.
-            Welririx.UI.Web.Controls.Grid objPaymentImportRunGrid = FindControl(m_PAYMENTIMPORTRUNGrid) as Welririx.UI.Web.Controls.Grid;
+            Welririx.UI.Web.Controls.Grid objBatchRunGrid = FindControl(m_BATCHRUNGrid) as Welririx.UI.Web.Controls.Grid;
 
-            if (objPaymentImportRunGrid != null)
+            if (objBatchRunGrid != null)
             {
-                result = objPaymentImportRunGrid.AddData(dtMasterPager);
+                result = objBatchRunGrid.AddData(dtMasterPager);
                 // Marks the pager clean once its data has been handed to the grid.
                 dtMasterPager.SetClean();
             }
             else
             {
-                GridState objPaymentImportRunGridState = GetControlValContaining(GetDecoratedName(m_PAYMENTIMPORTRUNGrid)) as Welririx.UI.Web.Controls.GridState;
+                GridState objBatchRunGridState = GetControlValContaining(GetDecoratedName(m_BATCHRUNGrid)) as Welririx.UI.Web.Controls.GridState;
 
-                if (objPaymentImportRunGridState != null)
+                if (objBatchRunGridState != null)
                 {
-                    result = objPaymentImportRunGridState.AddData(dtMasterPager, false, false);
+                    result = objBatchRunGridState.AddData(dtMasterPager, false, false);
                     dtMasterPager.SetClean();
-                    objPaymentImportRunGridState.Refresh(true);
+                    objBatchRunGridState.Refresh(true);
                 }
             }
             return result;
@@ -283,19 +283,19 @@ namespace Welririx.MeterManagement.Water
             int m_WaterBatchKey = NullDefault.IntDefault;
             int m_RouteKey = NullDefault.IntDefault;
 
-            object controlObj = GetControlValueContaining(m_PAYMENTIMPORTRUNGrid);
+            object controlObj = GetControlValueContaining(m_BATCHRUNGrid);
 
 
             if (controlObj != null)
             {
 
-                Welririx.UI.Web.Controls.GridState grdPaymentImportRunGrid = (GridState)controlObj;
+                Welririx.UI.Web.Controls.GridState grdBatchRun = (GridState)controlObj;
 
-                if (grdPaymentImportRunGrid != null)
+                if (grdBatchRun != null)
                 {
-                    if (grdPaymentImportRunGrid.SelectedRows.Count > 0)
+                    if (grdBatchRun.SelectedRows.Count > 0)
                     {
-                        Welririx.UI.Web.Controls.GridState.GridRowCollection SelectedRows = grdPaymentImportRunGrid.SelectedRows;
+                        Welririx.UI.Web.Controls.GridState.GridRowCollection SelectedRows = grdBatchRun.SelectedRows;
 
                         // With several rows selected, each pass overwrites the values, so only the
                         // last selected row is returned.

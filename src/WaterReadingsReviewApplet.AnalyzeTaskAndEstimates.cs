@@ -38,7 +38,7 @@ namespace Welririx.MeterManagement.Water
             {
                 // The schedule key is kept here because it is assigned back to the schedule after
                 // the task is added.
-                int ScheduleKeyTemp = oSchedule.TimeSchedule.TimeScheduleKey;
+                int iTimeScheduleKey = oSchedule.TimeSchedule.TimeScheduleKey;
 
                 // This replaces the name typed into the page; the name is built from the cycle,
                 // route and compare selection.
@@ -58,7 +58,7 @@ namespace Welririx.MeterManagement.Water
                     oTask.Condition = GetTaskConfigConditionString();
                     oResult += oTask.Update();
                     oSchedule.Task.TaskKey = oTask.TaskKey;
-                    oSchedule.TimeSchedule.TimeScheduleKey = ScheduleKeyTemp;
+                    oSchedule.TimeSchedule.TimeScheduleKey = iTimeScheduleKey;
                     oSchedule.ScheduleStatus = BatchScheduleStatus.Ready;
                     oSchedule.Server.ServerKey = this.GetServer();
 
@@ -130,48 +130,48 @@ namespace Welririx.MeterManagement.Water
 
         private bool IsCompareOptionMatches(string condition)
         {
-            bool p_bResult = false;
-            StringReader stringReaderTemp = null;
+            bool bResult = false;
+            StringReader oStringReader = null;
             if (!string.IsNullOrEmpty(condition))
             {
-                XmlSerializer xmlSerializerTemp = new XmlSerializer(typeof(WaterMeterReadingsBatchConfig));
-                stringReaderTemp = new StringReader(condition);
-                XmlReaderSettings xmlReaderSettingsTemp = new XmlReaderSettings();
+                XmlSerializer oXmlSerializer = new XmlSerializer(typeof(WaterMeterReadingsBatchConfig));
+                oStringReader = new StringReader(condition);
+                XmlReaderSettings oXmlReaderSettings = new XmlReaderSettings();
                 // DTD processing is prohibited and the resolver is removed, so the stored
                 // condition XML can't pull in external entities.
-                xmlReaderSettingsTemp.DtdProcessing = DtdProcessing.Prohibit;
-                xmlReaderSettingsTemp.XmlResolver = null;
-                XmlReader xmlReaderTemp = XmlReader.Create(stringReaderTemp, xmlReaderSettingsTemp);
-                WaterMeterReadingsBatchConfig config = (WaterMeterReadingsBatchConfig)xmlSerializerTemp.Deserialize(xmlReaderTemp);
+                oXmlReaderSettings.DtdProcessing = DtdProcessing.Prohibit;
+                oXmlReaderSettings.XmlResolver = null;
+                XmlReader oXmlReader = XmlReader.Create(oStringReader, oXmlReaderSettings);
+                WaterMeterReadingsBatchConfig config = (WaterMeterReadingsBatchConfig)oXmlSerializer.Deserialize(oXmlReader);
 
-                WaterMeterReadingsBatchConfig p_SelectedTaskConfig = GetTaskConfigCondition();
+                WaterMeterReadingsBatchConfig oSelectedTaskConfig = GetTaskConfigCondition();
                 // An existing task matches when its route and cycle are equal to the current
                 // selection and its comparison list contains the one option currently chosen.
-                if ((p_SelectedTaskConfig.routeKey == config.routeKey) && (p_SelectedTaskConfig.MeterReadingCycle == config.MeterReadingCycle))
+                if ((oSelectedTaskConfig.routeKey == config.routeKey) && (oSelectedTaskConfig.MeterReadingCycle == config.MeterReadingCycle))
                 {
                     // The selection always holds exactly one comparison option, so element 0 is
                     // the option the user picked.
-                    if (config.comparisonOptions.Contains(p_SelectedTaskConfig.comparisonOptions[0]))
+                    if (config.comparisonOptions.Contains(oSelectedTaskConfig.comparisonOptions[0]))
                     {
-                        p_bResult = true;
+                        bResult = true;
                     }
                 }
             }
-            return p_bResult;
+            return bResult;
         }
 
         private string GetTaskName()
         {
-            string p_sResult = string.Empty;
+            string sResult = string.Empty;
 
-            Int32 iReadingTypeKey = Converter.CastToInt(this.GetControlValueContaining(m_ddlCompare));
+            Int32 iCompareOptionKey = Converter.CastToInt(this.GetControlValueContaining(m_ddlCompare));
             int iRouteKey = Converter.CastToInt(this.GetControlValueContaining(m_ddRouteDropDown));
-            string iReadingCycle = Converter.CastToString(this.GetControlValueContaining(m_ebCycle));
+            string sReadingCycle = Converter.CastToString(this.GetControlValueContaining(m_ebCycle));
             
             // The name is the cycle, route key and comparison key joined by dashes, for example
             // "WMeterReviewA1-12-3".
-            p_sResult = "WMeterReview" + iReadingCycle + "-" + iRouteKey.ToString() +"-"+iReadingTypeKey.ToString();
-            return p_sResult;
+            sResult = "WMeterReview" + sReadingCycle + "-" + iRouteKey.ToString() +"-"+iCompareOptionKey.ToString();
+            return sResult;
         }
 
         private WaterMeterReadingsBatchConfig GetTaskConfigCondition()
@@ -183,20 +183,20 @@ namespace Welririx.MeterManagement.Water
             object objComapare = this.GetControlValueContaining(m_ddlCompare);
             Int32 iRouteKey = Converter.CastToInt(this.GetControlValueContaining(m_ddRouteDropDown));
            
-            string iReadingCycle = Converter.CastToString(this.GetControlValueContaining(m_ebCycle));
+            string sReadingCycle = Converter.CastToString(this.GetControlValueContaining(m_ebCycle));
             ReadingReviewComparisonOptions oReadingReviewComparisonOptions;
  
             // This throws if the compare value is not the name or number of a comparison option.
             oReadingReviewComparisonOptions = (ReadingReviewComparisonOptions)Enum.Parse(typeof(ReadingReviewComparisonOptions), Converter.CastToString(objComapare));
 
-            List<ReadingReviewComparisonOptions> listtemp = new List<ReadingReviewComparisonOptions>();
+            List<ReadingReviewComparisonOptions> lstComparisonOptions = new List<ReadingReviewComparisonOptions>();
 
-            listtemp.Add(oReadingReviewComparisonOptions);
+            lstComparisonOptions.Add(oReadingReviewComparisonOptions);
 
-            taskConfigMeterread.comparisonOptions = listtemp;
+            taskConfigMeterread.comparisonOptions = lstComparisonOptions;
             // This cast fails if the checkbox value is null or is not a boolean.
             taskConfigMeterread.excludeMeters = (bool)this.GetControlValueContaining(m_cbExcludeMeters);
-            taskConfigMeterread.MeterReadingCycle = iReadingCycle;
+            taskConfigMeterread.MeterReadingCycle = sReadingCycle;
             taskConfigMeterread.routeKey = iRouteKey;
 
             return (taskConfigMeterread);

@@ -314,11 +314,11 @@ namespace Welririx.MeterManagement.Water
             // gaReadingReaderCode, then one detail row per distinct reader code in
             // gaReadingReaderCodeInner. An empty table draws nothing and returns success.
             Result resResult = Result.Success;
-            GroupArea gaException = this.FindControl("gaReadingReaderCode") as GroupArea;
+            GroupArea gaReaderCode = this.FindControl("gaReadingReaderCode") as GroupArea;
             string sGroupArea = "gaReadingReaderCode";
             // This object is never null after new, so the check below always passes. A missing
             // gaReadingReaderCode area is handed to DynamicGUI as null.
-            DynamicGUI dynamicGUI = new DynamicGUI(gaException);
+            DynamicGUI dynamicGUI = new DynamicGUI(gaReaderCode);
             if (dynamicGUI != null)
             {
                 //set the default parent before starting creating new labels and other controls
@@ -336,11 +336,11 @@ namespace Welririx.MeterManagement.Water
                     }
                     // If the inner area is missing, only the total and clear all lines are drawn,
                     // and no error is added.
-                    GroupArea gaExceptionInner = this.FindControl("gaReadingReaderCodeInner") as GroupArea;
-                    if (gaExceptionInner != null)
+                    GroupArea gaReaderCodeInner = this.FindControl("gaReadingReaderCodeInner") as GroupArea;
+                    if (gaReaderCodeInner != null)
                     {
                         dynamicGUI = null;
-                        dynamicGUI = new DynamicGUI(gaExceptionInner);
+                        dynamicGUI = new DynamicGUI(gaReaderCodeInner);
                         dynamicGUI.SetToDefaultParent();
 
                         if (resResult.IsSuccess)
@@ -405,9 +405,9 @@ namespace Welririx.MeterManagement.Water
             // and gaReadingProblemCodeInner areas and the gcProblemCode columns. It reuses the
             // reader code line categories.
             Result resResult = Result.Success;
-            GroupArea gaException = this.FindControl("gaReadingProblemCode") as GroupArea;
+            GroupArea gaProblemCode = this.FindControl("gaReadingProblemCode") as GroupArea;
             string sGroupArea = "gaReadingProblemCode";
-            DynamicGUI dynamicGUI = new DynamicGUI(gaException);
+            DynamicGUI dynamicGUI = new DynamicGUI(gaProblemCode);
             if (dynamicGUI != null)
             {
                 //set the default parent before starting creating new labels and other controls
@@ -423,11 +423,11 @@ namespace Welririx.MeterManagement.Water
                     {
                         resResult = resResult + this.DisplayProblemCodesSummaryRow(dynamicGUI, NullDefault.StringDefault, "", "gaReadingProblemCode", LineCategoryForReaderCode.ClearAll, "", "");
                     }
-                    GroupArea gaExceptionInner = this.FindControl("gaReadingProblemCodeInner") as GroupArea;
-                    if (gaExceptionInner != null)
+                    GroupArea gaProblemCodeInner = this.FindControl("gaReadingProblemCodeInner") as GroupArea;
+                    if (gaProblemCodeInner != null)
                     {
                         dynamicGUI = null;
-                        dynamicGUI = new DynamicGUI(gaExceptionInner);
+                        dynamicGUI = new DynamicGUI(gaProblemCodeInner);
                         dynamicGUI.SetToDefaultParent();
 
                         if (resResult.IsSuccess)

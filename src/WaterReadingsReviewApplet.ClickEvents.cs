@@ -711,9 +711,9 @@ namespace Welririx.MeterManagement.Water
                                 // A request is created only when the reader-code search table is
                                 // still in page state; after a session loss the rows are skipped
                                 // with no error.
-                                object l_objProblemSearch = GetStateValue(m_SVReaderCodeDataTable);
+                                object l_objReaderCodeSearch = GetStateValue(m_SVReaderCodeDataTable);
 
-                                if (l_objProblemSearch != null)
+                                if (l_objReaderCodeSearch != null)
                                 {
                                     try
                                     {
@@ -773,7 +773,7 @@ namespace Welririx.MeterManagement.Water
             // The reader code is the text after "lblRCSR" in the id of the clicked control;
             // "lblRCSR" is 7 characters long, so an id ending in "lblRCSR12" gives "12". If the
             // marker is missing, IndexOf returns -1 and the start is 6.
-            string l_strIndex = l_strSourId.Substring(l_strSourId.IndexOf("lblRCSR")+7, l_strSourId.Length - (l_strSourId.IndexOf("lblRCSR")+7));
+            string l_strReaderCode = l_strSourId.Substring(l_strSourId.IndexOf("lblRCSR")+7, l_strSourId.Length - (l_strSourId.IndexOf("lblRCSR")+7));
             GridState l_gridState = GetControlValueContaining(m_gdReaderCode) as GridState;
             IWaterMeterAnalysis l_WaterMeterAnalysis = ServerApplication.NewComponent<IWaterMeterAnalysis>();
             if (l_gridState != null)
@@ -791,7 +791,7 @@ namespace Welririx.MeterManagement.Water
                             // Across all selected rows, only those whose reader code matches the
                             // clicked link and whose SerReq column reads "CREATE" get a service
                             // request.
-                            if (r_result.IsSuccess && !r_result.IsNoDataFound && l_WaterMeterAnalysis.ReaderCode == l_strIndex && l_WaterMeterAnalysis.SerReq.ToUpper().Equals("CREATE"))
+                            if (r_result.IsSuccess && !r_result.IsNoDataFound && l_WaterMeterAnalysis.ReaderCode == l_strReaderCode && l_WaterMeterAnalysis.SerReq.ToUpper().Equals("CREATE"))
                             {
                                 r_result += l_WaterMeterAnalysis.AddReaderCodeServiceRequest();
                             }
@@ -865,9 +865,9 @@ namespace Welririx.MeterManagement.Water
                         // "CREATE" in any case.
                         if (l_strWorkOrder.ToUpper().Equals("CREATE"))
                         {
-                            object l_objProblemSearch = GetStateValue(m_SVReaderCodeDataTable);
+                            object l_objReaderCodeSearch = GetStateValue(m_SVReaderCodeDataTable);
 
-                            if (l_objProblemSearch != null)
+                            if (l_objReaderCodeSearch != null)
                             {
                                 r_result += l_WaterMeterAnalysis.AddReaderCodeWorkOrderRequest();
                             }
@@ -924,17 +924,17 @@ namespace Welririx.MeterManagement.Water
             string l_strSourId = VContext.SourceID;
             // Looks for the same "lblRCSR" marker as the service request link, so the work order
             // link control id must also hold that text before the reader code.
-            string l_strIndex = l_strSourId.Substring(l_strSourId.IndexOf("lblRCSR")+7, l_strSourId.Length-(l_strSourId.IndexOf("lblRCSR")+7));
+            string l_strReaderCode = l_strSourId.Substring(l_strSourId.IndexOf("lblRCSR")+7, l_strSourId.Length-(l_strSourId.IndexOf("lblRCSR")+7));
             GridState l_gridState = GetControlValueContaining(m_gdReaderCode) as GridState;
             IWaterMeterAnalysis l_WaterMeterAnalysis = ServerApplication.NewComponent<IWaterMeterAnalysis>();
             if (l_gridState != null)
             {
-                Hashtable l_snippetSelected = l_gridState.GetSelectedList();
-                if (l_snippetSelected != null)
+                Hashtable l_selectedRows = l_gridState.GetSelectedList();
+                if (l_selectedRows != null)
                 {
                     try
                     {
-                        foreach (System.Collections.DictionaryEntry l_DE in l_snippetSelected)
+                        foreach (System.Collections.DictionaryEntry l_DE in l_selectedRows)
                         {
                             // The loop stops before loading the next row once any earlier row has
                             // failed or was not found.
@@ -942,7 +942,7 @@ namespace Welririx.MeterManagement.Water
                             l_WaterMeterAnalysis.WaterMeterAnalysisKey = Converter.CastToInt(l_DE.Key);
                             r_result += l_WaterMeterAnalysis.LoadByKey();
 
-                            if (r_result.IsSuccess && !r_result.IsNoDataFound && l_WaterMeterAnalysis.WorkOrder.ToUpper().Equals("CREATE") && l_WaterMeterAnalysis.ReaderCode == l_strIndex)
+                            if (r_result.IsSuccess && !r_result.IsNoDataFound && l_WaterMeterAnalysis.WorkOrder.ToUpper().Equals("CREATE") && l_WaterMeterAnalysis.ReaderCode == l_strReaderCode)
                             {
                                 r_result += l_WaterMeterAnalysis.AddReaderCodeWorkOrderRequest();
                             }

@@ -311,7 +311,7 @@ namespace Welririx.MeterManagement.Water
 					}
 
 					//running Analysis to update the status 
-					var bulkPrep = from p in oIWMAColl.Cast<IWaterMeterAnalysis>()
+					var analysisPerMeterPosition = from p in oIWMAColl.Cast<IWaterMeterAnalysis>()
 						group    p by new
 						{
 							p.BatchKey.WaterMeterReadingBatchKey,
@@ -321,7 +321,7 @@ namespace Welririx.MeterManagement.Water
 						into g
 						select g.First();
 
-					var uniqueWMAList = bulkPrep.ToList();
+					var uniqueWMAList = analysisPerMeterPosition.ToList();
 
 
 					foreach (IWaterMeterAnalysis wma in uniqueWMAList)
@@ -412,16 +412,16 @@ namespace Welririx.MeterManagement.Water
 			Result oResult = Result.Success;
 			// This slot holds the SR number saved by OnZoomSRViewer, not a reading key. The filter
 			// below therefore matches ReReadServiceRequestNo.
-			int nCurrentReadingKey = Converter.ConvertToInt32(this.GetStateValue(m_CurrentReadingKey));
+			int nSRNo = Converter.ConvertToInt32(this.GetStateValue(m_CurrentReadingKey));
 			
-			if (nCurrentReadingKey > 1)
+			if (nSRNo > 1)
 			{
 				DBOperativeCollection oWhere = new DBOperativeCollection();
 				oWhere.Add(new
 					IDOperativeByCommonID("MeterManagement.Water",
 					"WaterMeterAnalysis." + "ReReadServiceRequestNo" ,
 					ComparisonOperator.EqualsTo,
-					nCurrentReadingKey));
+					nSRNo));
 
 				oResult = RunAnalysisToUpdateSRWOStatus(oWhere);
 			}

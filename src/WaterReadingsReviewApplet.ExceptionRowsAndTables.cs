@@ -36,7 +36,7 @@ namespace Welririx.MeterManagement.Water
 			string exceptionType = p_sReadingReviewExceptionType;
 			// The category name goes only into the summary label's ID. Two rows with the same
 			// reading group and exception type can then still have distinct summary labels.
-			string aggregateLine = Converter.CastToString( p_enLineCategory );
+			string sLineCategory = Converter.CastToString( p_enLineCategory );
 
 			// The parent is set from the name as passed, before "Inner" is stripped. Control IDs
 			// below use the stripped name, so the container and its children are keyed
@@ -66,13 +66,13 @@ namespace Welririx.MeterManagement.Water
 			// summary text
 			if( p_enLineCategory == LineCategoryForReadingRecords.AggregateLineWithApprove )
 			{
-				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + aggregateLine, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 220, NullDefault.StringDefault );
+				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + sLineCategory, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 220, NullDefault.StringDefault );
 				p_objDynamicGUI.AddLabel ( "lblSelAll"+p_gaReading + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.InLine, false, 70, "Select all meter readings in list" );
 				result += p_objDynamicGUI.AddLabel ( "lblClear" + p_gaReading + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 70, "Unselect all selected meter readings in list" );
 			}
 			else if( p_enLineCategory == LineCategoryForReadingRecords.UnexpectedError )
 			{
-				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + aggregateLine, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 220, NullDefault.StringDefault );
+				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + sLineCategory, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 220, NullDefault.StringDefault );
 				p_objDynamicGUI.AddLabel ( "lblSelAll"+p_gaReading + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.InLine, false, 70, "Select all meter readings in list" );
 				// The filter link is named "lblFilter" plus the group and type, with no category.
 				// Only one filterable row per exception type can exist under a group without a
@@ -81,7 +81,7 @@ namespace Welririx.MeterManagement.Water
 			}
 			else if( p_enLineCategory == LineCategoryForReadingRecords.DetailLine )
 			{
-				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + aggregateLine, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 220, NullDefault.StringDefault );
+				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + sLineCategory, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 220, NullDefault.StringDefault );
 				// Detail lines reuse "Select All" with the "lblSelect" prefix rather than
 				// "lblSelAll". The aggregate row and a detail row of the same type therefore do
 				// not share an ID.
@@ -90,7 +90,7 @@ namespace Welririx.MeterManagement.Water
 			}
 			else if( p_enLineCategory == LineCategoryForReadingRecords.Header )
 			{
-				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + aggregateLine, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 270, NullDefault.StringDefault );
+				p_objDynamicGUI.AddLabel ( "lblsummary"+p_gaReading + exceptionType + sLineCategory, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 270, NullDefault.StringDefault );
 				p_objDynamicGUI.AddLabel ( "lblClear" + p_gaReading + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.InLine, false, 70, "Unselect all selected meter readings in list" );
 			}
 			return result ;
@@ -109,19 +109,19 @@ namespace Welririx.MeterManagement.Water
 			// "gaReadingExceptionInner" and "gaReadingExceptionError" both become
 			// "gaReadingException". That reduced name drives both the tab routing and every
 			// control ID.
-			string g = p_gaReading.Replace( "Inner", NullDefault.StringDefault );
-			g = g.Replace( "Error", NullDefault.StringDefault );
+			string sGroupArea = p_gaReading.Replace( "Inner", NullDefault.StringDefault );
+			sGroupArea = sGroupArea.Replace( "Error", NullDefault.StringDefault );
 
-			if( g == "gaReadingException" )
+			if( sGroupArea == "gaReadingException" )
 			{
 				// The reduced name is passed on, so the exception tab's container parent is the
 				// reduced name, not the original p_gaReading.
-				result += DisplayExceptionTypeRowForExceptionTab( p_objDynamicGUI, p_sLabelCaption, p_sReadingReviewExceptionType, g, p_enLineCategory, exceptionTypeFilter );
+				result += DisplayExceptionTypeRowForExceptionTab( p_objDynamicGUI, p_sLabelCaption, p_sReadingReviewExceptionType, sGroupArea, p_enLineCategory, exceptionTypeFilter );
 			}
 			else
 			{
 				string exceptionType = p_sReadingReviewExceptionType;
-				string aggregateLine = Converter.CastToString( p_enLineCategory );
+				string sLineCategory = Converter.CastToString( p_enLineCategory );
 
 				// The original, unreduced name is used as the row container here. Control IDs
 				// below use the reduced name.
@@ -129,42 +129,42 @@ namespace Welririx.MeterManagement.Water
 
 				if( p_enLineCategory == LineCategoryForReadingRecords.Header )
 				{
-					result += p_objDynamicGUI.AddTextTemplate( "lblTemplate" + g + exceptionType, "{0}{1}{2}", 700, false );
+					result += p_objDynamicGUI.AddTextTemplate( "lblTemplate" + sGroupArea + exceptionType, "{0}{1}{2}", 700, false );
 				}
 				//detail lines need a bullet
 				else if( p_enLineCategory == LineCategoryForReadingRecords.DetailLine )
 				{
-					result += p_objDynamicGUI.AddTextTemplate( "lblTemplate" + g + exceptionType, "{img:MeterManagement/Bullet2.gif}{0}{1}{2}", 700, false );
+					result += p_objDynamicGUI.AddTextTemplate( "lblTemplate" + sGroupArea + exceptionType, "{img:MeterManagement/Bullet2.gif}{0}{1}{2}", 700, false );
 				}
 				else
 				{
 					// Any category other than header and detail gets a four slot template. This
 					// matches the approve/placeholder label, Select All and Clear All that follow
 					// the summary.
-					result += p_objDynamicGUI.AddTextTemplate( "lblTemplate"+g + exceptionType, "{0}{1}{2}{3}", 700, true );
+					result += p_objDynamicGUI.AddTextTemplate( "lblTemplate"+sGroupArea + exceptionType, "{0}{1}{2}{3}", 700, true );
 				}
-				p_objDynamicGUI.SetParent( "lblTemplate" + g + exceptionType ); // set the parent group
+				p_objDynamicGUI.SetParent( "lblTemplate" + sGroupArea + exceptionType ); // set the parent group
 
 				// summary text
 				if( result.IsSuccess )
 				{
 					// The summary label is 248 wide on these tabs and 220 or 270 on the exception
 					// tab. Changing one does not realign the other.
-					result += p_objDynamicGUI.AddLabel ( "lblsummary"+g + exceptionType + aggregateLine, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 248, NullDefault.StringDefault );
+					result += p_objDynamicGUI.AddLabel ( "lblsummary"+sGroupArea + exceptionType + sLineCategory, "&nbsp&nbsp" + p_sLabelCaption, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 248, NullDefault.StringDefault );
 				}
 
 				if( result.IsSuccess )
 				{
 					if( p_enLineCategory == LineCategoryForReadingRecords.AggregateLineWithApprove )
 					{
-						result += p_objDynamicGUI.AddLabel ( "lblApprove" +g + exceptionType, "Approve All", "OnClickApproveAll", true, DynamicGUI.ControlAlignment.InLine, false, 100, "Approve all meter readings in list" );
+						result += p_objDynamicGUI.AddLabel ( "lblApprove" +sGroupArea + exceptionType, "Approve All", "OnClickApproveAll", true, DynamicGUI.ControlAlignment.InLine, false, 100, "Approve all meter readings in list" );
 						// Select All and Clear All are added only if Approve All was added. Clear
 						// All is added even if Select All fails, because there is no check between
 						// them.
 						if(result.IsSuccess )
 						{
-							result += p_objDynamicGUI.AddLabel ( "lblSelAll" + g + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Select all meter readings in list" );
-							result += p_objDynamicGUI.AddLabel ( "lblClear" + g + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
+							result += p_objDynamicGUI.AddLabel ( "lblSelAll" + sGroupArea + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Select all meter readings in list" );
+							result += p_objDynamicGUI.AddLabel ( "lblClear" + sGroupArea + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
 						}
 					}
 					else if( p_enLineCategory == LineCategoryForReadingRecords.AggregateLineWithOutApprove )
@@ -172,52 +172,52 @@ namespace Welririx.MeterManagement.Water
 						// An empty label fills the InLine slot at the same 100 width as Approve
 						// All and Unapprove All. This keeps Select All and Clear All lined up with
 						// rows that do have an action.
-						result += p_objDynamicGUI.AddLabel ( "lblUnapprove" +g + exceptionType, "", "", true, DynamicGUI.ControlAlignment.InLine, false, 100, "" );
+						result += p_objDynamicGUI.AddLabel ( "lblUnapprove" +sGroupArea + exceptionType, "", "", true, DynamicGUI.ControlAlignment.InLine, false, 100, "" );
 						if(result.IsSuccess )
 						{
-							result += p_objDynamicGUI.AddLabel ( "lblSelAll" + g + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 100, "Select all meter readings in list" );
-							result += p_objDynamicGUI.AddLabel ( "lblClear" + g + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
+							result += p_objDynamicGUI.AddLabel ( "lblSelAll" + sGroupArea + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 100, "Select all meter readings in list" );
+							result += p_objDynamicGUI.AddLabel ( "lblClear" + sGroupArea + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
 						}
 					}
 					else if( p_enLineCategory == LineCategoryForReadingRecords.AggregateLineWithUnapprove )
 					{
-						result += p_objDynamicGUI.AddLabel ( "lblUnapprove" +g + exceptionType, "Unapprove All", "OnClickUnapproveAll", true, DynamicGUI.ControlAlignment.InLine, false, 100, "Unapprove all meter readings in list" );
+						result += p_objDynamicGUI.AddLabel ( "lblUnapprove" +sGroupArea + exceptionType, "Unapprove All", "OnClickUnapproveAll", true, DynamicGUI.ControlAlignment.InLine, false, 100, "Unapprove all meter readings in list" );
 						if(result.IsSuccess)
 						{
-							result += p_objDynamicGUI.AddLabel ( "lblSelAll"+g + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 100, "Select all meter readings in list" );					
+							result += p_objDynamicGUI.AddLabel ( "lblSelAll"+sGroupArea + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 100, "Select all meter readings in list" );					
 						}
 						// Clear All sits outside the success check here. It is still added when
 						// Select All failed, unlike the approve branch.
-						result += p_objDynamicGUI.AddLabel ( "lblClear" + g + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
+						result += p_objDynamicGUI.AddLabel ( "lblClear" + sGroupArea + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
 					}
 					else if( p_enLineCategory == LineCategoryForReadingRecords.UnexpectedError )
 					{
 						// Unexpected error rows keep the empty InLine slot and Select All but get
 						// no Clear All.
-						result += p_objDynamicGUI.AddLabel ( "lblUnapprove" +g + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.InLine, false, 100, NullDefault.StringDefault );
+						result += p_objDynamicGUI.AddLabel ( "lblUnapprove" +sGroupArea + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.InLine, false, 100, NullDefault.StringDefault );
 						if(result.IsSuccess )
 						{
-							result += p_objDynamicGUI.AddLabel ( "lblSelAll" + g + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 100, "Select all meter readings in list" );
+							result += p_objDynamicGUI.AddLabel ( "lblSelAll" + sGroupArea + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 100, "Select all meter readings in list" );
 						}
 					}
 					else if( p_enLineCategory == LineCategoryForReadingRecords.DetailLine )
 					{
 						// The hidden label stands in for the action column so that the detail
 						// row's Select All lands under the aggregate row's links.
-						result += p_objDynamicGUI.AddLabel ( "lblHidden"+g + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.InLine, false, 70, NullDefault.StringDefault );
-						result += p_objDynamicGUI.AddLabel ( "lblSelect" + g + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 62, "Select all meter readings with exception type of '" + exceptionType + "' in list" );
+						result += p_objDynamicGUI.AddLabel ( "lblHidden"+sGroupArea + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.InLine, false, 70, NullDefault.StringDefault );
+						result += p_objDynamicGUI.AddLabel ( "lblSelect" + sGroupArea + exceptionType, "Select All", "OnClickSelectAll", true, DynamicGUI.ControlAlignment.Right, false, 62, "Select all meter readings with exception type of '" + exceptionType + "' in list" );
 					}
 					else if( p_enLineCategory == LineCategoryForReadingRecords.Header )
 					{
 						// Headers get an empty 100 wide slot, then Clear All, and no Select All.
-						result += p_objDynamicGUI.AddLabel ( "lblHiddenClear"+g + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.InLine, false, 100, NullDefault.StringDefault );
-						result += p_objDynamicGUI.AddLabel ( "lblClear" + g + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
+						result += p_objDynamicGUI.AddLabel ( "lblHiddenClear"+sGroupArea + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.InLine, false, 100, NullDefault.StringDefault );
+						result += p_objDynamicGUI.AddLabel ( "lblClear" + sGroupArea + exceptionType, "Clear All", "OnClickClearAll", true, DynamicGUI.ControlAlignment.Right, false, 80, "Unselect all selected meter readings in list" );
 					}
 					else
 					{
 						// Any other category gets only an empty right aligned label after the
 						// summary.
-						result += p_objDynamicGUI.AddLabel ( "lblInvisible"+g + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Right, false, 80, NullDefault.StringDefault );
+						result += p_objDynamicGUI.AddLabel ( "lblInvisible"+sGroupArea + exceptionType, NullDefault.StringDefault, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Right, false, 80, NullDefault.StringDefault );
 					}
 				}
 			}

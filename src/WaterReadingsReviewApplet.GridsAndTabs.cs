@@ -196,7 +196,7 @@ namespace Welririx.MeterManagement.Water
         private Result LoadExceptionProblemCodes(int exceptiontype, String whereSuffix, ref DataTable dt, out int count)
         {
             StringBuilder sb = new StringBuilder();
-            StringBuilder sb1 = new StringBuilder();
+            StringBuilder sbCount = new StringBuilder();
             Result result = Result.Success;
 
             DataSet dataSet = null;
@@ -211,10 +211,10 @@ namespace Welririx.MeterManagement.Water
             sb.Append(@"AND DF.ACTKEY=METERPROBLEMCODE.ACTKEY ");
             sb.Append(@"group by METERPROBLEMCODE.code,P.PROBCODE,DF.ACTCODE ");
 
-            sb1.Append(@"SELECT count(METERPROBLEMCODE.CODE) ");
-            sb1.Append(@"FROM AssetManagement_Water.METERPROBLEMCODE METERPROBLEMCODE,metermanagement_water.watermeteranalysis WA ");
-            sb1.Append(@"WHERE  METERPROBLEMCODE.EXCEPTFLAG='Y' AND METERPROBLEMCODE.CODE<>' ' ");
-            sb1.Append(@"and wa.PROBLEMCODE= METERPROBLEMCODE.code and wa.EXCEPTIONTYPE = {0} {1} ");
+            sbCount.Append(@"SELECT count(METERPROBLEMCODE.CODE) ");
+            sbCount.Append(@"FROM AssetManagement_Water.METERPROBLEMCODE METERPROBLEMCODE,metermanagement_water.watermeteranalysis WA ");
+            sbCount.Append(@"WHERE  METERPROBLEMCODE.EXCEPTFLAG='Y' AND METERPROBLEMCODE.CODE<>' ' ");
+            sbCount.Append(@"and wa.PROBLEMCODE= METERPROBLEMCODE.code and wa.EXCEPTIONTYPE = {0} {1} ");
 
 
 
@@ -227,7 +227,7 @@ namespace Welririx.MeterManagement.Water
                 dt = dataSet.Tables[0];
 
             }
-            selectQuery = string.Format(sb1.ToString(), exceptiontype.ToString(), whereSuffix);
+            selectQuery = string.Format(sbCount.ToString(), exceptiontype.ToString(), whereSuffix);
 
             result += DataServices.ExecSQL(CurrentUser.GetProvider(), selectQuery, null, ref dataSet);
 
@@ -244,7 +244,7 @@ namespace Welririx.MeterManagement.Water
         private Result LoadExceptionReaderCodes(int exceptiontype, String whereSuffix, ref DataTable dt, out int count)
         {
             StringBuilder sb = new StringBuilder();
-            StringBuilder sb1 = new StringBuilder();
+            StringBuilder sbCount = new StringBuilder();
 
             Result result = Result.Success;
 
@@ -260,10 +260,10 @@ namespace Welririx.MeterManagement.Water
             sb.Append(@"AND DF.ACTKEY=METERREADERCODE.ACTKEY ");
             sb.Append(@"group by METERREADERCODE.code,P.PROBCODE,DF.ACTCODE ");
 
-            sb1.Append(@"SELECT count(METERREADERCODE.CODE) ");
-            sb1.Append(@"FROM AssetManagement_Water.METERREADERCODE METERREADERCODE,metermanagement_water.watermeteranalysis WA ");
-            sb1.Append(@"WHERE  METERREADERCODE.EXCEPTFLAG='Y' AND METERREADERCODE.CODE <>' ' ");
-            sb1.Append(@"and wa.readercode= METERREADERCODE.code and wa.EXCEPTIONTYPE = {0} {1} ");
+            sbCount.Append(@"SELECT count(METERREADERCODE.CODE) ");
+            sbCount.Append(@"FROM AssetManagement_Water.METERREADERCODE METERREADERCODE,metermanagement_water.watermeteranalysis WA ");
+            sbCount.Append(@"WHERE  METERREADERCODE.EXCEPTFLAG='Y' AND METERREADERCODE.CODE <>' ' ");
+            sbCount.Append(@"and wa.readercode= METERREADERCODE.code and wa.EXCEPTIONTYPE = {0} {1} ");
 
 
 
@@ -276,7 +276,7 @@ namespace Welririx.MeterManagement.Water
                 dt = dataSet.Tables[0];
 
             }
-            selectQuery = string.Format(sb1.ToString(), exceptiontype.ToString(), whereSuffix);
+            selectQuery = string.Format(sbCount.ToString(), exceptiontype.ToString(), whereSuffix);
 
             result += DataServices.ExecSQL(CurrentUser.GetProvider(), selectQuery, null, ref dataSet);
 
@@ -778,7 +778,7 @@ namespace Welririx.MeterManagement.Water
 
         string GetGridName(CurrentSelectedTab selectedTabName)
         {
-            string sGrid = string.Empty; ;
+            string sGrid = string.Empty;
 
             switch (selectedTabName)
             {
@@ -805,56 +805,56 @@ namespace Welririx.MeterManagement.Water
 
         string GetSummaryBreakupUrl(CurrentSelectedTab selectedTabName)
         {
-            string sGrid = string.Empty; ;
+            string sUrl = string.Empty;
 
             switch (selectedTabName)
             {
                 case CurrentSelectedTab.Exception:
-                    sGrid = m_ExceptionGridSummaryUrl;
+                    sUrl = m_ExceptionGridSummaryUrl;
                     break;
                 case CurrentSelectedTab.Acceptable:
-                    sGrid = m_AcceptableGridSummaryUrl;
+                    sUrl = m_AcceptableGridSummaryUrl;
                     break;
                 case CurrentSelectedTab.Approved:
-                    sGrid = m_ApprovedGridSummaryUrl;
+                    sUrl = m_ApprovedGridSummaryUrl;
                     break;
                 case CurrentSelectedTab.ReaderCode:
-                    sGrid = m_ReaderCodeGridSummaryUrl;
+                    sUrl = m_ReaderCodeGridSummaryUrl;
                     break;
                 case CurrentSelectedTab.ProblemCode:
-                    sGrid = m_ProblemCodeGridSummaryUrl;
+                    sUrl = m_ProblemCodeGridSummaryUrl;
                     break;
                 default:
                     break;
             }
-            return sGrid;
+            return sUrl;
         }
 
         string GetSummaryBreakupUCCName(CurrentSelectedTab selectedTabName)
         {
-            string sGrid = string.Empty; ;
+            string sUccName = string.Empty;
 
             switch (selectedTabName)
             {
                 case CurrentSelectedTab.Exception:
-                    sGrid = m_UCCExceptionBreakUps;
+                    sUccName = m_UCCExceptionBreakUps;
                     break;
                 case CurrentSelectedTab.Acceptable:
-                    sGrid = m_UCCAcceptableBreakUps;
+                    sUccName = m_UCCAcceptableBreakUps;
                     break;
                 case CurrentSelectedTab.Approved:
-                    sGrid = m_UCCApprovedBreakUps;
+                    sUccName = m_UCCApprovedBreakUps;
                     break;
                 case CurrentSelectedTab.ReaderCode:
-                    sGrid = m_UCCReaderCodeBreakUps;
+                    sUccName = m_UCCReaderCodeBreakUps;
                     break;
                 case CurrentSelectedTab.ProblemCode:
-                    sGrid = m_UCCProblemCodeBreakUps;
+                    sUccName = m_UCCProblemCodeBreakUps;
                     break;
                 default:
                     break;
             }
-            return sGrid;
+            return sUccName;
         }
 
         private Result SwapGridSummary(CurrentSelectedTab selectedTabName)

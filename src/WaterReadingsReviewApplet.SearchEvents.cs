@@ -33,7 +33,7 @@ namespace Welririx.MeterManagement.Water
             // Initialize the result
             Result result = Result.Success;
 
-            // Initialize the berich and branch route object
+            // Initialize the route object
             IRoute objRoute = CompList.GetByID(m_ROUTE) as IRoute;
 
             // Initialize variables
@@ -259,10 +259,10 @@ namespace Welririx.MeterManagement.Water
                 // ANDed after it.
                 if (routeKey > 1)
                 { 
-                    DBOperativeCollection operativeBerichAndBranch = new DBOperativeCollection();
-                    operativeBerichAndBranch.Add(new IDOperativeByCommonID("MeterManagement.Water", "WaterMeterReadingBatch.RouteKey", (ComparisonOperator)OperandEvaluation.Equal, routeKey));
-                    operativeBerichAndBranch.Add(new IDOperativeByCommonID("MeterManagement.Water", "WaterMeterReadingBatch.RouteKey", (ComparisonOperator)OperandEvaluation.Equal, 1));
-                    operativeColl.Add(new IDOpNestCollection(operativeBerichAndBranch, Concatinator.AND, Concatinator.OR));                    
+                    DBOperativeCollection operativeRouteOrAllRoutes = new DBOperativeCollection();
+                    operativeRouteOrAllRoutes.Add(new IDOperativeByCommonID("MeterManagement.Water", "WaterMeterReadingBatch.RouteKey", (ComparisonOperator)OperandEvaluation.Equal, routeKey));
+                    operativeRouteOrAllRoutes.Add(new IDOperativeByCommonID("MeterManagement.Water", "WaterMeterReadingBatch.RouteKey", (ComparisonOperator)OperandEvaluation.Equal, 1));
+                    operativeColl.Add(new IDOpNestCollection(operativeRouteOrAllRoutes, Concatinator.AND, Concatinator.OR));                    
                 }
                 else
                 {                    
@@ -453,9 +453,9 @@ namespace Welririx.MeterManagement.Water
             if (result.IsSuccess && (!result.IsNoDataFound))
             {
                 // Get the actual grid
-                GridState grdExceptions = (GridState)GetControlValueContaining(m_gdApproved);
+                GridState grdApproved = (GridState)GetControlValueContaining(m_gdApproved);
 
-                if (grdExceptions != null)
+                if (grdApproved != null)
                 {
                     // Initialize MeterReading object 
                     iReadingKey = objMeterAnalysis.CurrentReadingKey;

@@ -351,7 +351,7 @@ namespace Welririx.MeterManagement.Water
                 double dUsage = NullDefault.DoubleDefault;
                 double dPrevUsage = NullDefault.DoubleDefault;
                 double dVariance = NullDefault.DoubleDefault;
-                double iReadingKey = NullDefault.DoubleDefault;
+                double dReading = NullDefault.DoubleDefault;
                 string sUsage = NullDefault.StringDefault;
                 string sOldCompareReadingStr = NullDefault.StringDefault;
                 string sCurrentReadingStr = NullDefault.StringDefault;
@@ -359,12 +359,12 @@ namespace Welririx.MeterManagement.Water
                 {
                     if (p_drExceptionDataRow["CompareReading"] != DBNull.Value)
                     {
-                        iReadingKey = Converter.CastToDouble(p_drExceptionDataRow["CompareReading"]);
+                        dReading = Converter.CastToDouble(p_drExceptionDataRow["CompareReading"]);
                         sOldCompareReadingStr = Converter.CastToString(p_drExceptionDataRow["CompareReading"]);
                     }
                     if (p_drExceptionDataRow["CurrentReading"] != DBNull.Value)
                     {
-                        iReadingKey = Converter.CastToDouble(p_drExceptionDataRow["CurrentReading"]);
+                        dReading = Converter.CastToDouble(p_drExceptionDataRow["CurrentReading"]);
                         sCurrentReadingStr = Converter.CastToString(p_drExceptionDataRow["CurrentReading"]);
                     }
                     if (p_drExceptionDataRow["CurrentUsage"] != DBNull.Value)
@@ -689,9 +689,9 @@ namespace Welririx.MeterManagement.Water
                     break;
                 }
 
-            string sbSqlCount = SQLQUERY + SQLFROM + sWhereClause;
+            string sSqlCount = SQLQUERY + SQLFROM + sWhereClause;
 
-            Result result = DataServices.ExecSQL(CurrentUser.GetProvider(), sbSqlCount, (DBParameterCollection)null, ref dsSummaryCount);
+            Result result = DataServices.ExecSQL(CurrentUser.GetProvider(), sSqlCount, (DBParameterCollection)null, ref dsSummaryCount);
             // If the query fails the count stays 0, so the tab shows zero instead of an error.
             if(result.IsSuccess)
                iResult = Converter.ConvertToInt32(dsSummaryCount.Tables[0].Rows[0][0]);       

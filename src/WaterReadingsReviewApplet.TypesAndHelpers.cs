@@ -278,11 +278,11 @@ namespace Welririx.MeterManagement.Water
 
 
             //Getting state variable values
-            object dtTemp1 = GetStateValue(m_SVExceptionDataTable);
-            object dtTemp2 = GetStateValue(m_SVAcceptableDataTable);
-            object dtTemp3 = GetStateValue(m_SVApprovedDataTable);
-            object dtTemp4 = GetStateValue(m_SVReaderCodeDataTable);
-            object dtTemp5 = GetStateValue(m_SVProblemCodeDataTable);
+            object objExceptionTable = GetStateValue(m_SVExceptionDataTable);
+            object objAcceptableTable = GetStateValue(m_SVAcceptableDataTable);
+            object objApprovedTable = GetStateValue(m_SVApprovedDataTable);
+            object objReaderCodeTable = GetStateValue(m_SVReaderCodeDataTable);
+            object objProblemCodeTable = GetStateValue(m_SVProblemCodeDataTable);
 
             // Locate the IReadingReviewSetupCollection collection value component. Load the collection.
             IReadingReviewSetupCollection iReadingReviewSetupCollection = CompList.GetByID(m_READINGREVIEWSETUPS) as IReadingReviewSetupCollection;
@@ -325,13 +325,13 @@ namespace Welririx.MeterManagement.Water
                 SaveStateValue(m_SVReReadFailureCounter, NullDefault.IntDefault);
                 
 				//Assigning initial values to these variables to disable the toolbar buttons
-                if(dtTemp1 != null && dtTemp2 != null && dtTemp3 != null && dtTemp4 != null && dtTemp5 != null)
+                if(objExceptionTable != null && objAcceptableTable != null && objApprovedTable != null && objReaderCodeTable != null && objProblemCodeTable != null)
                 {
-                    DataTable dttException = (DataTable)dtTemp1;
-                    DataTable dttAcceptable = (DataTable)dtTemp2;
-                    DataTable dttApproved = (DataTable)dtTemp3;
-                    DataTable dttReaderCode = (DataTable)dtTemp4;
-                    DataTable dttProblemCode = (DataTable)dtTemp5;
+                    DataTable dttException = (DataTable)objExceptionTable;
+                    DataTable dttAcceptable = (DataTable)objAcceptableTable;
+                    DataTable dttApproved = (DataTable)objApprovedTable;
+                    DataTable dttReaderCode = (DataTable)objReaderCodeTable;
+                    DataTable dttProblemCode = (DataTable)objProblemCodeTable;
                     try
                     {
                         dttException.Rows.Clear();
@@ -380,13 +380,13 @@ namespace Welririx.MeterManagement.Water
             Result result = Result.Success;
 
             //Pager initialization
-            DataViewPager p_gdpdata = (DataViewPager)p_gsSelection.DataSource;
+            DataViewPager pageDataSource = (DataViewPager)p_gsSelection.DataSource;
 			
             // get number of rows on this pager
-            int iTotalRows = p_gdpdata.Table.DataTable.Rows.Count;
+            int iTotalRows = pageDataSource.Table.DataTable.Rows.Count;
             
             // Iterate each page
-            if (p_gdpdata != null)
+            if (pageDataSource != null)
             {
                 // The loop ends when the current page is empty or HasMoreRecords is false.
                 while (iTotalRows > 0)
@@ -435,10 +435,10 @@ namespace Welririx.MeterManagement.Water
                     } // for loop
 
                     //Navigating to the Next Page
-                    if (p_gdpdata.HasMoreRecords == true)
+                    if (pageDataSource.HasMoreRecords == true)
                     {
-                        p_gdpdata.PageNext();
-                        iTotalRows = p_gdpdata.Table.DataTable.Rows.Count;
+                        pageDataSource.PageNext();
+                        iTotalRows = pageDataSource.Table.DataTable.Rows.Count;
                     }
                     else
                     {
@@ -627,14 +627,14 @@ namespace Welririx.MeterManagement.Water
 
             //Getting State variables
             int iRouteKey = (int)GetStateValue(m_RouteKey);
-            bool bShowSelectedMeter = (bool) GetControlValueContaining(m_cbExcludeMeters);
+            bool bExcludeMeters = (bool) GetControlValueContaining(m_cbExcludeMeters);
 
             //Initializing variables
             string strSelect = "Select * ";
             string strFrom = " from metermanagement_water.watermeteranalysis";
             string strOrderby = " order by routeid, indexno";
             string strWhere = string.Empty;
-            int iCycleKey = (int)GetStateValue(m_BatchKey);
+            int iBatchKey = (int)GetStateValue(m_BatchKey);
 
             string strAnd = string.Empty;
             // Route and batch keys are ints pasted into the SQL; the text values are only enum
@@ -645,41 +645,41 @@ namespace Welririx.MeterManagement.Water
             }
 
 
-            string sRadioChoice = Converter.CastToString(GetControlValueContaining("ddConditional"));
-            switch(sRadioChoice)
+            string sDisplayReadingType = Converter.CastToString(GetControlValueContaining("ddConditional"));
+            switch(sDisplayReadingType)
             {
                 case m_Cycle:
                     // The Cycle choice keeps only rows of reading type 1, with null treated as 1.
-                    strAnd += " and batchkey = " + iCycleKey + " And " + Dialect.RenderNullExpression("ReadingType", 1) + " = 1 ";
+                    strAnd += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", 1) + " = 1 ";
                     break;
 
                 case "Both":
                     // Batch keys of 1 or below match only on batchkey, with no ParentKey lookup.
-                    if(iCycleKey > 1)
+                    if(iBatchKey > 1)
                     {
                         strAnd += " and (" + 
-                            "         batchkey = " + iCycleKey +
-                            "         Or ParentKey = " + iCycleKey + 
+                            "         batchkey = " + iBatchKey +
+                            "         Or ParentKey = " + iBatchKey + 
                             "      )";
                     }
                     else
                     {
-                        strAnd += " and batchkey = " + iCycleKey;
+                        strAnd += " and batchkey = " + iBatchKey;
                     }
                     break;
 
                 case "Additional":	//Additional Readings
 					
-                    if (iCycleKey > 1)
+                    if (iBatchKey > 1)
                     {
                         strAnd += " and ( " + 
-                            "        ParentKey = " + iCycleKey +			//Additional Readings
-                            "        Or ( BatchKey = " + iCycleKey + "\tAnd ReadingType = " + (int)ReadingType.Additional + " ) " +
+                            "        ParentKey = " + iBatchKey +			//Additional Readings
+                            "        Or ( BatchKey = " + iBatchKey + "\tAnd ReadingType = " + (int)ReadingType.Additional + " ) " +
                             "      )";
                     }
                     else
                     {
-                        strAnd += " and batchkey = " + iCycleKey;
+                        strAnd += " and batchkey = " + iBatchKey;
                     }
                     break;
             }
@@ -696,7 +696,7 @@ namespace Welririx.MeterManagement.Water
                 //Add filter by Exception
                 strAnd += " and exception = '" + ConvertExceptionTypeToString(exceptionTypeFilter) + "'";
             }
-            else if (bShowSelectedMeter)
+            else if (bExcludeMeters)
             {
                 //Exclude Exception Records
                 strAnd += " and exception != '" + ConvertExceptionTypeToString(ReadingReviewExceptionType.Exception) + "'";

@@ -468,7 +468,7 @@ namespace Welririx.MeterManagement.Water
             // key as an int, and the cast throws if that key was never set.
             int batchKey = (int)GetStateValue(m_BatchKey);
             object oTabSelected = GetStateValue(m_SVSelectedTab);
-            GridState gdExceptionReadings = null;
+            GridState gdSelectedTabReadings = null;
             if (oTabSelected != null)
             {
                 tabSelected = (CurrentSelectedTab)oTabSelected;
@@ -477,11 +477,11 @@ namespace Welririx.MeterManagement.Water
                 // the grid stays null and nothing is done.
                 if (tabSelected == CurrentSelectedTab.Exception)
                 {
-                    gdExceptionReadings = (GridState)GetControlValueContaining(m_gdException);
+                    gdSelectedTabReadings = (GridState)GetControlValueContaining(m_gdException);
                 }
                 else if (tabSelected == CurrentSelectedTab.Acceptable)
                 {
-                    gdExceptionReadings = (GridState)GetControlValueContaining(m_gdAcceptable);
+                    gdSelectedTabReadings = (GridState)GetControlValueContaining(m_gdAcceptable);
                 }
 
 
@@ -490,9 +490,9 @@ namespace Welririx.MeterManagement.Water
                 // itself goes through IWaterMeterAnalysis.
                 IMeterReadingCollection MeterReadings = (IMeterReadingCollection)NewComponent("Welririx.AssetManagement.Water.MeterReadingCollection", CurrentUser);
 
-                if (gdExceptionReadings != null && MeterReadings != null)
+                if (gdSelectedTabReadings != null && MeterReadings != null)
                 {
-                    DataViewPager pageDataSource = (DataViewPager)gdExceptionReadings.DataSource;
+                    DataViewPager pageDataSource = (DataViewPager)gdSelectedTabReadings.DataSource;
                     if (pageDataSource != null)
                     {
                         // Starts at the first page, whichever page the grid shows.
@@ -622,15 +622,15 @@ namespace Welririx.MeterManagement.Water
                         if (lstApprove.Count > NullDefault.IntDefault)
                         {
                            
-                            IWaterMeterAnalysis w_MeterAnalysis = ServerApplication.NewComponent<IWaterMeterAnalysis>();
-                            result = result + w_MeterAnalysis.ApproveReadings(batchKey, true, lstApprove);
+                            IWaterMeterAnalysis oMeterAnalysis = ServerApplication.NewComponent<IWaterMeterAnalysis>();
+                            result = result + oMeterAnalysis.ApproveReadings(batchKey, true, lstApprove);
                             if (result.IsSuccess)
                             {
                                 // Preselection runs only after a successful approval. Its own
                                 // result is not checked and does not affect commit or rollback.
                                 if (lstPreSelectAccountForBilling.Count > NullDefault.IntDefault)
                                 {
-                                    w_MeterAnalysis.PreSelectAccount(lstPreSelectAccountForBilling);
+                                    oMeterAnalysis.PreSelectAccount(lstPreSelectAccountForBilling);
                                 }
                             }
                         }
@@ -730,7 +730,7 @@ namespace Welririx.MeterManagement.Water
             Result result = Result.Success;
             CurrentSelectedTab tabSelected = CurrentSelectedTab.Exception;
             object oTabSelected = GetStateValue(m_SVSelectedTab);
-            GridState gdExceptionReadings = null;
+            GridState gdSelectedTabReadings = null;
 
             if (oTabSelected != null)
             {
@@ -738,21 +738,21 @@ namespace Welririx.MeterManagement.Water
 
                 if (tabSelected == CurrentSelectedTab.Exception)
                 {
-                    gdExceptionReadings = (GridState)GetControlValueContaining(m_gdException);
+                    gdSelectedTabReadings = (GridState)GetControlValueContaining(m_gdException);
                 }
                 else if (tabSelected == CurrentSelectedTab.Acceptable)
                 {
-                    gdExceptionReadings = (GridState)GetControlValueContaining(m_gdAcceptable);
+                    gdSelectedTabReadings = (GridState)GetControlValueContaining(m_gdAcceptable);
                 }
                 else if (tabSelected == CurrentSelectedTab.Approved)
                 {
-                    gdExceptionReadings = (GridState)GetControlValueContaining(m_gdApproved);
+                    gdSelectedTabReadings = (GridState)GetControlValueContaining(m_gdApproved);
                 }
 
-                if (gdExceptionReadings != null)
+                if (gdSelectedTabReadings != null)
                 {
                     IMeterReading MeterReading = (IMeterReading)NewComponent("Welririx.AssetManagement.Water.MeterReading", CurrentUser);
-                    DataViewPager pageDataSource = (DataViewPager)gdExceptionReadings.DataSource;
+                    DataViewPager pageDataSource = (DataViewPager)gdSelectedTabReadings.DataSource;
                     if (pageDataSource != null && MeterReading != null)
                     {
                         // Starts at the first page, whichever page the grid shows.
