@@ -120,7 +120,7 @@ namespace Welririx.MeterManagement.Water
             dBSortCOLL.Add(new IDOperativeByCommonID(m_sProductFamily, "WaterMeterReadingBatch.BatchDate", OrderByDirection.Descending));
             CDBSchema schema = null;
             DataSource dsMain = new DataSource();
-            SchemaLoader schemaLoader = new SchemaLoader(((IReadOnlyComponent)CurrentUser).GetProvider());
+            SchemaLoader schemaLoader = new SchemaLoader(CurrentUser.GetProvider());
             DataSetPager pager = null;
 
             // Only batches dated within the last 14 days from the current server time are listed;
@@ -134,7 +134,7 @@ namespace Welririx.MeterManagement.Water
 
             if (result.IsSuccess)
             {
-                result += dsMain.Init(schema, ((IReadOnlyComponent)CurrentUser).GetProvider());
+                result += dsMain.Init(schema, CurrentUser.GetProvider());
             }
 
             if (result.IsSuccess)
@@ -213,8 +213,8 @@ namespace Welririx.MeterManagement.Water
                     {
                         IRoute m_obRoute = ServerApplication.NewComponent<IRoute>();
                         m_obRoute.RouteKey = Converter.CastToInt(dr["ROUTEKEY"]);
-                        ((IComponent)m_obRoute).LoadByKey();
-                        if (((IReadOnlyComponent)m_obRoute).IsLoaded)
+                        m_obRoute.LoadByKey();
+                        if (m_obRoute.IsLoaded)
                         {
                             dr["gcReadingRoute"] = m_obRoute.RouteId;
                         }

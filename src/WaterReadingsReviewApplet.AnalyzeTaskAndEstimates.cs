@@ -303,7 +303,7 @@ namespace Welririx.MeterManagement.Water
                         oMeterReadingToAdd.ReadingDateTime = dtEstimatedReadingDate;
                         oMeterReadingToAdd.WaterMeter.AssetKey = oAnalysis.ReadingCompKey;
                         oMeterReadingToAdd.WaterMeter.Address.AddressKey = oAnalysis.AddressKey;
-                        oMeterReadingToAdd.WaterMeter.Position = (int)oAnalysis.Position;
+                        oMeterReadingToAdd.WaterMeter.Position = oAnalysis.Position;
                         oMeterReadingToAdd.IsCycle = true;
 
                         
@@ -559,7 +559,7 @@ namespace Welririx.MeterManagement.Water
                         oSR.Priority = oReadingReviewSetup.RereadRequestType.Priority;
                         oSR.Responsibility = oReadingReviewSetup.RereadRequestType.Responsibility;
                         oSR.Account.AccountKey = oAnalysis.OldestAccountKey;
-                        oResult += oSR.AddReadingReviewReReadServiceRequest(oAnalysis.AddressKey, (int)oAnalysis.Position);
+                        oResult += oSR.AddReadingReviewReReadServiceRequest(oAnalysis.AddressKey, oAnalysis.Position);
                     }
                 }
                 else

@@ -596,7 +596,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 catch (Exception ex)
                 {
-                    r_result += new Result(this, CommonResultCodes.System, ResultSeverity.Error, "Error occurred while initializing Search in ReInitializeSearch", (Exception)ex);
+                    r_result += new Result(this, CommonResultCodes.System, ResultSeverity.Error, "Error occurred while initializing Search in ReInitializeSearch", ex);
                 }
             }
             this.SetControlValueContaining(m_ebCycle, NullDefault.StringDefault);//Cycle

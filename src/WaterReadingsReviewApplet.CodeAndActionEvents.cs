@@ -69,8 +69,8 @@ namespace Welririx.MeterManagement.Water
 										// the popup.
 										oResult += this.OpenModalWindow(this.PagePath + m_EstimatedReadingDatePageUrl, 400, 286, "Estimated Reading Date");
 										this.SaveStateValue(m_SVKeyColumn, p_objKeyColumn[0]);
-										this.SaveStateValue(m_SVIsCalledFromPopup, (Object)true);
-										this.SaveStateValue(m_SVSelectedReadingGridState, (Object)oGridState);
+										this.SaveStateValue(m_SVIsCalledFromPopup, true);
+										this.SaveStateValue(m_SVSelectedReadingGridState, oGridState);
 									}
 									else
 									{
@@ -564,7 +564,7 @@ namespace Welririx.MeterManagement.Water
 						if(!arrSR.Contains(strAddKey + "_" + strPosNo))
 						{
 							arrSR.Add(strAddKey + "_" + strPosNo);
-							string strSerReq = oWMA.SerReq.ToString();
+							string strSerReq = oWMA.SerReq;
 
 							if (strSerReq.ToUpper().Equals("CREATE"))
 							{
@@ -881,8 +881,8 @@ namespace Welririx.MeterManagement.Water
 								"Estimated Reading Date");
 
 							this.SaveStateValue(m_SVKeyColumn, p_objKeyColumn[0]);
-							this.SaveStateValue(m_SVIsCalledFromPopup, (Object)true);
-							this.SaveStateValue(m_SVSelectedReadingGridState, (Object)oGridState);
+							this.SaveStateValue(m_SVIsCalledFromPopup, true);
+							this.SaveStateValue(m_SVSelectedReadingGridState, oGridState);
 						}
 						else
 						{

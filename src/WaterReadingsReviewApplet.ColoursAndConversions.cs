@@ -422,7 +422,7 @@ namespace Welririx.MeterManagement.Water
                         objSR.Comments = "-->Cancelled in Reading Review";
                         // The request fields set above are saved by this cancel call for the
                         // address and position of the analysed reading.
-                        result += objSR.CancelReadingReviewReReadServiceRequest(oAnalysis.AddressKey, (int)oAnalysis.Position);
+                        result += objSR.CancelReadingReviewReReadServiceRequest(oAnalysis.AddressKey, oAnalysis.Position);
                         // The analysis records are refreshed only after the cancel succeeded, so
                         // they reflect the cancelled re-read.
                         if (result.IsSuccess)

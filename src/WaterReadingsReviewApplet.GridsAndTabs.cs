@@ -30,7 +30,7 @@ namespace Welririx.MeterManagement.Water
         private Result GetReadingReviewSetupForMeterType(string p_sReadingUnitType,
                                                                   out IReadingReviewSetup p_objReadingReviewSetup)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
             bool isFound = false;
             p_objReadingReviewSetup = null;
 
@@ -65,18 +65,18 @@ namespace Welririx.MeterManagement.Water
                     }
                     else
                     {
-                        Result += new Result(this, 0, ResultSeverity.Error,
+                        result += new Result(this, 0, ResultSeverity.Error,
                                               "ReadingReviewSetup is null in GetReadngReviewSetupForMeter");
                     }
                 }
             }
             else
             {
-                Result += new Result(this, 0, ResultSeverity.Error,
+                result += new Result(this, 0, ResultSeverity.Error,
                                       "Unable to read the ReadingReviewSetupCollection object from Complist.");
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Welririx.MeterManagement.Water
         private Result GetValuesFromKeyColumn(string p_sKeyColumn, out string p_sRouteId,
                                                    out int p_iAddressKey, out int p_iPosition)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             // Arguments of OUT direction should be initialized first.
             p_sRouteId = NullDefault.StringDefault;
@@ -102,11 +102,11 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exp)
             {
-                Result += new Result(this, 2, ResultSeverity.Error,
+                result += new Result(this, 2, ResultSeverity.Error,
                                       "Error occurred while retrieving values from KeyColumn", exp);
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Welririx.MeterManagement.Water
                                                      out int p_iTotalReaderCodeCount,
                                                      ref DataTable p_dTableReaderCodeBreakUp)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             // Arguments of OUT direction should be initialized first.
             p_iTotalReaderCodeCount = NullDefault.IntDefault;
@@ -148,15 +148,15 @@ namespace Welririx.MeterManagement.Water
 
                 if (meterReaderCodes != null)
                 {
-                    Result += meterReaderCodes.LoadExceptionReaderCodes();
+                    result += meterReaderCodes.LoadExceptionReaderCodes();
                 }
                 else
                 {
-                    Result += new Result(this, 1, ResultSeverity.Error,
+                    result += new Result(this, 1, ResultSeverity.Error,
                                               "MeterReaderCodes object is null in OnSelectReaderCodeTab");
                 }
 
-                if (Result.IsSuccess && !Result.IsNoDataFound)
+                if (result.IsSuccess && !result.IsNoDataFound)
                 {
                     DataRow[] rowsReaderCode;
 
@@ -184,13 +184,13 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exp)
             {
-                Result += new Result(this, 2, ResultSeverity.Error,
+                result += new Result(this, 2, ResultSeverity.Error,
                                       "Exception occurred in LoadExceptionReaderCodes", exp);
             }
 
             p_iTotalReaderCodeCount = iTotalReaderCodeCount;
 
-            return (Result);
+            return result;
         }
 
         private Result LoadExceptionProblemCodes(int exceptiontype, String whereSuffix, ref DataTable dt, out int count)
@@ -299,7 +299,7 @@ namespace Welririx.MeterManagement.Water
                                                      out int p_iTotalProblemCodeCount,
                                                      ref DataTable p_dTableProblemCodeBreakUp)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             // Arguments of OUT direction should be initialized first.
             p_iTotalProblemCodeCount = NullDefault.IntDefault;
@@ -319,15 +319,15 @@ namespace Welririx.MeterManagement.Water
 
                 if (meterProblemCodes != null)
                 {
-                    Result += meterProblemCodes.LoadExceptionProblemCodes();
+                    result += meterProblemCodes.LoadExceptionProblemCodes();
                 }
                 else
                 {
-                    Result += new Result(this, 1, ResultSeverity.Error,
+                    result += new Result(this, 1, ResultSeverity.Error,
                                               "MeterProblemCodes object is null in LoadProblemCodes");
                 }
 
-                if (Result.IsSuccess && !Result.IsNoDataFound)
+                if (result.IsSuccess && !result.IsNoDataFound)
                 {
                     DataRow[] rowsProblemCode;
 
@@ -355,13 +355,13 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exp)
             {
-                Result += new Result(this, 2, ResultSeverity.Error,
+                result += new Result(this, 2, ResultSeverity.Error,
                                       "Exception occurred in LoadExceptionReaderCodes", exp);
             }
 
             p_iTotalProblemCodeCount = iTotalProblemCodeCount;
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateAcceptableGrid(GridState gdAcceptable, DataTable p_dTableAcceptable)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             gdAcceptable.ClearCellAttributes();
 
@@ -382,12 +382,12 @@ namespace Welririx.MeterManagement.Water
 
                 foreach (DataRow row in p_dTableAcceptable.Rows)
                 {
-                    Result += AssignColorsToMeterReadingColumns(row, gdAcceptable,
+                    result += AssignColorsToMeterReadingColumns(row, gdAcceptable,
                                                                  "WaterMeterAnalysisKey");
                 }
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -395,7 +395,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateApprovedGrid(GridState gdApproved, DataTable p_dTableApproved)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             gdApproved.ClearCellAttributes();
 
@@ -408,12 +408,12 @@ namespace Welririx.MeterManagement.Water
 
                 foreach (DataRow row in p_dTableApproved.Rows)
                 {
-                    Result += AssignColorsToMeterReadingColumns(row, gdApproved,
+                    result += AssignColorsToMeterReadingColumns(row, gdApproved,
                                                                "WaterMeterAnalysisKey");
                 }
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -421,7 +421,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateCompareOptionsDropDown()
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             DropDownBox ddlCompare = (DropDownBox)FindControl(m_ddlCompare);
 
@@ -432,15 +432,15 @@ namespace Welririx.MeterManagement.Water
 
                 if (objRoute != null)
                 {
-                    Result += objRoute.GetReadingReviewCompareOptions(ref dataTable);
+                    result += objRoute.GetReadingReviewCompareOptions(ref dataTable);
                 }
                 else
                 {
-                    Result += new Result(this, 1, ResultSeverity.Error,
+                    result += new Result(this, 1, ResultSeverity.Error,
                                               "Route object is null in PopulteCompareOptionsDropDown");
                 }
 
-                if (Result.IsSuccess)
+                if (result.IsSuccess)
                 {
                     foreach (DataRow row in dataTable.Rows)
                     {
@@ -452,7 +452,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         catch (System.Exception exp)
                         {
-                            Result += new Result(this, 2, ResultSeverity.Error,
+                            result += new Result(this, 2, ResultSeverity.Error,
                                                   "Unable to add ComparisonOption to DropDown", exp);
                             break;
                         }
@@ -460,7 +460,7 @@ namespace Welririx.MeterManagement.Water
                 }
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result SetUserpreference()
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             object objCompare = CurrentUser.Preferences.Get(CurrentUser.Employee.EmployeeID,
                                                              "MeterManagement_Water",
@@ -484,18 +484,18 @@ namespace Welririx.MeterManagement.Water
 
             if (objCompare != null)
             {
-                Result += SetControlValueContaining(m_ddlCompare, objCompare);
+                result += SetControlValueContaining(m_ddlCompare, objCompare);
             }
             if (objDisplayType != null)
             {
-                Result += SetControlValueContaining("ddConditional", objDisplayType);
+                result += SetControlValueContaining("ddConditional", objDisplayType);
             }
             if (objUpdateStatus != null)
             {
-                Result += SetControlValueContaining(m_cbUpdateStatus, objUpdateStatus);
+                result += SetControlValueContaining(m_cbUpdateStatus, objUpdateStatus);
             }
 
-            return Result;
+            return result;
         }
 
         /// <summary>
@@ -503,7 +503,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateExceptionGrid(GridState gdException, DataTable p_dTableException)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             gdException.ClearCellAttributes();
 
@@ -516,11 +516,11 @@ namespace Welririx.MeterManagement.Water
 
                 foreach (DataRow row in p_dTableException.Rows)
                 {
-                    Result += AssignColorsToMeterReadingColumns(row, gdException,
+                    result += AssignColorsToMeterReadingColumns(row, gdException,
                                                                  "WaterMeterAnalysisKey");
                 }
             }
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateReaderCodeGrid(GridState gdReaderCode, DataTable p_dTableReaderCode)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             gdReaderCode.ClearCellAttributes();
 
@@ -542,12 +542,12 @@ namespace Welririx.MeterManagement.Water
 
                 foreach (DataRow row in p_dTableReaderCode.Rows)
                 {
-                    Result += AssignColorsToMeterReadingColumns(row, gdReaderCode,
+                    result += AssignColorsToMeterReadingColumns(row, gdReaderCode,
                                                                  m_SVKeyColumn);
                 }
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -555,7 +555,7 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateProblemCodeGrid(GridState gdProblemCode, DataTable p_dTableProblemCode)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             if (gdProblemCode != null)
             {
@@ -564,12 +564,12 @@ namespace Welririx.MeterManagement.Water
 
                 foreach (DataRow row in p_dTableProblemCode.Rows)
                 {
-                    Result += AssignColorsToMeterReadingColumns(row, gdProblemCode,
+                    result += AssignColorsToMeterReadingColumns(row, gdProblemCode,
                                                                  m_SVKeyColumn);
                 }
             }
 
-            return (Result);
+            return result;
         }
 
         /// <summary>
@@ -577,14 +577,14 @@ namespace Welririx.MeterManagement.Water
         /// </summary>
         private Result PopulateRouteDropDown(string p_sCycleCode, string routeId)
         {
-            Result Result = Result.Success;
+            Result result = Result.Success;
 
             IRouteCollection routeCollection = NewComponent(m_ROUTECOLLECTIONMoniker,
                                                              CurrentUser) as IRouteCollection;
 
-            Result += SwapView(m_RouteContainer, PagePath + m_RouteControlUrl);
+            result += SwapView(m_RouteContainer, PagePath + m_RouteControlUrl);
 
-            if (Result.IsSuccess && p_sCycleCode != NullDefault.StringDefault)
+            if (result.IsSuccess && p_sCycleCode != NullDefault.StringDefault)
             {
                 if (routeCollection != null)
                 {
@@ -592,18 +592,18 @@ namespace Welririx.MeterManagement.Water
                     routeCollection.SetOrderBy("RouteId",
                                                 OrderByDirection.Ascending);
 
-                    Result += routeCollection.Load();
+                    result += routeCollection.Load();
                 }
                 else
                 {
-                    Result += new Result(this, 100, ResultSeverity.Error,
+                    result += new Result(this, 100, ResultSeverity.Error,
                                           "Null object reference in PopulateRouteDropDown().");
                 }
             }
 
             #region populate Route DropDown
 
-            if (Result.IsSuccess)
+            if (result.IsSuccess)
             {
                 DropDownBox ddRoute = FindControl(m_ddRouteDropDown) as DropDownBox;
 
@@ -636,18 +636,18 @@ namespace Welririx.MeterManagement.Water
                         ddRoute.SelectedText = routeId;
                     }
 
-                    Result += Page.AddCommand(new CmdSetFocus(GetDecoratedName(m_ddRouteDropDown)));
+                    result += Page.AddCommand(new CmdSetFocus(GetDecoratedName(m_ddRouteDropDown)));
                 }
                 else
                 {
-                    Result += new Result(this, 3, ResultSeverity.Error,
+                    result += new Result(this, 3, ResultSeverity.Error,
                                           "Route dropdown control was not found in PopulateRouteDropDown");
                 }
             }
 
             #endregion
 
-            return (Result);
+            return result;
         }
 
         /// <summary>

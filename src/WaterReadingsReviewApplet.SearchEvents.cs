@@ -58,9 +58,9 @@ namespace Welririx.MeterManagement.Water
 
             string sCycle = Converter.CastToString(objCycle);
             IReadingCycle readingCycleComponent = ServerApplication.NewComponent<IReadingCycle>();
-            ((IComponentCode)readingCycleComponent).Code = sCycle;
-            result += ((IComponent)readingCycleComponent).LoadByID();
-            if (!((IReadOnlyComponent)readingCycleComponent).IsLoaded)
+            readingCycleComponent.Code = sCycle;
+            result += readingCycleComponent.LoadByID();
+            if (!readingCycleComponent.IsLoaded)
             {
                 // Validation of the cycle happens before the route checks, and an unknown cycle
                 // ends the search with only the field message.
@@ -276,7 +276,7 @@ namespace Welririx.MeterManagement.Water
                 // batch.
                 orderbyColl.Add(new IDOperativeByCommonID("MeterManagement.Water", "WaterMeterReadingBatch.BatchDate", (OrderByDirection)OrderByDirectionTypes.Desc));
                 // Load the object
-                result = oBatches.Load((DBOperativeCollection)null, operativeColl, orderbyColl);
+                result = oBatches.Load(null, operativeColl, orderbyColl);
 
                 // On no data, oBatch stays a new, unloaded component rather than null, and callers
                 // must check the result before using it.
@@ -470,7 +470,7 @@ namespace Welririx.MeterManagement.Water
                             // Passing false unapproves the reading. The reading is reloaded
                             // afterwards so that IsReadyToBill reflects the state after the
                             // change.
-                            result += objMeterReading.ApproveOrUnapproveMeterReading(objMeterReading.ReadingKey, objMeterAnalysis.AddressKey, (int)objMeterAnalysis.Position, false);
+                            result += objMeterReading.ApproveOrUnapproveMeterReading(objMeterReading.ReadingKey, objMeterAnalysis.AddressKey, objMeterAnalysis.Position, false);
                             result += objMeterReading.LoadByKey();
                             // A reading still ready to bill after unapproval, with no manual
                             // review flag, gets a message naming the meter. The grid is still

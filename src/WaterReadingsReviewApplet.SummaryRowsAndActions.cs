@@ -629,7 +629,7 @@ namespace Welririx.MeterManagement.Water
             int iRouteKey = (int) GetStateValue(m_RouteKey);
             // Single quotes in the exception text are doubled so the literal stays intact inside
             // the SQL string.
-            string sWhereClause = " WHERE EXCEPTIONTYPE = " + (int) exceptionType + " AND exception='" + exception.ToString().Replace("'", "''") + "'";
+            string sWhereClause = " WHERE EXCEPTIONTYPE = " + (int) exceptionType + " AND exception='" + exception.Replace("'", "''") + "'";
             // A route key of 1 or lower means no specific route was chosen, so the count covers
             // all routes in the batch.
             if (iRouteKey > 1)
@@ -645,7 +645,7 @@ namespace Welririx.MeterManagement.Water
             switch (sConditionalReading)
             {
                 case m_Cycle:
-                    sWhereClause += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", (object) 1) + " = 1 ";
+                    sWhereClause += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", 1) + " = 1 ";
                     break;
                 case "Additional":
                     // When the batch key is 1 or lower, only the plain batch key filter is used
@@ -683,7 +683,7 @@ namespace Welririx.MeterManagement.Water
                 case WaterMeterReadingExceptionType.NoMRead:
                 case WaterMeterReadingExceptionType.Duplicate:
                     //right now valid OnSelectionRead tabs are 'No Read'(NoMRead) tab and 'Dev' (Duplicate) tab
-                    sWhereClause += " AND " + Dialect.RenderNullExpression("CURRENTREADINGKEY", (object)0) + 
+                    sWhereClause += " AND " + Dialect.RenderNullExpression("CURRENTREADINGKEY", 0) + 
                         " NOT IN(SELECT READINGKEY FROM AssetManagement_Water.METERREADING METERREADING WHERE " + 
                         Dialect.RenderUpperExpression("READYFLAG", "'Y'") + ")"; 
                     break;
@@ -691,7 +691,7 @@ namespace Welririx.MeterManagement.Water
 
             string sSqlCount = SQLQUERY + SQLFROM + sWhereClause;
 
-            Result result = DataServices.ExecSQL(CurrentUser.GetProvider(), sSqlCount, (DBParameterCollection)null, ref dsSummaryCount);
+            Result result = DataServices.ExecSQL(CurrentUser.GetProvider(), sSqlCount, null, ref dsSummaryCount);
             // If the query fails the count stays 0, so the tab shows zero instead of an error.
             if(result.IsSuccess)
                iResult = Converter.ConvertToInt32(dsSummaryCount.Tables[0].Rows[0][0]);       

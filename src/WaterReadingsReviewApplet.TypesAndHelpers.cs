@@ -173,12 +173,12 @@ namespace Welririx.MeterManagement.Water
                     string sRouteId = oAnalysis.RouteId;
 
                     //Estimate Record
-                    if (((int)p_enActionButton == (int)ActionButton.All && sDefaultAction.ToUpper().Equals("ESTIMATE")) || p_enActionButton == ActionButton.Estimate)
+                    if ((p_enActionButton == ActionButton.All && sDefaultAction.ToUpper().Equals("ESTIMATE")) || p_enActionButton == ActionButton.Estimate)
                     {
                         result += EstimateReading(oAnalysis);
                     }
-                    else if (!((((int)p_enActionButton == (int)ActionButton.ReRead) ||
-                                ((int)p_enActionButton == (int)ActionButton.All)) &&
+                    else if (!(((p_enActionButton == ActionButton.ReRead) ||
+                                (p_enActionButton == ActionButton.All)) &&
                                 (sOtherAction.ToUpper().Equals("CANCEL RE-READ") && !IsReReadServiceRequestResolved(oAnalysis))))
                     {
                     }
@@ -188,7 +188,7 @@ namespace Welririx.MeterManagement.Water
                     }
 
                     //Cancel SR & ReRead Record
-                    if ((((int)p_enActionButton == (int)ActionButton.All) && sDefaultAction.ToUpper().Equals("RE-READ")) || p_enActionButton == ActionButton.ReRead)
+                    if (((p_enActionButton == ActionButton.All) && sDefaultAction.ToUpper().Equals("RE-READ")) || p_enActionButton == ActionButton.ReRead)
                     {
                         //Check if meter is present
                         if (oAnalysis.CurrentMeterId != NullDefault.StringDefault)

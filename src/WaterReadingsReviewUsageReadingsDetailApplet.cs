@@ -73,7 +73,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLCompList, ResultSeverity.Error, "MeterReadingCollection component is null in SetDefaultValues");
+                    result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "MeterReadingCollection component is null in SetDefaultValues");
                 }
             }
             return result;
@@ -159,12 +159,12 @@ namespace Welririx.MeterManagement.Water
 				{   
 					// This one error covers three cases: missing keys, a missing usage flag, and a
 					// missing grdUsageReadings control. In any of them nothing is loaded.
-					result += new Result(this, (long)ResultCodesApplet.NULLObject, ResultSeverity.Error, "ReadingKeys missing from SessionState in InitialLoad");
+					result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "ReadingKeys missing from SessionState in InitialLoad");
 				}
 			}
 			else
 			{
-				result += new Result(this, (long)ResultCodesApplet.NULLCompList, ResultSeverity.Error, "MeterReadingCollection is null in InitialLoad");
+				result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error, "MeterReadingCollection is null in InitialLoad");
 			}
 			
 			return result;
