@@ -294,7 +294,7 @@ namespace Welririx.MeterManagement.Water
                 IRoute oRoute = this.CompList.GetByID(m_ROUTE) as IRoute;
                 if (oMeterReadingToAdd == null || oRoute == null)
                 {
-                    oResult += new Result(this, 1, ResultSeverity.Error, "MeterReading/Route component is null in AddEstimatedReading");
+                    oResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "MeterReading/Route component is null in AddEstimatedReading");
                 }
                 if (oResult.IsSuccess)
                 {
@@ -362,14 +362,14 @@ namespace Welririx.MeterManagement.Water
                             this.SaveStateValue(m_SVEstimateFailureCounter, 1);
                         }
 				
-                        oResult += new Result(this, 2, ResultSeverity.Error, "Error occurred while adding EstimatedReading", oException);
+                        oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Error occurred while adding EstimatedReading", oException);
                     }
                 }
             }
             catch (Exception oException)
             {
                 //ALWAYS SET RESULT OBJECT TO MAIN CLASS
-                oResult += new Result(this, 2, ResultSeverity.Error, "Error occurred while adding EstimatedReading", oException);
+                oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Error occurred while adding EstimatedReading", oException);
             }
             return oResult;
         }
@@ -462,7 +462,7 @@ namespace Welririx.MeterManagement.Water
                                     }
                                     else
                                     {
-                                        oResult += new Result(this, 2, ResultSeverity.Error,
+                                        oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                                               "EvaluateEstimatedUsage has problem in internal implementations. usage was found to be Zero ");
                                     }
 
@@ -486,34 +486,34 @@ namespace Welririx.MeterManagement.Water
                                     }
                                     else
                                     {
-                                        oResult += new Result(this, 2, ResultSeverity.Error,
+                                        oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                                               "EvaluateEstimatedUsage has problem in internal implementations. usage was found to be Zero ");
                                     }
                                 }
                             }
                             else
                             {
-                                oResult += new Result(this, 1, ResultSeverity.Error, "UsageEstimateHistory component is null in EstimateReading().");
+                                oResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "UsageEstimateHistory component is null in EstimateReading().");
                             }
                         }
                         else
                         {
-                            oResult += new Result(this, 1, ResultSeverity.Error, "UsageEstimateHistory component is null in EstimateReading().");
+                            oResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "UsageEstimateHistory component is null in EstimateReading().");
                         }
                     }
                     else
                     {
-                        oResult += new Result(this, 2, ResultSeverity.Error, "UsageEstimation Setup load failed in EstimateReading().");
+                        oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "UsageEstimation Setup load failed in EstimateReading().");
                     }
                 }
                 else
                 {
-                    oResult += new Result(this, 1, ResultSeverity.Error, "MeterManagement.Water.UsageEstimationSetup component is null in EstimateReading().");
+                    oResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "MeterManagement.Water.UsageEstimationSetup component is null in EstimateReading().");
                 }
             }
             else
             {
-                oResult += new Result(this, 1, ResultSeverity.Error, "MeterReading component is null in OnClickEstimateReading().");
+                oResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "MeterReading component is null in OnClickEstimateReading().");
             }
             return oResult;
         }
@@ -564,7 +564,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    oResult += new Result(this, 1, ResultSeverity.Error, "ServiceRequest component is null in AddReReadRequest");
+                    oResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "ServiceRequest component is null in AddReReadRequest");
                 }
                 if (oResult.IsSuccess)
                 {
@@ -621,7 +621,7 @@ namespace Welririx.MeterManagement.Water
                 oAnalysis.ExceptionDescription = oException.Message;
                 oResult += oAnalysis.Update();
                 //ALWAYS SET RESULT OBJECT TO MAIN CLASS
-                oResult += new Result(this, 2, ResultSeverity.Error, "Error occurred while adding a Reread request", oException);
+                oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Error occurred while adding a Reread request", oException);
             }
             p_iReReadRequestNo = iReReadRequestNo; 
             return oResult;

@@ -82,22 +82,22 @@ namespace Welririx.MeterManagement.Water
             // count are the ones on the three group areas below.
             if (dynamicGUI == null)
             {
-                resResult += new Result(this, 1, ResultSeverity.Error, "Error in Creating Dynamic GUI object in GetBreakupOfExceptionTypes method.");
+                resResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Error in Creating Dynamic GUI object in GetBreakupOfExceptionTypes method.");
             }
 
             if (gaException == null)
             {
-                resResult += new Result(this, 3, ResultSeverity.Error, "gaException control not found in GetBreakupOfExceptionTypes method.");
+                resResult += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "gaException control not found in GetBreakupOfExceptionTypes method.");
             }
 
             if (gaExceptionInner == null)
             {
-                resResult += new Result(this, 3, ResultSeverity.Error, "gaExceptionInner control not found in GetBreakupOfExceptionTypes method.");
+                resResult += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "gaExceptionInner control not found in GetBreakupOfExceptionTypes method.");
             }
 
             if (gaExceptionError == null)
             {
-                resResult += new Result(this, 3, ResultSeverity.Error, "gaExceptionError control not found in GetBreakupOfExceptionTypes method.");
+                resResult += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "gaExceptionError control not found in GetBreakupOfExceptionTypes method.");
             }
 
             // Every control check above only adds errors to resResult, so one missing area stops
@@ -523,7 +523,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            resResult += new Result(this, 1, ResultSeverity.Error, "Exception gridState is null in GetDataInSelectedTab");
+                            resResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Exception gridState is null in GetDataInSelectedTab");
                         }
                         break;
                     case CurrentSelectedTab.Acceptable:
@@ -536,7 +536,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            resResult += new Result(this, 1, ResultSeverity.Error, "Acceptable gridstate is null in GetDataInSelectedTab");
+                            resResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Acceptable gridstate is null in GetDataInSelectedTab");
                         }
                         break;
                     case CurrentSelectedTab.Approved:
@@ -549,14 +549,14 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            resResult += new Result(this, 1, ResultSeverity.Error, "ExceptionDataTable is null in OnClickEstimateUsageLink");
+                            resResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "ExceptionDataTable is null in OnClickEstimateUsageLink");
                         }
                         break;
                 }
             }
             else
             {
-                resResult += new Result(this, 1, ResultSeverity.Error, "CurrentSelectedTab is null in GetGridStateInCurrentSelectedTab");
+                resResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "CurrentSelectedTab is null in GetGridStateInCurrentSelectedTab");
             }
 
             return resResult;
@@ -737,7 +737,7 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exc)
             {
-                resResult = resResult + new Result(this, 2, ResultSeverity.Error, "Error in GetDefaultActionForMeterReading method.", exc);
+                resResult = resResult + new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Error in GetDefaultActionForMeterReading method.", exc);
             }
 
             p_sDefaultAction = sDefaultAction;
@@ -778,7 +778,7 @@ namespace Welririx.MeterManagement.Water
             }
             else
             {
-                resResult += new Result(this, 1, ResultSeverity.Error, "CurrentSelectedTab is null in GetGridStateInCurrentSelectedTab");
+                resResult += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "CurrentSelectedTab is null in GetGridStateInCurrentSelectedTab");
             }
 
             return resResult;

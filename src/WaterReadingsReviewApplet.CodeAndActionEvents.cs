@@ -140,7 +140,7 @@ namespace Welririx.MeterManagement.Water
 				catch (Exception oExp)
 				{
 					oResult += new Result(this,
-						2,
+						ResultCodesApplet.FAILEDOperation,
 						ResultSeverity.Critical,
 						"Error occurred while performing DefaultAction",
 						oExp);
@@ -210,7 +210,7 @@ namespace Welririx.MeterManagement.Water
 					catch (Exception oExp)
 					{
 						oResult += new Result(this,
-							2,
+							ResultCodesApplet.FAILEDOperation,
 							ResultSeverity.Critical,
 							"Error occurred while performing DefaultServiceRequest.",
 							oExp);
@@ -271,7 +271,7 @@ namespace Welririx.MeterManagement.Water
 					catch (Exception oExp)
 					{
 						oResult += new Result(this,
-							2,
+							ResultCodesApplet.FAILEDOperation,
 							ResultSeverity.Critical,
 							"Error occurred while performing DefaultServiceRequest.",
 							oExp);
@@ -487,7 +487,7 @@ namespace Welririx.MeterManagement.Water
 			catch (Exception oExp)
 			{
 				oResult += new Result(this,
-					2,
+					ResultCodesApplet.FAILEDOperation,
 					ResultSeverity.Critical,
 					"Error occurred while performing DefaultServiceRequest.",
 					oExp);
@@ -528,7 +528,7 @@ namespace Welririx.MeterManagement.Water
 			catch (Exception oExp)
 			{
 				oResult += new Result(this,
-					2,
+					ResultCodesApplet.FAILEDOperation,
 					ResultSeverity.Critical,
 					"Error occurred while creating Workorder.",
 					oExp);
@@ -584,7 +584,7 @@ namespace Welririx.MeterManagement.Water
 										// Exceptions are folded into the result so the loop
 										// continues with the next meter position.
 										oResult += new Result(this,
-											2,
+											ResultCodesApplet.FAILEDOperation,
 											ResultSeverity.Critical,
 											"",
 											oExp);
@@ -659,7 +659,7 @@ namespace Welririx.MeterManagement.Water
 					catch (Exception oExp)
 					{
 						oResult += new Result(this,
-							2,
+							ResultCodesApplet.FAILEDOperation,
 							ResultSeverity.Critical,
 							"",
 							oExp);
@@ -726,7 +726,7 @@ namespace Welririx.MeterManagement.Water
 									catch (Exception oExp)
 									{
 										oResult += new Result(this,
-											2,
+											ResultCodesApplet.FAILEDOperation,
 											ResultSeverity.Critical,
 											"",
 											oExp);
@@ -796,7 +796,7 @@ namespace Welririx.MeterManagement.Water
 					catch (Exception oExp)
 					{
 						oResult += new Result(this,
-							2,
+							ResultCodesApplet.FAILEDOperation,
 							ResultSeverity.Critical,
 							"",
 							oExp);

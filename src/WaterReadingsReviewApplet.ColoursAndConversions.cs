@@ -448,14 +448,14 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 1, ResultSeverity.Severe, "ServiceRequest component is null in AddReReadRequest");
+                    result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Severe, "ServiceRequest component is null in AddReReadRequest");
                 }
             }
             catch (Exception ex)
             {
                 // Any exception while cancelling is returned as a severe Result rather than
                 // thrown, so the caller must inspect the Result.
-                result += new Result(this, 2, ResultSeverity.Severe, "Error occurred while cancelling ReRead", ex);
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Severe, "Error occurred while cancelling ReRead", ex);
             }
             return (result);
         }

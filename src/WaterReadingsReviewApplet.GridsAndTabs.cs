@@ -65,14 +65,14 @@ namespace Welririx.MeterManagement.Water
                     }
                     else
                     {
-                        result += new Result(this, 0, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                               "ReadingReviewSetup is null in GetReadngReviewSetupForMeter");
                     }
                 }
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLCompList, ResultSeverity.Error,
                                       "Unable to read the ReadingReviewSetupCollection object from Complist.");
             }
 
@@ -102,7 +102,7 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exp)
             {
-                result += new Result(this, 2, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                       "Error occurred while retrieving values from KeyColumn", exp);
             }
 
@@ -152,7 +152,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 1, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error,
                                               "MeterReaderCodes object is null in OnSelectReaderCodeTab");
                 }
 
@@ -184,7 +184,7 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exp)
             {
-                result += new Result(this, 2, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                       "Exception occurred in LoadExceptionReaderCodes", exp);
             }
 
@@ -323,7 +323,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 1, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error,
                                               "MeterProblemCodes object is null in LoadProblemCodes");
                 }
 
@@ -355,7 +355,7 @@ namespace Welririx.MeterManagement.Water
             }
             catch (Exception exp)
             {
-                result += new Result(this, 2, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                       "Exception occurred in LoadExceptionReaderCodes", exp);
             }
 
@@ -436,7 +436,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 1, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error,
                                               "Route object is null in PopulteCompareOptionsDropDown");
                 }
 
@@ -452,7 +452,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         catch (System.Exception exp)
                         {
-                            result += new Result(this, 2, ResultSeverity.Error,
+                            result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                                                   "Unable to add ComparisonOption to DropDown", exp);
                             break;
                         }
@@ -640,7 +640,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 3, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                           "Route dropdown control was not found in PopulateRouteDropDown");
                 }
             }

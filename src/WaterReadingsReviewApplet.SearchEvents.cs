@@ -71,12 +71,12 @@ namespace Welririx.MeterManagement.Water
     
             if (objRouteKey == null || objCycle == null || objComparisonOptions == null || objExcludeMeters == null)
             {
-                result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Controls are not found in OnClickSearch");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Controls are not found in OnClickSearch");
             }
 
             if (objRoute == null)
             {
-                result += new Result(this, 1L, (ResultSeverity)ErrorLevel.Error, "Route object is null in OnClickSearch");
+                result += new Result(this, ResultCodesApplet.NULLObject, (ResultSeverity)ErrorLevel.Error, "Route object is null in OnClickSearch");
             }
 
             // Call the initialize search for setting up the state values and clearning up things
@@ -331,7 +331,7 @@ namespace Welririx.MeterManagement.Water
             }
             else
             {
-                result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickFilter() ");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickFilter() ");
             }
 
             return result;
@@ -369,7 +369,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
                         }
                         break;
                     case CurrentSelectedTab.Acceptable:
@@ -382,7 +382,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
                         }
                         break;
                     case CurrentSelectedTab.Approved:
@@ -394,7 +394,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
                         }
                         break;
                     case CurrentSelectedTab.ReaderCode:
@@ -410,7 +410,7 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
                         }
                         break;
                     case CurrentSelectedTab.ProblemCode:
@@ -423,14 +423,14 @@ namespace Welririx.MeterManagement.Water
                         }
                         else
                         {
-                            result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find the GridState in OnClickSelectAll() ");
                         }
                         break;
                 }
             }
             else
             {                
-                result += new Result(this, 1L, (ResultSeverity)ErrorLevel.Error, "Failed to retrieve CurrentSelectedTab from state in OnClickClearAll");
+                result += new Result(this, ResultCodesApplet.NULLObject, (ResultSeverity)ErrorLevel.Error, "Failed to retrieve CurrentSelectedTab from state in OnClickClearAll");
             }
 
             return result;
@@ -492,7 +492,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 3L, (ResultSeverity)ErrorLevel.Error, "Unable to find Approved grid control in OnClickUnapproveMeterReading");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, (ResultSeverity)ErrorLevel.Error, "Unable to find Approved grid control in OnClickUnapproveMeterReading");
                 }
             }
             return result;
@@ -562,7 +562,7 @@ namespace Welririx.MeterManagement.Water
                 }
                 else
                 {
-                    result += new Result(this, 1L, (ResultSeverity)ErrorLevel.Error, "MeterReading object is null in OnClickApproveAll");
+                    result += new Result(this, ResultCodesApplet.NULLObject, (ResultSeverity)ErrorLevel.Error, "MeterReading object is null in OnClickApproveAll");
                 }                
             }                        
 

@@ -296,7 +296,7 @@ namespace Welririx.MeterManagement.Water
                                 {
                                     SaveStateValue(m_SVEstimateFailureCounter, 1);
                                 }
-                                result += new Result(this, 2L, ResultSeverity.Error, "Error occurred while adding EstimatedReading", ex);
+                                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Error occurred while adding EstimatedReading", ex);
                             }
                         }
                     }
@@ -312,7 +312,7 @@ namespace Welririx.MeterManagement.Water
                         {
                             // Without a stored estimated reading date, no new reading is added and
                             // the error is returned.
-                            result += new Result(this, 1L, ResultSeverity.Error, "EstimatedReadingDate is null in EstimateReading");
+                            result += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "EstimatedReadingDate is null in EstimateReading");
                         }
                         if (result.IsSuccess)
                         {
@@ -328,7 +328,7 @@ namespace Welririx.MeterManagement.Water
                 // an error result.
                 oAnalysis.ExceptionDescription = ex.Message;
                 oAnalysis.Update();
-                result += new Result(this, 2L, ResultSeverity.Error, "Error occurred while Estimating reading", ex);
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Error occurred while Estimating reading", ex);
             }
             return result;
         }
@@ -645,7 +645,7 @@ namespace Welririx.MeterManagement.Water
             switch (sConditionalReading)
             {
                 case m_Cycle:
-                    sWhereClause += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", 1) + " = 1 ";
+                    sWhereClause += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", (int)ReadingType.Cycle) + " = " + (int)ReadingType.Cycle + " ";
                     break;
                 case "Additional":
                     // When the batch key is 1 or lower, only the plain batch key filter is used
@@ -654,7 +654,7 @@ namespace Welririx.MeterManagement.Water
                     {
                         sWhereClause += " and ( ";
                         sWhereClause += "        ParentKey = " + iBatchKey;
-                        sWhereClause += "        Or ( BatchKey = " + iBatchKey + "\tAnd ReadingType = " + 3 + " ) ";
+                        sWhereClause += "        Or ( BatchKey = " + iBatchKey + "\tAnd ReadingType = " + (int)ReadingType.Additional + " ) ";
                         sWhereClause += "      )";
                     }
                     else

@@ -650,7 +650,7 @@ namespace Welririx.MeterManagement.Water
             {
                 case m_Cycle:
                     // The Cycle choice keeps only rows of reading type 1, with null treated as 1.
-                    strAnd += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", 1) + " = 1 ";
+                    strAnd += " and batchkey = " + iBatchKey + " And " + Dialect.RenderNullExpression("ReadingType", (int)ReadingType.Cycle) + " = " + (int)ReadingType.Cycle + " ";
                     break;
 
                 case "Both":
@@ -782,7 +782,7 @@ namespace Welririx.MeterManagement.Water
                                                         
                             // The buttons are enabled before the breakdown loads and disabled
                             // again when there are no reader code exceptions.
-                            result += LoadExceptionReaderCodes(5, strAnd, ref dtReaderCode, out iReaderCodeExceptions);
+                            result += LoadExceptionReaderCodes((int)ReadingReviewExceptionType.readerCode, strAnd, ref dtReaderCode, out iReaderCodeExceptions);
                             if(result.IsSuccess && iReaderCodeExceptions > 0)
                             {
                                 result += GetBreakupOfReaderCodes(dtReaderCode, iReaderCodeExceptions);
@@ -814,8 +814,7 @@ namespace Welririx.MeterManagement.Water
                             
                             DataTable dtProblemCode = new DataTable();
                             int iProblemCodeExceptions = NullDefault.IntDefault;
-                            // Uses 4 here where the reader code tab uses 5, for the same purpose.
-                            result += LoadExceptionProblemCodes(4, strAnd, ref dtProblemCode, out iProblemCodeExceptions);
+                            result += LoadExceptionProblemCodes((int)ReadingReviewExceptionType.problemCode, strAnd, ref dtProblemCode, out iProblemCodeExceptions);
                             
                             if(result.IsSuccess && iProblemCodeExceptions > 0)
                             {

@@ -387,7 +387,7 @@ namespace Welririx.MeterManagement.Water
             }
             else
             {
-                l_result = l_result + new Result(this, 1, ResultSeverity.Error, "Failed to create objects in InitialLoad().");
+                l_result = l_result + new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "Failed to create objects in InitialLoad().");
             }
             return l_result;
         }
@@ -451,7 +451,7 @@ namespace Welririx.MeterManagement.Water
             }
             else
             {
-                result = result + new Result(this, 3, ResultSeverity.Error, "Cycle control not found in OnChangeCycle");
+                result = result + new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Cycle control not found in OnChangeCycle");
             }
             return result;
         }
