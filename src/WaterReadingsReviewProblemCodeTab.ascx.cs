@@ -15,7 +15,7 @@ namespace Welririx.MeterManagement.Water
    public partial class WaterReadingsReviewProblemCodeTab : System.Web.UI.UserControl
     {
         /// <summary>
-        /// This tab has no OnInit override, so nothing attaches this handler in the shown code.
+        /// Does nothing on load: the applet fills the tab.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
