@@ -140,8 +140,7 @@ namespace Welririx.MeterManagement.Water
 
             if (r_result.IsSuccess)
             {
-                // l_iReReadSRKey is set to the default and never changed in this method, so this
-                // block runs only if that default is above the default, which it is not.
+                // l_iReReadSRKey keeps its default in this method, so this block never runs.
                 if (l_iReReadSRKey > NullDefault.IntDefault)
                 {
                     IMeterReadingCollection l_MeterReadingCollection = NewComponent(m_METERREADINGSMoniker, CurrentUser) as IMeterReadingCollection;

@@ -39,7 +39,6 @@ namespace Welririx.MeterManagement.Water
             // Initialize variables
             IWaterMeterReadingBatch objWaterMeterAnalysisBatch = null;
             this.isNewPagerRequired = true;
-            DataTable dtSanityCheck = new DataTable();
             ReadingReviewComparisonOptions eComparisonOptions = ReadingReviewComparisonOptions.Default;
 
 
