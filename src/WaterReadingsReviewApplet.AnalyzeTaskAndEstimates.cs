@@ -122,7 +122,7 @@ namespace Welririx.MeterManagement.Water
                 // taken to mean that none was found.
                 if (serverKey == 0 && oServerCollection.Count > 0)
                 {
-                    serverKey = ((IServer)oServerCollection[0]).ServerKey;
+                    serverKey = oServerCollection[0].ServerKey;
                 }
             }
             return serverKey;
@@ -328,10 +328,10 @@ namespace Welririx.MeterManagement.Water
                             oResult += oAnalysis.Update();
 						
                             //Only update the counter after the exception is set on the row
-                            object UpdateFailureCounter = this.GetStateValue(m_SVEstimateFailureCounter);
-                            if(UpdateFailureCounter != null)
+                            object oFailureCounter = this.GetStateValue(m_SVEstimateFailureCounter);
+                            if(oFailureCounter != null)
                             {
-                                int iFailureCounter = Converter.CastToInt(UpdateFailureCounter);
+                                int iFailureCounter = Converter.CastToInt(oFailureCounter);
                                 iFailureCounter++;	
                                 this.SaveStateValue(m_SVEstimateFailureCounter, iFailureCounter);
                             }
@@ -350,10 +350,10 @@ namespace Welririx.MeterManagement.Water
                         oResult += oAnalysis.Update();
 
                         //Only update the counter after the exception is set on the row
-                        object UpdateFailureCounter = this.GetStateValue(m_SVEstimateFailureCounter);
-                        if(UpdateFailureCounter != null)
+                        object oFailureCounter = this.GetStateValue(m_SVEstimateFailureCounter);
+                        if(oFailureCounter != null)
                         {
-                            int iFailureCounter = Converter.CastToInt(UpdateFailureCounter);
+                            int iFailureCounter = Converter.CastToInt(oFailureCounter);
                             iFailureCounter++;	
                             this.SaveStateValue(m_SVEstimateFailureCounter, iFailureCounter);
                         }
@@ -589,10 +589,10 @@ namespace Welririx.MeterManagement.Water
                     oAnalysis.ExceptionDescription = oResult.Description;
                     oResult += oAnalysis.Update();
                     //Only update the counter after the exception is set on the row
-                    object UpdateFailureCounter = this.GetStateValue(m_SVReReadFailureCounter);
-                    if (UpdateFailureCounter != null)
+                    object oFailureCounter = this.GetStateValue(m_SVReReadFailureCounter);
+                    if (oFailureCounter != null)
                     {
-                        int iFailureCounter = Converter.CastToInt(UpdateFailureCounter);
+                        int iFailureCounter = Converter.CastToInt(oFailureCounter);
                         iFailureCounter++;
                         this.SaveStateValue(m_SVReReadFailureCounter, iFailureCounter);
                     }

@@ -31,7 +31,7 @@ namespace Welririx.MeterManagement.Water
             //initialize values
             Result m_objResult = Result.Success;
             int iCellBackground = NullDefault.IntDefault;
-            int iCellText = NullDefault.IntDefault;
+            int iReadingCellBackground = NullDefault.IntDefault;
             int iUsageColor = NullDefault.IntDefault;
 
             try
@@ -69,9 +69,9 @@ namespace Welririx.MeterManagement.Water
                     {
                         case ReadingReviewExceptionType.NOREADING:
                             // A missing reading is shown by colouring the reading cells, not the
-                            // usage cells, so this value goes to iCellText and iCellBackground
+                            // usage cells, so this value goes to iReadingCellBackground and iCellBackground
                             // stays at its default.
-                            iCellText = m_oReviewSetupForMeterType.NoReadingBackground;
+                            iReadingCellBackground = m_oReviewSetupForMeterType.NoReadingBackground;
                             break;
 
                         case ReadingReviewExceptionType.ZEROUSAGE:
@@ -135,10 +135,10 @@ namespace Welririx.MeterManagement.Water
                     // The no-reading colour takes precedence over the estimated colours on the
                     // current reading cells, because the estimated branch is an else of this
                     // check.
-                    if (iCellText != NullDefault.IntDefault)
+                    if (iReadingCellBackground != NullDefault.IntDefault)
                     {
-                        p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentReading", IntToColor(iCellText));
-                        p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentHighReading", IntToColor(iCellText));
+                        p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentReading", IntToColor(iReadingCellBackground));
+                        p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentHighReading", IntToColor(iReadingCellBackground));
                     }
                     else if (sIsCurrentEstimated.Equals("Y"))
                     {
@@ -211,7 +211,7 @@ namespace Welririx.MeterManagement.Water
             //initialize values
             Result m_objResult = Result.Success;
             int iCellBackground = NullDefault.IntDefault;
-            int iCellText = NullDefault.IntDefault;
+            int iReadingCellBackground = NullDefault.IntDefault;
             int iUsageColor = NullDefault.IntDefault;
 
             try
@@ -253,9 +253,9 @@ namespace Welririx.MeterManagement.Water
                         {
                             case ReadingReviewExceptionType.NOREADING:
                                 // A missing reading is shown by colouring the reading cells, not
-                                // the usage cells, so this value goes to iCellText and
+                                // the usage cells, so this value goes to iReadingCellBackground and
                                 // iCellBackground stays at its default.
-                                iCellText = m_oReviewSetupForMeterType.NoReadingBackground;
+                                iReadingCellBackground = m_oReviewSetupForMeterType.NoReadingBackground;
                                 break;
 
                             case ReadingReviewExceptionType.ZEROUSAGE:
@@ -320,10 +320,10 @@ namespace Welririx.MeterManagement.Water
                         // The no-reading colour takes precedence over the estimated colours on the
                         // current reading cells, because the estimated branch is an else of this
                         // check.
-                        if (iCellText != NullDefault.IntDefault)
+                        if (iReadingCellBackground != NullDefault.IntDefault)
                         {
-                            p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentReading", IntToColor(iCellText));
-                            p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentHighReading", IntToColor(iCellText));
+                            p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentReading", IntToColor(iReadingCellBackground));
+                            p_objGrid.SetCellBackground(Converter.CastToString(p_drMeterReadingInfo[keycolumn]), "CurrentHighReading", IntToColor(iReadingCellBackground));
                         }
                         else if (sIsCurrentEstimated.Equals("Y"))
                         {

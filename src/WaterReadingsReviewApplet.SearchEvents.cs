@@ -165,9 +165,9 @@ namespace Welririx.MeterManagement.Water
 
             //Persistent user selection
 
-            ((ObjectPreferences)CurrentUser.Preferences).Set(GetControlValContaining(m_ddlCompare), new string[] { CurrentUser.Employee.EmployeeID, "MeterManagement_Water", "ReadingReviewCompareOption" });
-            ((ObjectPreferences)CurrentUser.Preferences).Set(GetControlValueContaining("ddConditional"), new string[] { CurrentUser.Employee.EmployeeID, "MeterManagement_Water", "ReadingReviewDisplayReadingType" });
-            ((ObjectPreferences)CurrentUser.Preferences).Set(GetControlValueContaining(m_cbUpdateStatus), new string[] { CurrentUser.Employee.EmployeeID, "MeterManagement_Water", "ReadingReviewUpdateOperationalStatus" });
+            CurrentUser.Preferences.Set(GetControlValContaining(m_ddlCompare), new string[] { CurrentUser.Employee.EmployeeID, "MeterManagement_Water", "ReadingReviewCompareOption" });
+            CurrentUser.Preferences.Set(GetControlValueContaining("ddConditional"), new string[] { CurrentUser.Employee.EmployeeID, "MeterManagement_Water", "ReadingReviewDisplayReadingType" });
+            CurrentUser.Preferences.Set(GetControlValueContaining(m_cbUpdateStatus), new string[] { CurrentUser.Employee.EmployeeID, "MeterManagement_Water", "ReadingReviewUpdateOperationalStatus" });
             return result;
         }
 
@@ -584,12 +584,12 @@ namespace Welririx.MeterManagement.Water
             {
                 Hashtable hTable = grid.GetSelectedList();
 
-                foreach (DictionaryEntry dt in hTable)
+                foreach (DictionaryEntry de in hTable)
                 {
                     IWaterMeterAnalysis oAnalysis = ServerApplication.NewComponent<IWaterMeterAnalysis>();
                     // Rows are added even when their load fails or finds no data. The combined
                     // result carries the failure, and any exception is turned into a -1 result.
-                    oAnalysis.WaterMeterAnalysisKey = Converter.CastToInt(dt.Key);
+                    oAnalysis.WaterMeterAnalysisKey = Converter.CastToInt(de.Key);
                     result += oAnalysis.LoadByKey();
                     oAnalysisCollection.Add(oAnalysis);
                 }
@@ -644,10 +644,10 @@ namespace Welririx.MeterManagement.Water
                         IWaterMeterAnalysisCollection oAnalysisCollection = ServerApplication.NewComponent<IWaterMeterAnalysisCollection>();
 
                         Hashtable hTable = grdSelected.GetSelectedList();
-                        foreach (DictionaryEntry dt in hTable)
+                        foreach (DictionaryEntry de in hTable)
                         {
                             IWaterMeterAnalysis oAnalysis = ServerApplication.NewComponent<IWaterMeterAnalysis>();
-                            oAnalysis.WaterMeterAnalysisKey = Converter.ConvertToInt32(dt.Key);
+                            oAnalysis.WaterMeterAnalysisKey = Converter.ConvertToInt32(de.Key);
                             result += oAnalysis.LoadByKey();
 
                             // The result accumulates across rows, so after one failed load the

@@ -303,10 +303,10 @@ namespace Welririx.MeterManagement.Water
                     else
                     {
                         object l_objEstimatedReadingDate = GetStateValue(m_SVEstimatedReadingDate);
-                        DateTime l_dtBatchReadingDate = NullDefault.DateTimeDefault;
+                        DateTime l_dtEstimatedReadingDate = NullDefault.DateTimeDefault;
                         if (l_objEstimatedReadingDate != null)
                         {
-                            l_dtBatchReadingDate = Convert.ToDateTime(l_objEstimatedReadingDate);
+                            l_dtEstimatedReadingDate = Convert.ToDateTime(l_objEstimatedReadingDate);
                         }
                         else
                         {
@@ -317,7 +317,7 @@ namespace Welririx.MeterManagement.Water
                         if (result.IsSuccess)
                         {
                             
-                            result += AddEstimatedReading(oAnalysis, l_dtBatchReadingDate);
+                            result += AddEstimatedReading(oAnalysis, l_dtEstimatedReadingDate);
                         }
                     }
                 }

@@ -165,7 +165,7 @@ namespace Welririx.MeterManagement.Water
                     //Setting values to local variables
                     string sDefaultAction = oAnalysis.DefaultAction;
                     string sOtherAction = oAnalysis.OtherAction;
-                    int iReReadSRKey = NullDefault.IntDefault;
+                    int iReReadRequestNo = NullDefault.IntDefault;
 
                     int iCurrentReadingKey = oAnalysis.CurrentReadingKey;
                     int iAddressKey = oAnalysis.AddressKey;
@@ -196,7 +196,7 @@ namespace Welririx.MeterManagement.Water
                             //Creating re-read request
                             if (oAnalysis.ReRead == NullDefault.StringDefault || IsReReadServiceRequestResolved(oAnalysis))
                             {
-                                result += AddReReadRequest(oAnalysis, out iReReadSRKey);
+                                result += AddReReadRequest(oAnalysis, out iReReadRequestNo);
                             }
                         }
                         else
